@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Scene-wide single instance through MonoSingleton.ShareInstance.
+/// </summary>
+public class CtripManager : MonoSingleton<CtripManager> {
+    
+}

@@ -1,0 +1,210 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class FontShow : MonoBehaviour
+{
+	public float width;
+	public AnimationCurve curve;
+	private Rigidbody rigid;
+	private List<GameObject> labels = new List<GameObject>();
+	private Vector3 firstP = Vector3.zero;
+
+	public FontShow()
+	{
+	}
+
+	public void Show(int number, FONT_COLOR_ENUM fontColor)
+	{
+		base.transform.localScale = Vector3.one;
+		this.firstP = Vector3.zero;
+		char[] array = number.ToString().ToCharArray();
+		for (int i = 0; i < array.Length; i++)
+		{
+			GameObject gameObject = LevelManager.Instance.uiFontPool.Spawn("HurtSprite").gameObject;
+			this.labels.Add(gameObject);
+			gameObject.transform.parent = base.transform;
+			gameObject.transform.localPosition = Vector3.zero;
+			gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
+			UISprite component = gameObject.GetComponent<UISprite>();
+			component.spriteName = this.GetTextName(int.Parse(array[i].ToString()), fontColor);
+			component.alpha = 1f;
+			TweenAlpha tweenAlpha = UITweener.Begin<TweenAlpha>(gameObject, 1.2f, 0f);
+			tweenAlpha.from = 1f;
+			tweenAlpha.to = 0f;
+			if (i == 0)
+			{
+				this.firstP = component.transform.localPosition;
+			}
+			else
+			{
+				Vector3 vector = this.firstP + new Vector3((float)i * this.width, 0f, 0f);
+				component.transform.localPosition = vector;
+			}
+		}
+	}
+
+	public string GetTextName(int num, FONT_COLOR_ENUM fontColor)
+	{
+		if (fontColor == FONT_COLOR_ENUM.font_color_Y)
+		{
+			return $"3hit_{num}";
+		}
+		else if (fontColor == FONT_COLOR_ENUM.font_color_red)
+		{
+			return $"com_{num}";
+		}
+		else if (fontColor == FONT_COLOR_ENUM.font_color_darkred)
+		{
+			return $"cri_{num}";
+		}
+		else if (fontColor == FONT_COLOR_ENUM.font_color_gray)
+		{
+			return $"nor_{num}";
+		}
+		else if (fontColor == FONT_COLOR_ENUM.font_color_purple)
+		{
+			return $"ski_{num}";
+		}
+		else
+		{
+			return $"nor_{num}";
+		}
+	}
+
+	public void DestorySelf()
+	{
+		Transform[] componentsInChildren = base.GetComponentsInChildren<Transform>();
+		foreach (Transform item in componentsInChildren)
+		{
+			if (LevelManager.Instance.uiFontPool.IsSpawned(item))
+			{
+				LevelManager.Instance.uiFontPool.Despawn(item);
+			}
+			item.parent = LevelManager.Instance.uiFontPool.transform;
+		}
+		UITweener[] components = base.transform.GetComponents<UITweener>();
+		for (int j = components.Length - 1; j >= 0; j--)
+		{
+			UnityEngine.Object.Destroy(components[j]);
+		}
+		base.transform.parent = LevelManager.Instance.uiFontPool.transform;
+	}
+
+	public void BuildCombo()
+	{
+		GameObject gameObject = LevelManager.Instance.uiFontPool.Spawn("SpriteCombo").gameObject;
+		gameObject.transform.parent = base.transform;
+		gameObject.transform.localPosition = Vector3.zero;
+		gameObject.transform.localPosition += this.firstP + new Vector3(-210f, 8f, 0f);
+		gameObject.transform.localScale = Vector3.one;
+		Vector3 vector = base.transform.localPosition + new Vector3(-30f, 100f, 0f);
+		base.transform.localPosition = vector;
+		TweenPosition tweenPosition = base.gameObject.AddComponent<TweenPosition>();
+		tweenPosition.from = base.transform.localPosition;
+		tweenPosition.to = base.transform.localPosition + new Vector3(50f, 0f, 0f);
+		tweenPosition.SetOnFinished(new EventDelegate.Callback(this.ComboMoveMiddleCallBack));
+		tweenPosition.duration = 0.3f;
+		tweenPosition.PlayForward();
+		TweenAlpha tweenAlpha = base.gameObject.AddComponent<TweenAlpha>();
+		tweenAlpha.from = 0f;
+		tweenAlpha.to = 1f;
+		tweenAlpha.duration = 0.3f;
+		tweenAlpha.PlayForward();
+	}
+
+	private void ComboMoveMiddleCallBack()
+	{
+		base.StartCoroutine(this.ComboWaitEnd(0.3f));
+	}
+
+	private System.Collections.IEnumerator ComboWaitEnd(float time)
+	{
+		yield return new WaitForSeconds(time);
+		TweenPosition tweenPosition = base.gameObject.GetComponent<TweenPosition>();
+		tweenPosition.from = base.transform.localPosition;
+		tweenPosition.to = base.transform.localPosition + new Vector3(100f, 0f, 0f);
+		tweenPosition.SetOnFinished(new EventDelegate.Callback(this.DestorySelf));
+		tweenPosition.duration = 0.5f;
+		tweenPosition.ResetToBeginning();
+		tweenPosition.PlayForward();
+		TweenAlpha tweenAlpha = base.gameObject.GetComponent<TweenAlpha>();
+		tweenAlpha.from = 1f;
+		tweenAlpha.to = 0f;
+		tweenAlpha.duration = 0.5f;
+		tweenAlpha.ResetToBeginning();
+		tweenAlpha.PlayForward();
+		yield break;
+	}
+
+	public void BuildMiss()
+	{
+		TweenPosition tweenPosition = UITweener.Begin<TweenPosition>(base.gameObject, 1f, 0f);
+		tweenPosition.from = base.transform.localPosition;
+		tweenPosition.to = base.transform.localPosition + new Vector3(0f, 100f, 0f);
+		tweenPosition.duration = 1f;
+		tweenPosition.PlayForward();
+		tweenPosition.SetOnFinished(new EventDelegate.Callback(this.DestorySelf));
+		TweenScale tweenScale = UITweener.Begin<TweenScale>(base.gameObject, 1f, 0f);
+		tweenScale.from = Vector3.zero;
+		tweenScale.to = Vector3.one;
+		tweenScale.animationCurve = this.curve;
+		TweenAlpha tweenAlpha = UITweener.Begin<TweenAlpha>(base.gameObject, 0.5f, 0f);
+		tweenAlpha.from = 1f;
+		tweenAlpha.to = 0f;
+		tweenAlpha.delay = 0.5f;
+		tweenAlpha.PlayForward();
+	}
+
+	public void BuildNormal()
+	{
+		TweenPosition tweenPosition = UITweener.Begin<TweenPosition>(base.gameObject, 1.2f, 0f);
+		tweenPosition.from = base.transform.localPosition;
+		tweenPosition.to = base.transform.localPosition + Vector3.up * 200f;
+		tweenPosition.SetOnFinished(new EventDelegate.Callback(this.DestorySelf));
+	}
+
+	public void BuildCritical()
+	{
+		GameObject gameObject = LevelManager.Instance.uiFontPool.Spawn("CriticalFont").gameObject;
+		gameObject.transform.parent = base.transform;
+		gameObject.transform.localPosition = Vector3.zero;
+		gameObject.transform.localScale = new Vector3(0.8f, 0.8f, 0.8f);
+		gameObject.transform.localPosition = this.firstP + new Vector3(-100f, 0f, 0f);
+		base.transform.localScale = new Vector3(0.2f, 0.2f, 0.2f);
+		TweenScale tweenScale = base.gameObject.AddComponent<TweenScale>();
+		tweenScale.from = new Vector3(0.2f, 0.2f, 0.2f);
+		tweenScale.to = new Vector3(2f, 2f, 2f);
+		tweenScale.duration = 0.3f;
+		tweenScale.SetOnFinished(new EventDelegate.Callback(this.CriticalCallBack));
+		tweenScale.PlayForward();
+	}
+
+	private void CriticalCallBack()
+	{
+		TweenAlpha tweenAlpha = base.gameObject.AddComponent<TweenAlpha>();
+		tweenAlpha.from = 1f;
+		tweenAlpha.to = 0f;
+		tweenAlpha.duration = 0.5f;
+		tweenAlpha.SetOnFinished(new EventDelegate.Callback(this.DestorySelf));
+		tweenAlpha.PlayForward();
+		TweenPosition tweenPosition = base.gameObject.AddComponent<TweenPosition>();
+		tweenPosition.from = base.transform.localPosition;
+		tweenPosition.to = base.transform.localPosition + new Vector3(0f, 100f, 0f);
+		tweenPosition.duration = 0.5f;
+		tweenPosition.ResetToBeginning();
+		tweenPosition.PlayForward();
+	}
+
+	private void FixedUpdate()
+	{
+		if (this.rigid != null)
+		{
+			Vector3 velocity = this.rigid.velocity;
+			if (velocity.y <= -1.5f)
+			{
+				velocity.y = -1.5f;
+				this.rigid.velocity = velocity;
+			}
+		}
+	}
+}
