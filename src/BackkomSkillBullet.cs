@@ -72,7 +72,7 @@ public class BackkomSkillBullet : PlayerSkillBulletBase
                 bool isCrit = false;
                 // Skill damage ignores defense and dodge by passing 0 for both.
                 float realDamage = PlayerController.curPlayer.GetRealAttackDamage(DAMAGE_TYPE_ENUM.damage_type_skill, 0, 0, out isCrit);
-                enemy.TakeDamage(realDamage, isCrit == true ? DAMAGE_TYPE_ENUM.damage_type_crit : DAMAGE_TYPE_ENUM.damage_type_skill);
+                enemy.TakeDamage(realDamage, isCrit == true ? DAMAGE_TYPE_ENUM.damage_type_critical : DAMAGE_TYPE_ENUM.damage_type_skill);
             }
             ShowExplosionAndDestory();
         }

@@ -93,6 +93,15 @@ public class BossSpawnTrigger : SceneObjectScriptableBase
                 // "Soldier", AI 2, type 1; a name with fewer parts throws.
                 Transform enemy = LevelManager.Instance.enemySpawnPool.Spawn(enemyRoot.GetChild(i).name.Split('_')[0]);
                 enemy.position = enemyRoot.GetChild(i).position;
+                // AI value 2 needs a spawn point from the marker's first child, so that child must
+                // exist.
+                if (int.Parse(enemyRoot.GetChild(i).name.Split('_')[1]) == 2)    //是否拖拽
+                {
+                    enemy.GetComponent<EnemyControll>().SetSpawnPoint(enemyRoot.GetChild(i).GetChild(0));
+                }
+
+                enemy.GetComponent<EnemyControll>().Init((Enemy_Speical_AI)int.Parse(enemyRoot.GetChild(i).name.Split('_')[1]), (Enemy_Speical_AI_Type)int.Parse(enemyRoot.GetChild(i).name.Split('_')[2]));
+
                 EnemyGroundAI groundAI = enemy.GetComponent<EnemyGroundAI>();
                 if (groundAI)
                 {
@@ -104,15 +113,6 @@ public class BossSpawnTrigger : SceneObjectScriptableBase
                 {
                     flyAI.m_EnemyAIData.Data.WarningDistanceX *= 10f;
                 }
-
-                // AI value 2 needs a spawn point from the marker's first child, so that child must
-                // exist.
-                if (int.Parse(enemyRoot.GetChild(i).name.Split('_')[1]) == 2)    //是否拖拽
-                {
-                    enemy.GetComponent<EnemyControll>().SetSpawnPoint(enemyRoot.GetChild(i).GetChild(0));
-                }
-
-                enemy.GetComponent<EnemyControll>().Init((Enemy_Speical_AI)int.Parse(enemyRoot.GetChild(i).name.Split('_')[1]), (Enemy_Speical_AI_Type)int.Parse(enemyRoot.GetChild(i).name.Split('_')[2]));
 
                 enemyList.Add(enemy);
 

@@ -44,13 +44,13 @@ public class Bullet2 : BulletBase
 				EnemyAIData demo = collider.GetComponent<EnemyAIData> ();
 				bool isCrit = false;
 				float realDamage = PlayerController.curPlayer.GetRealAttackDamage (DAMAGE_TYPE_ENUM.damage_type_normal, demo.Data.Defense, demo.Data.Dodge, out isCrit);
-				collider.GetComponent<ITakeDamage> ().TakeDamage (realDamage, isCrit == true ? DAMAGE_TYPE_ENUM.damage_type_crit : DAMAGE_TYPE_ENUM.damage_type_normal);
+				collider.GetComponent<ITakeDamage> ().TakeDamage (realDamage, isCrit == true ? DAMAGE_TYPE_ENUM.damage_type_critical : DAMAGE_TYPE_ENUM.damage_type_normal);
 				ShowExplosion (collider);
 			} else if (collider.tag.Equals ("Target")) {
 				BossHurtPart bossAI = collider.GetComponent<BossHurtPart> ();
 				bool isCrit = false;
 				float realDamage = PlayerController.curPlayer.GetRealAttackDamage (DAMAGE_TYPE_ENUM.damage_type_normal, bossAI.bossAIData.Data.Defense, bossAI.bossAIData.Data.Dodge, out isCrit);
-				bossAI.takeDamage.TakeDamage (realDamage, isCrit == true ? DAMAGE_TYPE_ENUM.damage_type_crit : DAMAGE_TYPE_ENUM.damage_type_normal);
+				bossAI.takeDamage.TakeDamage (realDamage, isCrit == true ? DAMAGE_TYPE_ENUM.damage_type_critical : DAMAGE_TYPE_ENUM.damage_type_normal);
 				ShowExplosion (null);
 			}
 		} else {

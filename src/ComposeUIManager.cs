@@ -443,7 +443,7 @@ public class ComposeUIManager : GameCtrlBase
                 for (int j = 0; j < dyMaterialList.Count; j++)
                 {
                     int index = -1;
-                    index = dyMaterialList[j].FindIndex(z => z.st_id == materialInfoList[i].dyMaterial.id);
+                    index = dyMaterialList[j].FindIndex(z => z.st_id == materialInfoList[i].dyMaterial.st_id);
                     if (index != -1)
                     {
                         LocalDataService.DeleteDyMaterial(dyMaterialList[j][index]);
@@ -461,7 +461,7 @@ public class ComposeUIManager : GameCtrlBase
                 for (int j = 0; j < dyMaterialList.Count; j++)
                 {
                     int index = -1;
-                    index = dyMaterialList[j].FindIndex(z => z.st_id == materialInfoList[i].dyMaterial.id);
+                    index = dyMaterialList[j].FindIndex(z => z.st_id == materialInfoList[i].dyMaterial.st_id);
                     if (index != -1)
                     {
                         LocalDataService.UpdateDyMaterial(dyMaterialList[j][index]);
@@ -600,6 +600,7 @@ public class ComposeUIManager : GameCtrlBase
                 UIManager.playerInfo.weaponpiece += weaponPieceCount;
                 LocalDataService.UpdatePlayerInfo(UIManager.playerInfo);
                 isWeaponPiece = true;
+                composeSuccessedDyGun = null;
             }
             else
             {
@@ -891,9 +892,10 @@ public class ComposeUIManager : GameCtrlBase
         }
         else
         {//合成失败
-            // Clears the gun so the result popup does not show one left over from an earlier
-            // assembly.
+            // Clears the gun and the piece flag so the result popup does not show a result left
+            // over from an earlier assembly.
             composeSuccessedDyGun = null;
+            isWeaponPiece = false;
             Debug.Log("fail!");
         }
         

@@ -80,11 +80,11 @@ class LocalDataBase
 
     public static SqliteDatabase GetDatabase(DataBaseName dbName)
     {
-        return dbName == DataBaseName.staticDB ? Staticdb : Dynamicdb;
+        return dbName == DataBaseName.staticdb ? Staticdb : Dynamicdb;
     }
 
     public static string GetDatabaseName(DataBaseName dbName)
     {
-        return dbName == DataBaseName.staticDB ? "static_db.sqlite" : "dynamic_db.sqlite";
+        return dbName == DataBaseName.staticdb ? "static_db.sqlite" : "dynamic_db.sqlite";
     }
 }

@@ -63,7 +63,7 @@ public class Enemy11 : EnemyGroundAI
 
         // Patrol keeps running while skipFindTargetTime counts down, so a turn at a wall is not
         // undone at once by spotting the player again.
-        if (enemyAI == Enemy_GROUND_AI.enemy_ground_none_normal)
+        if (enemyAI == Enemy_GROUND_AI.enemy_ground_normal)
         {
             Patrol();
             if(skipFindTargetTime > 0)

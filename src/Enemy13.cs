@@ -50,7 +50,7 @@ public class Enemy13 : EnemyGroundAI
 
         base.Update();
 
-        if (enemyAI == Enemy_GROUND_AI.enemy_ground_none_normal)
+        if (enemyAI == Enemy_GROUND_AI.enemy_ground_normal)
         {
             Patrol();
             if (skipFindTargetTime > 0)
@@ -203,8 +203,7 @@ public class Enemy13 : EnemyGroundAI
     
     public override void ShowUpFinishCallBack()
     {
-        // Returns to the normal state, which Update does not handle; it waits there until a base
-        // class moves it on.
+        // Returns to the normal state, where Update patrols.
         isSpawn = false;
         enemyAI = Enemy_GROUND_AI.enemy_ground_normal;
     }

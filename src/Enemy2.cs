@@ -243,9 +243,8 @@ public class Enemy2 : EnemyGroundAI
             return;
         }
 
-        // The distanceY test binds only to the first clause, so the other wall and ledge checks
-        // apply at any height.
-        if ((m_EnemyAIData.distanceY >= 0.25f && MDirection == Enemy_Direction.enemy_dir_left && m_ColliderLeft) || (MDirection == Enemy_Direction.enemy_dir_right && m_ColliderRight)
+        // The distanceY test holds for both walls; the ledge checks apply at any height.
+        if ((m_EnemyAIData.distanceY >= 0.25f && ((MDirection == Enemy_Direction.enemy_dir_left && m_ColliderLeft) || (MDirection == Enemy_Direction.enemy_dir_right && m_ColliderRight)))
             || (MDirection == Enemy_Direction.enemy_dir_left && !m_ColliderLeftBelow) || (MDirection == Enemy_Direction.enemy_dir_right && !m_ColliderRightBelow))
         {
             m_Target = null;

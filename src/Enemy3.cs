@@ -169,8 +169,8 @@ public class Enemy3 : EnemyGroundAI
     protected override void Spawn()
     {
         enemyAI = Enemy_GROUND_AI.enemy_ground_speical;
-        // Showup1 is used only for AIType3; every other type uses Showup2.
-        MAnimator.SetTrigger(enemySpeicalAIType == Enemy_Speical_AI_Type.Enemy_SpeicalAI_AIType3 ? ani_Showup1 : ani_Showup2);
+        // Showup1 is used only for AIType5, the straight rope; every other type uses Showup2.
+        MAnimator.SetTrigger(enemySpeicalAIType == Enemy_Speical_AI_Type.Enemy_SpeicalAI_AIType5 ? ani_Showup1 : ani_Showup2);
 
         var tp = UITweener.Begin<TweenPosition>(gameObject, 1.5f, 0);
         tp.from = transform.position;

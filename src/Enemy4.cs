@@ -170,7 +170,7 @@ public class Enemy4 : EnemyGroundAI
                 jumpForce = MDirection == Enemy_Direction.enemy_dir_left ? leftSceneObject.position.y + leftSceneObject.GetComponent<BoxCollider>().size.y * leftSceneObject.lossyScale.y - transform.position.y : rightSceneObject.position.y + rightSceneObject.GetComponent<BoxCollider>().size.y * rightSceneObject.lossyScale.y - transform.position.y;
                 waitToJumpTime = 0.25f;
                 this.enemyAI = Enemy_GROUND_AI.enemy_ground_jump;
-                this.MAnimator.SetFloat(Enemy.ani_MoveSpeed, 0f);
+                this.MAnimator.SetFloat(ani_MoveSpeed, 0f);
             }
             else if (this.m_EnemyAIData.distanceX <= this.m_EnemyAIData.Data.WarningDistanceX && this.m_EnemyAIData.distanceY <= this.m_EnemyAIData.Data.WarningDistanceY)
             {
@@ -189,7 +189,7 @@ public class Enemy4 : EnemyGroundAI
     /// </summary>
     public override void JumpFinishCallBack()
     {
-        this.MAnimator.SetFloat(Enemy.ani_MoveSpeed, 1f);
+        this.MAnimator.SetFloat(ani_MoveSpeed, 1f);
         this.SetTargetState();
     }
 }

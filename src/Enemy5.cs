@@ -21,7 +21,7 @@ public class Enemy5 : EnemyGroundAI
                 break;
             case Enemy_Speical_AI_Type.Enemy_SpeicalAI_AIType2:
                 this.enemyAI = Enemy_GROUND_AI.enemy_ground_speical;
-                this.MAnimator.SetTrigger(Enemy.ani_IdleSpecial);
+                this.MAnimator.SetTrigger(ani_IdleSpecial);
                 // Remembers the starting facing so the guard loop can tell when the player has
                 // gone behind.
                 this.originalDirection = this.MDirection;
@@ -29,7 +29,7 @@ public class Enemy5 : EnemyGroundAI
                 break;
             case Enemy_Speical_AI_Type.Enemy_SpeicalAI_AIType3:
                 this.enemyAI = Enemy_GROUND_AI.enemy_ground_normal;
-                this.MAnimator.SetTrigger(Enemy.ani_IdleSpecial);
+                this.MAnimator.SetTrigger(ani_IdleSpecial);
                 break;
         }
     }
@@ -119,11 +119,11 @@ public class Enemy5 : EnemyGroundAI
         {
             if (stateInfo.IsName("idle"))
             {
-                this.MAnimator.SetTrigger(Enemy.ani_IdleSpecial);
+                this.MAnimator.SetTrigger(ani_IdleSpecial);
             }
             else if (stateInfo.IsName("move"))
             {
-                this.MAnimator.SetTrigger(Enemy.ani_MoveSpecial);
+                this.MAnimator.SetTrigger(ani_MoveSpecial);
             }
         }
         if (this.m_EnemyAIData.distance > this.m_EnemyAIData.Data.AttackDistance)
@@ -132,13 +132,13 @@ public class Enemy5 : EnemyGroundAI
             // are not slid across the ground.
             if (stateInfo.IsName("idle") || stateInfo.IsName("move") || stateInfo.IsName("idle_shield") || stateInfo.IsName("move_shield"))
             {
-                this.MAnimator.SetFloat(Enemy.ani_MoveSpeed, 1f);
+                this.MAnimator.SetFloat(ani_MoveSpeed, 1f);
                 this.HorizonalForce(this.m_EnemyAIData.Data.MovementSpeed * (int)this.MDirection);
             }
         }
         else
         {
-            this.MAnimator.SetFloat(Enemy.ani_MoveSpeed, 0f);
+            this.MAnimator.SetFloat(ani_MoveSpeed, 0f);
             this.SetAttackState();
         }
     }
@@ -157,7 +157,7 @@ public class Enemy5 : EnemyGroundAI
         {
             GameAudioManager.PlayBGM(this.m_EnemyAIData.m_AttackAudio);
             this.isAttacking = true;
-            this.MAnimator.SetTrigger(Enemy.ani_Attack1);
+            this.MAnimator.SetTrigger(ani_Attack1);
             Transform t = LevelManager.Instance.enemySpawnPool.Spawn(this.m_EnemyAIData.m_Bullet);
             t.transform.position = this.transform.position;
             // The bullet faces right at zero rotation and is turned 180 degrees about y for left.
@@ -188,11 +188,11 @@ public class Enemy5 : EnemyGroundAI
     {
         if (stateInfo.IsName("idle"))
         {
-            this.MAnimator.SetTrigger(Enemy.ani_IdleSpecial);
+            this.MAnimator.SetTrigger(ani_IdleSpecial);
         }
         else if (stateInfo.IsName("move"))
         {
-            this.MAnimator.SetTrigger(Enemy.ani_MoveSpecial);
+            this.MAnimator.SetTrigger(ani_MoveSpecial);
         }
     }
 
@@ -217,7 +217,7 @@ public class Enemy5 : EnemyGroundAI
                 if (this.m_EnemyAIData.distance <= this.m_EnemyAIData.Data.AttackDistance)
                 {
                     this.RotateLookAtTarget();
-                    this.MAnimator.SetTrigger(Enemy.ani_Attack1);
+                    this.MAnimator.SetTrigger(ani_Attack1);
                 }
                 // Once CheckDirection has turned the enemy round, the guard post is abandoned for
                 // normal patrol and the loop ends.

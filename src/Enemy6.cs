@@ -161,13 +161,13 @@ public class Enemy6 : EnemyGroundAI
     protected override void Spawn()
     {
         this.enemyAI = Enemy_GROUND_AI.enemy_ground_speical;
-        this.MAnimator.SetTrigger(this.enemySpeicalAIType == Enemy_Speical_AI_Type.Enemy_SpeicalAI_AIType3 ? Enemy.ani_Showup1 : Enemy.ani_Showup2);
+        this.MAnimator.SetTrigger(this.enemySpeicalAIType == Enemy_Speical_AI_Type.Enemy_SpeicalAI_AIType3 ? ani_Showup1 : ani_Showup2);
         TweenPosition tp = UITweener.Begin<TweenPosition>(this.gameObject, 1.5f, 0f);
         tp.from = this.transform.position;
         tp.to = this.spawnPoint.transform.position;
         tp.onFinished.Add(new EventDelegate(() =>
         {
-            this.MAnimator.SetTrigger(Enemy.ani_ShowupDone);
+            this.MAnimator.SetTrigger(ani_ShowupDone);
             // Physics comes back only when the tween ends, so gravity does not fight the tweened
             // descent.
             MRigidbody.useGravity = true;
@@ -201,7 +201,7 @@ public class Enemy6 : EnemyGroundAI
         // Variant 1 goes back to idle rather than patrol when it loses its target.
         if (enemySpeicalAIType == Enemy_Speical_AI_Type.Enemy_SpeicalAI_AIType1)
         {
-            this.MAnimator.SetTrigger(Enemy.ani_Idle);
+            this.MAnimator.SetTrigger(ani_Idle);
             this.enemyAI = Enemy_GROUND_AI.enemy_ground_idle;
         }
         else
@@ -231,7 +231,7 @@ public class Enemy6 : EnemyGroundAI
         this.m_EnemyAIData.OnTargetLost();
         // Picks one of two death animations with even chance; the int Range upper bound of 2 is
         // exclusive.
-        this.MAnimator.SetTrigger(UnityEngine.Random.Range(0, 2) == 0 ? Enemy.ani_Die : Enemy.ani_DieHeadShot);
+        this.MAnimator.SetTrigger(UnityEngine.Random.Range(0, 2) == 0 ? ani_Die : ani_DieHeadShot);
         this.gameObject.layer = LayerMask.NameToLayer("Skip");
         GameAudioManager.PlayBGM(this.m_EnemyAIData.m_DeadAudio);
         LevelManager.Instance.enemies.Remove(this.m_EnemyAIData);
@@ -282,7 +282,7 @@ public class Enemy6 : EnemyGroundAI
                         this.MDirection = (Enemy_Direction)((int)this.MDirection * -1);
                         this.RotateLookAtTarget();
                     }
-                    this.MAnimator.SetTrigger(Enemy.ani_Attack2);
+                    this.MAnimator.SetTrigger(ani_Attack2);
                 }
             }
             yield return new WaitForSeconds(specialAttack1CDTime);

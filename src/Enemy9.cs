@@ -240,8 +240,8 @@ public class Enemy9 : EnemyGroundAI
 
     public override void ShowUpBeginCallBack()
     {
-        // Types 5 and 8 skip the 2-unit sideways slide at the start of the show-up.
-        if(enemySpeicalAIType != Enemy_Speical_AI_Type.Enemy_SpeicalAI_AIType5 && enemySpeicalAIType != Enemy_Speical_AI_Type.Enemy_SpeicalAI_AIType8)
+        // Types 3 and 6 skip the 2-unit sideways slide at the start of the show-up.
+        if(enemySpeicalAIType != Enemy_Speical_AI_Type.Enemy_SpeicalAI_AIType3 && enemySpeicalAIType != Enemy_Speical_AI_Type.Enemy_SpeicalAI_AIType6)
         {
             TweenPosition tr = UITweener.Begin<TweenPosition>(gameObject, 0.6f, 0);
             tr.from = transform.position;

@@ -341,8 +341,8 @@ public class EnemyGroundAI : EnemyControll, ITakeDamage
 	/// </summary>
 	protected virtual IEnumerator HitAndRun() {
 		// Widens the warning and attack ranges by 1.2 only while the warning range equals
-		// originalAttackDistance, so repeated calls do not keep growing them.
-		if (m_EnemyAIData.Data.WarningDistanceX == originalAttackDistance) {
+		// originalWarningDistanceX, so repeated calls do not keep growing them.
+		if (m_EnemyAIData.Data.WarningDistanceX == originalWarningDistanceX) {
             m_EnemyAIData.Data.WarningDistanceX *= 1.2f;
             m_EnemyAIData.Data.AttackDistance *= 1.2f;
         }

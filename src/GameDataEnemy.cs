@@ -91,10 +91,8 @@ public class GameDataEnemy
             Dodge = stEnemy.dodge * LevelManager.Instance.stMap.enemyDodgeRatio;
             AttackSpeed = stEnemy.attackspeed;
             MovementSpeed = stEnemy.movementspeed;
-            // The X warning range is read from the table's Y column and the Y range from the X
-            // column.
-            WarningDistanceX = stEnemy.warningdistanceY;
-            WarningDistanceY = stEnemy.warningdistanceX;
+            WarningDistanceX = stEnemy.warningdistanceX;
+            WarningDistanceY = stEnemy.warningdistanceY;
             AttackDistance = stEnemy.attackdistance;
             DeadTime = stEnemy.deadtime;
             Build = stEnemy.build;

@@ -14,7 +14,7 @@ public class GrenadeExplosion : MonoBehaviour
             bool isCriticalStrike = false;
             float damage = PlayerController.curPlayer.GetRealAttackDamage(DAMAGE_TYPE_ENUM.damage_type_skill, enemyData.Data.Defense, enemyData.Data.Dodge, out isCriticalStrike);
             // A critical roll upgrades the type to a critical skill hit.
-            collider.GetComponent<ITakeDamage>().TakeDamage(damage, isCriticalStrike?DAMAGE_TYPE_ENUM.damage_type_crit_skill: DAMAGE_TYPE_ENUM.damage_type_skill);
+            collider.GetComponent<ITakeDamage>().TakeDamage(damage, isCriticalStrike?DAMAGE_TYPE_ENUM.damage_type_critical: DAMAGE_TYPE_ENUM.damage_type_skill);
         }
         else if (collider.tag.Equals("Wall"))
         {
@@ -24,7 +24,7 @@ public class GrenadeExplosion : MonoBehaviour
             {
                 bool isCriticalStrike = false;
                 float damage = PlayerController.curPlayer.GetRealAttackDamage(DAMAGE_TYPE_ENUM.damage_type_skill, 0, 0, out isCriticalStrike);
-                collider.GetComponent<ITakeDamage>().TakeDamage(damage, isCriticalStrike ? DAMAGE_TYPE_ENUM.damage_type_crit_skill : DAMAGE_TYPE_ENUM.damage_type_skill);
+                collider.GetComponent<ITakeDamage>().TakeDamage(damage, isCriticalStrike ? DAMAGE_TYPE_ENUM.damage_type_critical : DAMAGE_TYPE_ENUM.damage_type_skill);
             }
         }
         else if (collider.tag.Equals("Target"))
@@ -34,7 +34,7 @@ public class GrenadeExplosion : MonoBehaviour
             BossHurtPart bossHurtPart = collider.GetComponent<BossHurtPart>();
             bool isCriticalStrike = false;
             float damage = PlayerController.curPlayer.GetRealAttackDamage(DAMAGE_TYPE_ENUM.damage_type_skill, bossHurtPart.bossAIData.Data.Defense, bossHurtPart.bossAIData.Data.Dodge, out isCriticalStrike);
-            bossHurtPart.takeDamage.TakeDamage(damage, isCriticalStrike ? DAMAGE_TYPE_ENUM.damage_type_crit_skill : DAMAGE_TYPE_ENUM.damage_type_skill);
+            bossHurtPart.takeDamage.TakeDamage(damage, isCriticalStrike ? DAMAGE_TYPE_ENUM.damage_type_critical : DAMAGE_TYPE_ENUM.damage_type_skill);
         }
     }
 }

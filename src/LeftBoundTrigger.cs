@@ -13,7 +13,8 @@ public class LeftBoundTrigger : SceneObjectScriptableBase
     [SerializeField]
     private BoxCollider trigger;
 
-    private GameObject leftBound;
+    // Shared, so the Destroy trigger removes the bound that the Create trigger made.
+    private static GameObject leftBound;
     private Transform leftBoundPos;
     public override void Build(params string[] properties)
     {

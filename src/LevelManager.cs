@@ -58,7 +58,7 @@ public class LevelManager : MonoBehaviour
     public float dieTime;
 
     [SerializeField]
-    private Game_State_Enum m_GameState = Game_State_Enum.S_Normal;
+    private Game_State_Enum m_GameState = Game_State_Enum.S_Playing;
     private static LevelManager _instance = null;
     /// <summary>
     /// Setting a state can have side effects before the field is stored. Win changes the music,
@@ -255,7 +255,7 @@ public class LevelManager : MonoBehaviour
 	{
         if (!LevelManager.gameIsBegin)
             return;
-        if (GameState == Game_State_Enum.S_Normal)
+        if (GameState == Game_State_Enum.S_Playing)
         {
            
         }if(GameState==Game_State_Enum.S_Over)
@@ -590,7 +590,7 @@ public class LevelManager : MonoBehaviour
     //暂停游戏
     public void PauseGame()
     {
-        if (GameState == Game_State_Enum.S_Normal)
+        if (GameState == Game_State_Enum.S_Playing)
         {
             Time.timeScale = 0f;
             GameState = Game_State_Enum.S_Pause;
@@ -600,7 +600,7 @@ public class LevelManager : MonoBehaviour
     public void PauseGameByTalking()
     {
         maingameUI.SetActive(false);
-        if (GameState == Game_State_Enum.S_Normal)
+        if (GameState == Game_State_Enum.S_Playing)
         {
             GameState = Game_State_Enum.S_Pause;
         }
@@ -611,7 +611,7 @@ public class LevelManager : MonoBehaviour
         if (GameState == Game_State_Enum.S_Pause)
         {
             Time.timeScale = 1f;
-            GameState = Game_State_Enum.S_Normal;
+            GameState = Game_State_Enum.S_Playing;
         }
     }
 
@@ -712,7 +712,7 @@ public class LevelManager : MonoBehaviour
         // Grants 2 seconds of invincibility after revival, so the player is not hit again straight
         // away.
         PlayerController.curPlayer.Invincible(2,false);
-        GameState = Game_State_Enum.S_Normal;
+        GameState = Game_State_Enum.S_Playing;
     }
     public Dictionary<int, int> enemyDropDic = new Dictionary<int, int>();
     private void OnDestroy()

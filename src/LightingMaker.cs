@@ -32,12 +32,11 @@ public class LightingMaker : SceneObjectBase
     {
         if (PlayerController.curPlayer != null)
         {
-            // base.Update and the state machine run only while in range. Leaving range resets to
-            // Idle.
+            // distance comes from base.Update, so it must be called before this check. The state
+            // machine runs only while in range. Leaving range resets to Idle.
+            base.Update();
             if (distance <= data.triggerEnterDistance)
             {
-                base.Update();
-
                 switch (currentActionState)
                 {
                     case ActionState.Idle:

@@ -136,13 +136,13 @@ public class Loading : GameCtrlBase
 
     private void LoadingScene()
     {
-        async = SceneManager.LoadSceneAsync(NextScene);
+        async = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(NextScene);
         // Holds the new scene until Update decides the bar is full.
         async.allowSceneActivation = false;
     }
 
     public static void EnterLoadingScene()
     {
-        SceneManager.LoadScene("Loading");
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Loading");
     }
 }

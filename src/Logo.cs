@@ -23,7 +23,7 @@ public class Logo : MonoBehaviour
         else
         {
             GL.Clear(false, true, Color.black);
-            SceneManager.LoadScene("UI");
+            UnityEngine.SceneManagement.SceneManager.LoadScene("UI");
         }
 	}
 }

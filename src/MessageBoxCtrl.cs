@@ -9,7 +9,7 @@ public class MessageBoxCtrl : GameCtrlBase
     
     public static MessageBoxCtrl instance = null;
 
-    static void ShowUp(string msg)
+    public static void ShowUp(string msg)
     {
         // Only one message box exists at a time; a new one closes the one already showing.
         if (instance)

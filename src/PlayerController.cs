@@ -278,7 +278,7 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 			return;
 		}
 		playerSpawnPool = PoolManager.Pools["PlayerBulletPool"];
-		if (SceneManager.GetActiveScene().name.Equals("Shooting2D"))
+		if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name.Equals("Shooting2D"))
 		{
 			bulletSpawnPoolIsCreated = true;
 			PrefabPool prefabPool = new PrefabPool(Resources.Load<Transform>("New/Bullets/Bullet" + Data.PrimaryWeapon.ID));
@@ -329,7 +329,7 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 
 	private void FixedUpdate()
 	{
-		if (LevelManager.Instance != null && LevelManager.Instance.GameState == Game_State_Enum.S_Normal)
+		if (LevelManager.Instance != null && LevelManager.Instance.GameState == Game_State_Enum.S_Playing)
 		{
 			stateInfo = playerAnimator.GetCurrentAnimatorStateInfo(0);
 			Run();
@@ -1746,7 +1746,7 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 		{
 			float num = 0f;
 			// Any damage type other than normal does ten times the weapon damage.
-			float num2 = ((damageType == DAMAGE_TYPE_ENUM.DAMAGE_TYPE_NORMAL) ? CurWeaponData.AttackDamage : (10f * CurWeaponData.AttackDamage));
+			float num2 = ((damageType == DAMAGE_TYPE_ENUM.damage_type_normal) ? CurWeaponData.AttackDamage : (10f * CurWeaponData.AttackDamage));
 			float num3 = 1f;
 			float num4 = 0f;
 			if (runAttack)
@@ -1896,7 +1896,7 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 		LevelManager.Instance.sceneManager.leftAirWall.RePosition();
 		Transform transform = playerSpawnPool.Spawn("Effect_ReBorn");
 		transform.position = base.transform.position;
-		LevelManager.Instance.GameState = Game_State_Enum.S_Normal;
+		LevelManager.Instance.GameState = Game_State_Enum.S_Playing;
 		GameAudioManager.bgm.mute = false;
 	}
 

@@ -44,7 +44,7 @@ public class PlayerSkillBulletBase : MonoBehaviour
             // Defense and dodge go into the damage roll; isCrit only chooses which number style is
             // shown.
             float damage = PlayerController.curPlayer.GetRealAttackDamage(DAMAGE_TYPE_ENUM.damage_type_normal, enemy.Data.Defense, enemy.Data.Dodge, out isCrit);
-            collider.GetComponent<ITakeDamage>().TakeDamage(damage, isCrit ? DAMAGE_TYPE_ENUM.damage_type_crit : DAMAGE_TYPE_ENUM.damage_type_normal);
+            collider.GetComponent<ITakeDamage>().TakeDamage(damage, isCrit ? DAMAGE_TYPE_ENUM.damage_type_critical : DAMAGE_TYPE_ENUM.damage_type_normal);
             ShowExplosionAndDestory();
         }
         else if (collider.tag.Equals("Target"))
@@ -52,7 +52,7 @@ public class PlayerSkillBulletBase : MonoBehaviour
             bool isCrit = false;
             BossHurtPart bossAIData = collider.GetComponent<BossHurtPart>();
             float damage = PlayerController.curPlayer.GetRealAttackDamage(DAMAGE_TYPE_ENUM.damage_type_normal, bossAIData.bossAIData.Data.Defense, bossAIData.bossAIData.Data.Dodge, out isCrit);
-            bossAIData.takeDamage.TakeDamage(damage, isCrit ? DAMAGE_TYPE_ENUM.damage_type_crit : DAMAGE_TYPE_ENUM.damage_type_normal);
+            bossAIData.takeDamage.TakeDamage(damage, isCrit ? DAMAGE_TYPE_ENUM.damage_type_critical : DAMAGE_TYPE_ENUM.damage_type_normal);
             ShowExplosionAndDestory();
         }
     }

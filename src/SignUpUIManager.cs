@@ -99,11 +99,12 @@ public class SignUpUIManager : GameCtrlBase
         switch (int.Parse(index))
         {
             case 1:
-                // Looked up by static id 3, but a newly created card sets only count, not that id.
+                // Looked up by static id 3, and a newly created card gets that id.
                 DyExpCard dyExpCard = LocalDataService.GetDyExpCardByStId(3);
                 if(dyExpCard == null)
                 {
                     dyExpCard = new DyExpCard();
+                    dyExpCard.st_id = 3;
                     dyExpCard.count = 1;
                     LocalDataService.InsertDyExpCar(dyExpCard);
                 }

@@ -186,9 +186,9 @@ public class StoreUIManager : GameCtrlBase
         StoreItem item = materialList.Find((x) => { return x.stMaterial.id == stMaterial.id; });
         if (needDestroy)
         {
-            // Clears the detail pane only when the removed entry is selected and the first tab is
-            // open.
-            if(selectedStoreItemList[1] == item && curStoreListType == 1)
+            // Clears the detail pane only when the removed entry is selected and the material tab
+            // is open.
+            if(selectedStoreItemList[1] == item && curStoreListType == 2)
             {
                 this["name"].Set(string.Empty);
                 this["quality"].Set(string.Empty);

@@ -217,7 +217,7 @@ public static class Tools
 
     // Slot 4 sets bullet to its level and adds 20% of the slot 2 defence curve on top of the
     // defence already set.
-    dyRole.bullet = (float)dyRole.equipment4;
+    dyRole.bullet = dyRole.equipment4;
     if (dyRole.equipment4 == 0)
     {
       dyRole.def += 16;

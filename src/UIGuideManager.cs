@@ -43,19 +43,19 @@ public class UIGuideManager : GameCtrlBase
         }
         // The step is saved through whichever player info object the current scene holds; other
         // scenes save nothing.
-        if (SceneManager.GetActiveScene().name.Equals("Logo"))
+        if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name.Equals("Logo"))
         {
             PlayerInfo playerInfo = LocalDataService.GetPlayerInfo();
             // In the Logo scene the step is always stored as 1, whatever index was opened.
             playerInfo.uiguidestep = 1;
             LocalDataService.UpdatePlayerInfo(playerInfo);
         }
-        else if(SceneManager.GetActiveScene().name.Equals("UI"))
+        else if(UnityEngine.SceneManagement.SceneManager.GetActiveScene().name.Equals("UI"))
         {
             UIManager.playerInfo.uiguidestep = index;
             LocalDataService.UpdatePlayerInfo(UIManager.playerInfo);
         }
-        else if(SceneManager.GetActiveScene().name.Equals("Shooting2D"))
+        else if(UnityEngine.SceneManagement.SceneManager.GetActiveScene().name.Equals("Shooting2D"))
         {
             LevelManager.Instance.playerInfo.uiguidestep = index;
             LocalDataService.UpdatePlayerInfo(LevelManager.Instance.playerInfo);

@@ -1,0 +1,4 @@
+public enum Boss_State_Enum
+{
+    Stage_Normal
+}

@@ -1,0 +1,5 @@
+public enum Enemy_Drop_Type
+{
+    Normal,
+    Large
+}

@@ -1,0 +1,5 @@
+public enum PLAY_MODE_ENUM
+{
+    play_mode_customs,
+    play_mode_endless
+}

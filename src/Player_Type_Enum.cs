@@ -1,0 +1,4 @@
+public enum Player_Type_Enum
+{
+    player_type_EZ
+}

@@ -1,0 +1,10 @@
+public enum RoleState
+{
+    idle,
+    running,
+    jumping,
+    lying,
+    reloading,
+    skilling,
+    stunning
+}
