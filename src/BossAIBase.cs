@@ -103,8 +103,8 @@ public class BossAIBase : MonoBehaviour, ITakeDamage
         if (bossAIData.Data.Hp <= 0) {
             return;
         }
-        // A damage value of -1 is ignored entirely.
-        if (damage != -1) {
+        // A damage value of 0 (a miss) is ignored entirely.
+        if (damage != 0) {
             bossAIData.Damage((int)damage);
             if (damageType == DAMAGE_TYPE_ENUM.damage_type_normal)
             {

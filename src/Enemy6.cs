@@ -161,7 +161,7 @@ public class Enemy6 : EnemyGroundAI
     protected override void Spawn()
     {
         this.enemyAI = Enemy_GROUND_AI.enemy_ground_speical;
-        this.MAnimator.SetTrigger(this.enemySpeicalAIType == Enemy_Speical_AI_Type.Enemy_SpeicalAI_AIType3 ? ani_Showup1 : ani_Showup2);
+        this.MAnimator.SetTrigger(this.enemySpeicalAIType == Enemy_Speical_AI_Type.Enemy_SpeicalAI_AIType4 ? ani_Showup1 : ani_Showup2);
         TweenPosition tp = UITweener.Begin<TweenPosition>(this.gameObject, 1.5f, 0f);
         tp.from = this.transform.position;
         tp.to = this.spawnPoint.transform.position;

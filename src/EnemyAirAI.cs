@@ -251,8 +251,8 @@ public class EnemyAirAI : EnemyControll, ITakeDamage
             return;
         }
 
-        // A damage value of -1 marks a miss: it shows "miss" and leaves HP unchanged.
-        if (damage != -1)
+        // A damage value of 0 marks a miss: it shows "miss" and leaves HP unchanged.
+        if (damage != 0)
         {
             m_EnemyAIData.Damage((int)damage);
 

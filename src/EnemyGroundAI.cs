@@ -423,8 +423,8 @@ public class EnemyGroundAI : EnemyControll, ITakeDamage
             return;
         }
 
-        // A damage of -1 marks a miss and shows "miss" in place of a number.
-        if(damage != -1)
+        // A damage of 0 marks a miss and shows "miss" in place of a number.
+        if(damage != 0)
         {
             m_EnemyAIData.Damage((int)damage);
 

@@ -341,13 +341,13 @@ public class LevelManager : MonoBehaviour
 		StGun stPrimaryGunData = LocalDataService.GetStGunById (dyPrimaryGunData.stgun_id);
 		DyGun dyAssitGunData = null;
 		StGun stAssitGunData = null;
-		DyBullet dyPrimaryBulletData = LocalDataService.GetDyBulletById (dyRoleData.primarygun_id);
+		DyBullet dyPrimaryBulletData = LocalDataService.GetDyBulletById (dyPrimaryGunData.stgun_id);
 		DyBullet dyAssitBulletData = null;
 		// An assistant gun id of 0 means none is equipped, and its gun and bullet data stay null.
 		if (dyRoleData.assistantgun_id != 0) {
 			dyAssitGunData = LocalDataService.GetDyGunById (dyRoleData.assistantgun_id);
 			stAssitGunData = LocalDataService.GetStGunById (dyAssitGunData.stgun_id);
-			dyAssitBulletData = LocalDataService.GetDyBulletById (dyRoleData.assistantgun_id);
+			dyAssitBulletData = LocalDataService.GetDyBulletById (dyAssitGunData.stgun_id);
 		}
 
 		PlayerController.curPlayer.Data = new GameDataPlayer(dyRoleData.hp, dyRoleData.def, dyRoleData.evd, dyRoleData.bullet, stPrimaryGunData, dyPrimaryGunData, stAssitGunData, dyAssitGunData, dyPrimaryBulletData, dyAssitBulletData);
@@ -422,10 +422,6 @@ public class LevelManager : MonoBehaviour
 			}
         }));
 
-        InitUIPool();
-        InitScene();
-        InitPlayer();
-        sceneManager.BuildScene();
         if (!maingameUI)
         {
             maingameUI = MainGameUIManager.OpenMainGamePanel(uiroot);
@@ -543,7 +539,7 @@ public class LevelManager : MonoBehaviour
 				}
 			}
 		}
-        if (PlayerController.curPlayer.curDirection == PlayerDirection.left)
+        if (PlayerController.curPlayer.curDirection == PlayerDirection.right)
         {
             es = eSupposeTransform == null ? sSupposeTransform : eSupposeTransform;
         }
@@ -571,7 +567,7 @@ public class LevelManager : MonoBehaviour
 				}
 			}
 		}
-        if (PlayerController.curPlayer.curDirection == PlayerDirection.left)
+        if (PlayerController.curPlayer.curDirection == PlayerDirection.right)
         {
             es = eSupposeTransform == null ? sSupposeTransform : eSupposeTransform;
         }
@@ -620,9 +616,8 @@ public class LevelManager : MonoBehaviour
 		SettleData settleData = new SettleData ();
         settleData.PlayTime = Time.time - StartTime;
         settleData.ComboMax = FontCreate.Instance.ComboMax;
-        // Hp is divided as stored. The result is a fraction only if Hp and MaxHp are not integer
-        // types.
-        settleData.Hp = PlayerController.curPlayer.Data.Hp / PlayerController.curPlayer.Data.MaxHp;
+        // Hp left as a fraction of MaxHp; the result screen turns it into a percentage as the HUD does.
+        settleData.Hp = (float)PlayerController.curPlayer.Data.Hp / (float)PlayerController.curPlayer.Data.MaxHp;
 		return settleData;
 	}
 

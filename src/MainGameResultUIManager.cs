@@ -118,7 +118,8 @@ public class MainGameResultUIManager : GameCtrlBase
             {
                 this["star2"].Set(Color.gray);
             }
-            if (settleData.Hp >= stMap.star3)
+            // star3 is a percentage, compared as the HUD compares it (UpdateTatget3).
+            if (Math.Round(settleData.Hp, 2) * 100 >= stMap.star3)
             {
                 starCount++;
                 this["star3"].Set(new Color(0xfe / 255.0f, 0xff / 255.0f, 150 / 255.0f));
@@ -129,6 +130,8 @@ public class MainGameResultUIManager : GameCtrlBase
             }
 
             int rewardCount = 0;
+            // Empty and "null" drops take no slot, so slot i+1 shows the i-th reward granted.
+            mapReward.RemoveAll(r => string.IsNullOrEmpty(r) || r.Equals("null"));
             // Only 10 reward slots exist, so extra drops past index 9 are neither shown nor
             // granted.
             for (int i = 0; i < mapReward.Count; i++)
@@ -136,13 +139,6 @@ public class MainGameResultUIManager : GameCtrlBase
                 if(i >= 10)
                 {
                     break;
-                }
-                // Skipped slots still occupy their index, so reward slot i+1 always matches
-                // mapReward[i].
-                if(string.IsNullOrEmpty(mapReward[i]) || mapReward[i].Equals("null"))
-                {
-                    this["reward" + (i+1)].target.gameObject.SetActive(false);
-                    continue;
                 }
                 rewardCount++;
                 string[] rewardItem = mapReward[i].Split(',');
@@ -198,8 +194,7 @@ public class MainGameResultUIManager : GameCtrlBase
                     }
                 }
             }
-            // Grid children beyond the count of non-empty rewards are hidden, shifting nothing:
-            // hidden slots are by count, not by index.
+            // Grid children beyond the rewards granted are hidden.
             for (int i = 0; i < this["rewardGrid"].target.transform.childCount; i++)
             {
                 this["rewardGrid"].target.transform.GetChild(i).gameObject.SetActive(i < rewardCount);
@@ -297,7 +292,7 @@ public class MainGameResultUIManager : GameCtrlBase
         GameAudioManager.PlayBGM("ui_click");
         // Restart costs 6 sp; VIP players may go below 6, and the subtraction then can make sp
         // negative.
-        if (!UIManager.playerInfo.vip && LevelManager.Instance.playerInfo.sp < 6)
+        if (!LevelManager.Instance.playerInfo.vip && LevelManager.Instance.playerInfo.sp < 6)
         {
             MessageBoxCtrl.ShowUp("Sp is not enough!");
             return;

@@ -706,7 +706,7 @@ return;
 		LocalDataService.UpdatePlayerInfo (LevelManager.Instance.playerInfo);
 
 		// VIP players may restart even when SP is below 6, and then SP can go negative.
-		if (!UIManager.playerInfo.vip&&LevelManager.Instance.playerInfo.sp < 6) {
+		if (!LevelManager.Instance.playerInfo.vip&&LevelManager.Instance.playerInfo.sp < 6) {
 			MessageBoxCtrl.ShowUp ("Sp is not enough!", null);
 			return;
 		}

@@ -1650,7 +1650,7 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 		}
 		else
 		{
-			MainGameUIManager.Instance.UpdatePrimaryWeaponBulletCount(Data.PrimaryWeapon.BulletCount, dyBullet_primary.count);
+			MainGameUIManager.Instance.UpdatePrimaryWeaponBulletCount(Data.PrimaryWeapon.BulletCount, dyBullet_primary.count - Data.PrimaryWeapon.MaxBulletCount);
 		}
 		if (dyBullet_assistant.count < Data.AssistantWeapon.MaxBulletCount && stGun_assistant.gun != 1)
 		{
@@ -1658,11 +1658,10 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 		}
 		else
 		{
-			MainGameUIManager.Instance.UpdatAssistantWeaponBulletCount(Data.AssistantWeapon.BulletCount, dyBullet_assistant.count);
+			MainGameUIManager.Instance.UpdatAssistantWeaponBulletCount(Data.AssistantWeapon.BulletCount, dyBullet_assistant.count - Data.AssistantWeapon.MaxBulletCount);
 		}
 		MainGameUIManager.Instance["assistantAttackReload"].Set(0f);
 		MainGameUIManager.Instance["assistantAttackIcon"].Set("weapon" + curPlayer.Data.AssistantWeapon.ID);
-		MainGameUIManager.Instance.UpdatAssistantWeaponBulletCount(Data.AssistantWeapon.BulletCount, dyBullet_assistant.count);
 		GameAudioManager.PlayBGM("reload");
 		playerAnimator.SetInteger(GunType, stGun_primary.gun);
 	}

@@ -70,7 +70,7 @@ public static class Tools
         file.Close ();
         file.Dispose ();
       }
-      return str;
+      return EncryptTool.Decrypt(str);
 
     } catch (IOException e) {
       throw e;

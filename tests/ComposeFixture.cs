@@ -59,6 +59,8 @@ public static class ComposeFixture
     /// <summary>Presses compose with the test's seed and plays the animation until the result popup shows.</summary>
     public static ComposeResultPopup RunCompose(int seed)
     {
+        // A popup closed just before goes at the end of this frame.
+        Host.Step();
         Host.Seed(seed);
         Compose.Compose();
         Host.RunUntil(() => GameObject.Find("ComposeResultPopup") != null, 1000);
@@ -77,16 +79,7 @@ public static class ComposeFixture
 
     static T Prefab<T>(string path, params string[][] keys) where T : GameCtrlBase
     {
-        string[] all = keys.SelectMany(k => k).ToArray();
-        T screen = TestHost.Screen<T>(Host.NewPrefab(path), all.Where(k => !k.Contains(":Transform")).ToArray());
-        // TestHost.FindType does not find "Transform" (it sits in the UnityEngine namespace): these keys are made here.
-        foreach (string key in all.Where(k => k.Contains(":Transform")))
-        {
-            GameObject child = new GameObject(key.Split(':')[0]);
-            child.transform.parent = screen.transform;
-            string member = key.Contains(".") ? key.Split('.')[1] : "enabled";
-            screen.onSceneItems.Add(new GameCtrlBase.MyDictionay(child.name, new PropertyReference(child.transform, member)));
-        }
+        T screen = TestHost.Screen<T>(Host.NewPrefab(path), keys.SelectMany(k => k).ToArray());
         Host.RegisterResource(path, screen.gameObject);
         return screen;
     }

@@ -18,6 +18,15 @@ public class HubTests
         return objects.Select(o => o.GetComponent<AudioSource>()).Where(s => s != null).ToArray();
     }
 
+    /// <summary>Adds a key whose widget is a Transform member of a new child (TestHost.Screen finds no Transform).</summary>
+    static Transform Key(GameCtrlBase screen, string key, string member)
+    {
+        Transform t = new GameObject(key).transform;
+        t.parent = screen.transform;
+        screen.onSceneItems.Add(new GameCtrlBase.MyDictionay(key, new PropertyReference(t, member)));
+        return t;
+    }
+
     [Fact]
     public void ExitQuitsOnEscapeOrBackspaceAndOutlivesTheScene()
     {
@@ -83,7 +92,8 @@ public class HubTests
         Host.RegisterScene("Loading", () =>
         {
             loading = TestHost.Screen<Loading>(null, "tips", "info", "map:UISprite.spriteName", "head:UISprite.spriteName",
-                "loading:UISprite.width", "loadinglabel", "loadinglabelcolor:UILabel.color", "loading76:Transform.localEulerAngles");
+                "loading:UISprite.width", "loadinglabel", "loadinglabelcolor:UILabel.color");
+            Key(loading, "loading76", "localEulerAngles");
             loading.head = TestHost.Widget<UISprite>(loading, "head");
             loading.loading76 = loading.gameObject.AddComponent<Animator>();
         });

@@ -258,10 +258,11 @@ public static class LevelFixture
     }
 
     /// <summary>
-    /// An enemy prefab named 'Enemy{id}', tagged and layered Enemy: the class Enemy{id}, EnemyAIData
-    /// (enemyIndex, Center, HpPos, Aim), a capsule, rigidbody and animator. Replace it in Assets for more.
+    /// An enemy prefab named 'Enemy{id}', tagged and layered Enemy: the class Enemy{id} (or the ai class
+    /// given), EnemyAIData (enemyIndex, Center, HpPos, Aim), a capsule, rigidbody and animator. Register
+    /// it again in Assets with more on it where an enemy needs more.
     /// </summary>
-    public static GameObject Enemy(int id)
+    public static GameObject Enemy(int id, Type ai = null)
     {
         GameObject go = Prefab("Enemy" + id, typeof(Rigidbody), typeof(Animator), typeof(EnemyAIData));
         go.tag = "Enemy";
@@ -270,7 +271,7 @@ public static class LevelFixture
         capsule.center = new Vector3(0f, 0.8f, 0f);
         capsule.radius = 0.3f;
         capsule.height = 1.6f;
-        Type type = typeof(LevelManager).Assembly.GetType("Enemy" + id);
+        Type type = ai ?? typeof(LevelManager).Assembly.GetType("Enemy" + id);
         if (type != null)
         {
             AddComponent(go, type);

@@ -66,7 +66,7 @@ public static class TestHost
     public static Type FindType(string name)
     {
         return new[] { typeof(GameObject).Assembly, typeof(GameCtrlBase).Assembly }
-            .Select(a => a.GetType(name)).First(t => t != null);
+            .Select(a => a.GetType(name) ?? a.GetType("UnityEngine." + name)).First(t => t != null);
     }
 
     /// <summary>Sets a serialized field, as the scene or prefab would.</summary>

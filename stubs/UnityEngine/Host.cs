@@ -151,6 +151,12 @@ namespace UnityEngine
             object value;
             return animator.parameters.TryGetValue(name, out value) ? value : null;
         }
+
+        // The Collision that OnCollisionEnter/Stay/Exit receive when the host sends them.
+        public static Collision NewCollision(GameObject other)
+        {
+            return new Collision { other = other };
+        }
     }
 
     internal static class Engine

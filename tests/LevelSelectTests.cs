@@ -1,0 +1,192 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+using static ComposeFixture;
+
+/// <summary>
+/// Issue 9: level select, the mission panel, the chapter reward. The host's part: the menu scene of ComposeFixture
+/// (whose weapon, compose and storage panels hear the panel's events) and the map and mission prefabs.
+/// </summary>
+public class LevelSelectTests
+{
+    // The map panel and map item prefabs with the keys their code reads, then the panel opened as UIManager does.
+    static MapUIManager OpenMapPanel()
+    {
+        MapUIManager panel = LevelPrefab<MapUIManager>("UIPrefabs/MainMenu/MapPanel",
+            "mapGrid:UIGrid.repositionNow mapPanelOffset:UIPanel.clipOffset mapPanelPos:Transform.localPosition");
+        panel.tweenPos = Part<TweenPosition>(panel);
+        MapItem item = LevelPrefab<MapItem>("UIPrefabs/MainMenu/MapItem", "stars:Transform stargrid:UIGrid.repositionNow "
+            + "starbg:Transform icon:UISprite.spriteName chapter name difficulty difficultycolor:UILabel.color "
+            + "btn_enter:Transform mission gift:Transform");
+        for (int i = 0; i < 3; i++)
+        {
+            new GameObject("star" + i).transform.parent = item["stargrid"].target.transform;
+        }
+        item.tr = Part<TweenRotation>(item);
+        return (MapUIManager)MapUIManager.OpenMapPanel();
+    }
+
+    // A prefab of screen T with its keys, registered under its Resources path.
+    internal static T LevelPrefab<T>(string path, string keys) where T : GameCtrlBase
+    {
+        T screen = TestHost.Screen<T>(Host.NewPrefab(path), keys.Split(' ', StringSplitOptions.RemoveEmptyEntries));
+        Host.RegisterResource(path, screen.gameObject);
+        return screen;
+    }
+
+    static W Part<W>(Component screen) where W : Behaviour
+    {
+        GameObject go = new GameObject(typeof(W).Name);
+        go.transform.parent = screen.transform;
+        W w = go.AddComponent<W>();
+        w.enabled = false;
+        return w;
+    }
+
+    static MapItem[] Items(MapUIManager panel)
+    {
+        return panel["mapGrid"].target.GetComponentsInChildren<MapItem>();
+    }
+
+    internal static bool Shown(GameCtrlBase screen, string key)
+    {
+        return screen[key].target.gameObject.activeSelf;
+    }
+
+    static string[] Difficulties(MapUIManager panel, params int[] maps)
+    {
+        return maps.Select(id => Text(Items(panel)[id - 1], "difficulty")).ToArray();
+    }
+
+    // ---- level select ----
+
+    [Fact]
+    public void MapListShowsEveryMapScrolledToTheLastOpenAndStartsOne()
+    {
+        OpenMenu(1000);
+        LocalDataService.InsertDyMap(new DyMap { star_normal = 2 });
+        LocalDataService.InsertDyMap(new DyMap());
+
+        MapUIManager panel = OpenMapPanel();
+
+        MapItem[] items = Items(panel);
+        Assert.Equal(LocalDataService.GetAllStMaps().Length, items.Length);
+        StMap st = LocalDataService.GetStMapById(2);
+        Assert.Equal("map2", TestHost.Widget<UISprite>(items[1], "icon").spriteName);
+        Assert.Equal(new[] { "第2章", st.chapterName_cn, st.mission },
+            new[] { Text(items[1], "chapter"), Text(items[1], "name"), Text(items[1], "mission") });
+        Transform stars = items[1]["stargrid"].target.transform;
+        Assert.Equal(new[] { true, true, false }, Enumerable.Range(0, 3).Select(i => stars.GetChild(i).gameObject.activeSelf));
+        Assert.True(Shown(items[1], "starbg"));
+        Assert.False(Shown(items[2], "starbg"));
+        Assert.Equal(new Vector2(1100, 0), TestHost.Widget<UIPanel>(panel, "mapPanelOffset").clipOffset);
+        Assert.Equal(new Vector3(-1100, 0, 0), panel["mapPanelPos"].target.transform.localPosition);
+
+        items[1].StartGame();
+        Host.Step();
+
+        Assert.Equal("Loading", Host.LastLoadedScene);
+        Assert.Equal("Shooting2D", Loading.NextScene);
+        Assert.Equal(PLAY_MODE_ENUM.play_mode_customs, UIManager.gameData.GameMode);
+        Assert.Equal(Difficulty_Type_Enum.E_Normal, UIManager.gameData.Difficulty);
+        Assert.Equal(2, UIManager.gameData.CurrentLevel);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void DifficultyComesFromTheRolesFightPointAndFollowsTheRoleEvent()
+    {
+        OpenMenu(1000);
+        MapUIManager panel = OpenMapPanel();
+
+        // The shipped role has 20444 against maps of 17000, 20000 and 26000.
+        Assert.Equal(new[] { "简单", "普通", "困难" }, Difficulties(panel, 1, 2, 4));
+        Assert.Equal(UIManager.difficultyHardColor, TestHost.Widget<UILabel>(Items(panel)[3], "difficultycolor").color);
+
+        // The weapon panel raises the role event on a weapon swap.
+        DyRole role = LocalDataService.GetDyRoleByStId(1);
+        role.fightpoint = 39600;
+        ((Delegate)typeof(WeaponUIManager).GetField("UpdateDyRoleEvent", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).DynamicInvoke(role);
+
+        // 39600 against maps of 32000, 44000 (0.9) and 50000.
+        Assert.Equal(new[] { "简单", "普通", "困难" }, Difficulties(panel, 6, 10, 12));
+    }
+
+    [Fact]
+    public void AClosedMapHasNoEnterButtonAndNoStars()
+    {
+        OpenMenu(1000);
+        MapUIManager panel = OpenMapPanel();
+
+        MapItem[] items = Items(panel);
+        Assert.True(Shown(items[0], "btn_enter"));
+        Assert.True(Shown(items[0], "stars"));
+        Assert.False(Shown(items[1], "btn_enter"));
+        Assert.False(Shown(items[1], "stars"));
+    }
+
+    // ---- mission panel ----
+
+    [Fact]
+    public void MissionPanelShowsTheMapsTargetsAndDrops()
+    {
+        OpenMenu(1000);
+        MapUIManager panel = OpenMapPanel();
+        LevelPrefab<MissionUIManager>("UIPrefabs/MainMenu/MissionPanel", "chapter star1 star2 star3 missioninfo "
+            + "icon:UISprite.spriteName root:Transform " + string.Join(" ", Enumerable.Range(1, 4).Select(i =>
+            string.Format("reward{0}:Transform rewardicon{0}:UISprite.spriteName rewardname{0} rewardquality{0} "
+            + "rewardqualitycolor{0}:UILabel.color rewardqualitypos{0}:Transform.localPosition rewardtype{0}", i))));
+
+        Items(panel)[0].OpenMissionPanel();
+
+        MissionUIManager mission = GameObject.Find("MissionPanel").GetComponent<MissionUIManager>();
+        StMap st = LocalDataService.GetStMapById(1);
+        Assert.Equal(new[] { "第1章", st.star1, "03:10内完成关卡", "过关时血量保持在50%以上", "　　" + st.target_cn },
+            new[] { "chapter", "star1", "star2", "star3", "missioninfo" }.Select(k => Text(mission, k)));
+        // Drops '8,2' (a part), '101,1' (exp card 1), '91,1' (a material) and 'null'.
+        Assert.Equal(new[] { "WeaponPart_8", "EXP1", "WeaponPart_91" },
+            Enumerable.Range(1, 3).Select(i => TestHost.Widget<UISprite>(mission, "rewardicon" + i).spriteName));
+        Assert.Equal(new[] { LocalDataService.GetStMaterialById(8).name_cn, "普通经验卡" },
+            new[] { Text(mission, "rewardname1"), Text(mission, "rewardname2") });
+        Assert.Equal(new[] { "枪管", "经验卡" }, new[] { Text(mission, "rewardtype1"), Text(mission, "rewardtype2") });
+        Assert.Equal(new[] { "优秀", "普通" }, new[] { Text(mission, "rewardquality1"), Text(mission, "rewardquality2") });
+        Assert.Equal(new[] { true, true, true, false }, Enumerable.Range(1, 4).Select(i => Shown(mission, "reward" + i)));
+    }
+
+    // ---- chapter reward ----
+
+    [Fact]
+    public void ChapterRewardAddsTheMaterialAndCoins()
+    {
+        // Map 1's reward: 2 of material 12 and 600 coins.
+        OpenMenu(1000, (12, 3));
+        MapUIManager panel = OpenMapPanel();
+        MapItem item = Items(panel)[0];
+
+        item.Gain3StarsReward();
+
+        Assert.Equal(5, LocalDataService.GetDyMaterialByStId(12).num);
+        Assert.Equal(1600, LocalDataService.GetPlayerInfo().coin);
+        Assert.Equal("1600", Text(UIManager.currentCommonPanel, "coin"));
+        Assert.True(LocalDataService.GetDyChapterRewardById(1).gain);
+        Assert.False(Shown(item, "gift"));
+        Assert.Equal(5, Compose["materialGrid4"].target.GetComponentsInChildren<MaterialListItem>().Single().dyMaterial.num);
+    }
+
+    [Fact]
+    public void ChapterRewardOfAMaterialNotOwnedAddsItsRow()
+    {
+        OpenMenu(1000);
+        MapUIManager panel = OpenMapPanel();
+        Transform stored = Store["grid2"].target.transform;
+        int listed = stored.childCount;
+
+        Items(panel)[0].Gain3StarsReward();
+
+        Assert.Equal(2, LocalDataService.GetDyMaterialByStId(12).num);
+        Assert.Equal(listed + 1, stored.childCount);
+        Assert.Single(Compose["materialGrid4"].target.GetComponentsInChildren<MaterialListItem>());
+    }
+}

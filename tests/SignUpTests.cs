@@ -1,0 +1,149 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static ComposeFixture;
+using static LevelSelectTests;
+
+/// <summary>
+/// Issue 13: the daily sign-in, the gift pack, VIP. The host's part: the menu scene of ComposeFixture (whose weapon,
+/// compose and storage panels hear the sign-in panel's events), the sign-in panel and message box prefabs.
+/// </summary>
+public class SignUpTests
+{
+    // A profile that signed this many days before today, and the sign-in panel opened as UIManager does.
+    static SignUpUIManager OpenSignUp(int coin, int signDay = 0)
+    {
+        OpenMenu(coin);
+        UIManager.playerInfo.signDay = signDay;
+        LocalDataService.UpdatePlayerInfo(UIManager.playerInfo);
+        MessageBoxCtrl box = LevelPrefab<MessageBoxCtrl>("UIPrefabs/MainMenu/MessageBox", "messagelb CloseBtn:Transform");
+        GameObject grid = new GameObject("Grid");
+        grid.transform.parent = box.transform;
+        box._grid = grid.AddComponent<UIGrid>();
+        LevelPrefab<SignUpUIManager>("UIPrefabs/MainMenu/SignUpPanel", "buyvip:Transform gainvip:Transform "
+            + "gainedvip:Transform vipleftday " + string.Join(" ", Enumerable.Range(1, 7).Select(i => string.Format(
+            "day{0}gain:Transform day{0}gained:Transform", i))) + " subpanel1:Transform subpanel2:Transform subpanel3:Transform "
+            + "btn1:UISprite.color btn2:UISprite.color btn3:UISprite.color");
+        return (SignUpUIManager)SignUpUIManager.OpenSignUpPanel();
+    }
+
+    static bool[] Gained(SignUpUIManager panel)
+    {
+        return Enumerable.Range(1, 7).Select(i => Shown(panel, "day" + i + "gained") && !Shown(panel, "day" + i + "gain")).ToArray();
+    }
+
+    // ---- daily sign-in ----
+
+    [Fact]
+    public void SigningTheNextDayGivesItsReward()
+    {
+        SignUpUIManager panel = OpenSignUp(1000, 1);
+        Assert.Equal(new[] { true, false, false, false, false, false, false }, Gained(panel));
+
+        panel.SignUp("2");
+
+        PlayerInfo info = LocalDataService.GetPlayerInfo();
+        Assert.Equal(1500, info.coin);
+        Assert.Equal(2, info.signDay);
+        Assert.True(info.isSignUped);
+        Assert.Equal("1500", Text(UIManager.currentCommonPanel, "coin"));
+        Assert.Equal(new[] { true, true, false, false, false, false, false }, Gained(panel));
+    }
+
+    [Fact]
+    public void DayOneGivesExpCardThreeAndOnlyTheNextDayOnceADayCanBeSigned()
+    {
+        SignUpUIManager panel = OpenSignUp(1000);
+
+        panel.SignUp("2");
+        panel.SignUp("7");
+        Assert.Equal(0, LocalDataService.GetPlayerInfo().signDay);
+        Assert.Equal(2, LocalDataService.GetAllDyGuns().Length);
+
+        panel.SignUp("1");
+        Assert.Equal(1, LocalDataService.GetDyExpCardByStId(3).count);
+
+        panel.SignUp("2");
+        panel.SignUp("1");
+        PlayerInfo info = LocalDataService.GetPlayerInfo();
+        Assert.Equal(new[] { 1, 1000 }, new[] { info.signDay, info.coin });
+        Assert.Equal(1, LocalDataService.GetAllDyExpCards().Single(c => c.st_id == 3).count);
+    }
+
+    [Fact]
+    public void DayFourGivesFiveMagazinesOfGunElevenAndDaySevenTheGun()
+    {
+        SignUpUIManager panel = OpenSignUp(1000, 3);
+        panel.SignUp("4");
+        Assert.Equal(5 * 60, LocalDataService.GetDyBulletById(11).count);
+
+        panel = OpenSignUp(1000, 6);
+        panel.SignUp("7");
+        DyGun gun = LocalDataService.GetLastDyGun();
+        StGun st = LocalDataService.GetStGunById(11);
+        Assert.Equal(new object[] { 11, 1, st.name_cn, 22f }, new object[] { gun.stgun_id, gun.level, gun.name, gun.attackdamage });
+        Assert.Contains(Store["grid1"].target.GetComponentsInChildren<StoreItem>(), i => i.dyGun.stgun_id == 11);
+        Assert.Contains(UIManager.uiPanelDic[3].GetComponentsInChildren<WeaponItem>(), i => i.dyGun.stgun_id == 11);
+        Assert.Equal(7, LocalDataService.GetPlayerInfo().signDay);
+    }
+
+    // ---- gift pack and VIP ----
+
+    [Fact]
+    public void GiftPackAddsOneToFiveOfSixMaterials()
+    {
+        SignUpUIManager panel = OpenSignUp(1000);
+        panel.OpenSubPanel("2");
+        Assert.Equal(new[] { false, true }, new[] { Shown(panel, "subpanel1"), Shown(panel, "subpanel2") });
+        int listed = Store["grid2"].target.transform.childCount;
+
+        panel.BuyGift();
+
+        Assert.Equal(0, LocalDataService.GetPlayerInfo().coin);
+        Assert.Equal("0", Text(UIManager.currentCommonPanel, "coin"));
+        Assert.All(new[] { 3, 6, 9, 12, 15, 99 }, id => Assert.InRange(LocalDataService.GetDyMaterialByStId(id).num, 1, 5));
+        Assert.Equal(listed + 6, Store["grid2"].target.transform.childCount);
+        Assert.Single(Compose["materialGrid5"].target.GetComponentsInChildren<MaterialListItem>());
+    }
+
+    [Fact]
+    public void VipGivesThirtyDaysAndDiamondsOnceAndItsRewardOnceADay()
+    {
+        SignUpUIManager panel = OpenSignUp(16000);
+        Assert.Equal(new[] { true, false, false }, new[] { "buyvip", "gainvip", "gainedvip" }.Select(k => Shown(panel, k)));
+
+        panel.BuyVIP();
+        panel.BuyVIP();
+
+        PlayerInfo info = LocalDataService.GetPlayerInfo();
+        Assert.Equal(new[] { 8000, 30, 310 }, new[] { info.coin, info.vipleftday, info.diamond });
+        Assert.Equal("30", Text(panel, "vipleftday"));
+        Assert.Equal(new[] { false, true }, new[] { Shown(panel, "buyvip"), Shown(panel, "gainvip") });
+
+        panel.GainVIPReward();
+        panel.GainVIPReward();
+
+        info = LocalDataService.GetPlayerInfo();
+        Assert.Equal(340, info.diamond);
+        Assert.True(info.vipRewardGained);
+        Assert.Equal(new[] { false, true }, new[] { Shown(panel, "gainvip"), Shown(panel, "gainedvip") });
+    }
+
+    [Fact]
+    public void GiftAndVipWithTooFewCoinsShowAMessageAndChangeNothing()
+    {
+        SignUpUIManager panel = OpenSignUp(999);
+
+        panel.BuyGift();
+        Assert.Equal("金币不足!", Text(MessageBoxCtrl.instance, "messagelb"));
+        MessageBoxCtrl.instance.OkButton();
+        Host.Step();
+        panel.BuyVIP();
+        Assert.Equal("金币不足!", Text(MessageBoxCtrl.instance, "messagelb"));
+
+        PlayerInfo info = LocalDataService.GetPlayerInfo();
+        Assert.Equal(new[] { 999, 0, 10 }, new[] { info.coin, info.vipleftday, info.diamond });
+        Assert.Null(LocalDataService.GetDyMaterialByStId(3));
+        Assert.True(Shown(panel, "buyvip"));
+    }
+}
