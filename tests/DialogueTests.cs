@@ -242,12 +242,14 @@ public class DialogueTests
     {
         Level level = LevelFixture.Start(1, Triggers());
         Touch(Built("TalkingTrigger-1-2"), level);
+        Assert.True(Host.RunUntil(() => Shown(1), 100));
         Talk().Skip();
         Touch(Built("Guide-1"), level, "OnTriggerStay");
         Host.Step();
 
+        LevelManager first = level.Manager;
         UnityEngine.SceneManagement.SceneManager.LoadScene("Shooting2D");
-        Host.Step(2);
+        Assert.True(Host.RunUntil(() => !ReferenceEquals(LevelManager.Instance, first), 10));
         Assert.True(Built("TalkingTrigger-1-2") == null);
         Assert.True(Built("Guide-1") == null);
         Assert.True(Built("Guide-2") != null);

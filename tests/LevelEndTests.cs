@@ -136,7 +136,17 @@ public class LevelEndTests
         Level level = Start();
         if (how == "slow")
         {
-            Host.RunFor(191f);
+            // Coarser frames, to pass the 190 s of star2 quickly.
+            Host.FrameTime = 0.25f;
+            try
+            {
+                Host.RunFor(191f);
+            }
+            finally
+            {
+                Host.FrameTime = 1f / 30f;
+            }
+            Assert.Equal(level.Player.Data.MaxHp, level.Player.Data.Hp);
         }
         else
         {

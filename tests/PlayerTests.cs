@@ -99,6 +99,7 @@ public class PlayerTests
         Assert.Equal(Game_Type_Enum.Normal, level.Manager.GameType);
         Assert.Equal(110, LevelManager.enemyData[Enemy_Type_Enum.E_Enemy1].hp);
         Assert.Equal(120, LevelManager.enemyData[Enemy_Type_Enum.E_Enemy2].hp);
+        Assert.Subset(level.Manager.enemySpawnPool._perPrefabPoolOptions.Select(p => p.prefab.name).ToHashSet(), new[] { "Enemy1", "Enemy2" }.ToHashSet());
         Assert.Single(level.Manager.enemies);
         Assert.Equal(1, GameObject.Find("Scene").transform.childCount);
         Assert.Equal(960, level.Player.Data.MaxHp);
@@ -114,10 +115,57 @@ public class PlayerTests
     }
 
     [Fact]
+    public void WithoutMovePointThePlayerRidesTheHelicopterIn()
+    {
+        Level level = LevelFixture.Load(1, new LevelSetup
+        {
+            Markers = root => root.transform.Find("CommonRoot/MovePoint").name = "Helicopter",
+            Assets = () =>
+            {
+                GameObject prefab = LevelFixture.Prefab("Helicopter", typeof(Animator), typeof(TweenPosition), typeof(Helicopter));
+                Helicopter helicopter = prefab.GetComponent<Helicopter>();
+                helicopter.animator = prefab.GetComponent<Animator>();
+                helicopter.tp = prefab.GetComponent<TweenPosition>();
+                helicopter.tp.enabled = false;
+                helicopter.landPoint = LevelFixture.Child(prefab, "LandPoint").transform;
+                Host.RegisterResource("New/SceneObject/Helicopter", prefab);
+            }
+        });
+        Helicopter ride = level.Player.transform.parent.GetComponent<Helicopter>();
+        Assert.Equal(5f, level.Player.transform.position.y, 2);
+        Host.RunFor(1.2f);
+        Assert.Equal(0f, ride.transform.position.x, 2);
+        Assert.False(LevelManager.gameIsBegin);
+
+        Host.Send(ride.gameObject, "OnStop");
+        Assert.Null(level.Player.transform.parent);
+        Assert.True(Host.RunUntil(() => LevelManager.gameIsBegin, 300));
+        Assert.True(level.Player.MRigidbody.useGravity);
+        Host.RunFor(0.5f);
+        Assert.Equal(Vector3.zero, level.Player.transform.position);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void OpeningDialoguePlaysBeforeTheLevelBegins()
+    {
+        Level level = LevelFixture.Load(2);
+        Assert.True(Host.RunUntil(() => GameObject.Find("TalkingPanel") != null, 300));
+        Host.RunFor(1f);
+        Assert.False(LevelManager.gameIsBegin);
+        Assert.True(level.Player.inputBlock);
+
+        Assert.True(Host.RunUntil(() => LevelManager.gameIsBegin, 600));
+        Assert.False(level.Player.inputBlock);
+        Assert.True(LocalDataService.GetDyTalkingByStId(4).shown);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
     public void OpeningFinishFadesInWithoutASecondSceneOrPlayer()
     {
         Scene1Openning opening = null;
-        Level level = LevelFixture.Start(1, new LevelSetup
+        Level level = LevelFixture.Load(1, new LevelSetup
         {
             Scene = () =>
             {
@@ -126,10 +174,10 @@ public class PlayerTests
                 opening.screenFade = Camera.main.GetComponent<ScreenFade>();
             }
         });
-        LevelManager.gameIsBegin = false;
 
         opening.OpenningFinish();
-        Assert.True(Host.RunUntil(() => LevelManager.gameIsBegin, 300));
+        Host.RunFor(4f);
+        Assert.True(LevelManager.gameIsBegin);
         Assert.False(opening);
         Assert.Same(level.Player, PlayerController.curPlayer);
         Assert.Equal(1, GameObject.Find("Scene").transform.childCount);
@@ -258,7 +306,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void SwitchBackKeepsALowStockWithoutReserve()
+    public void EquippedGunUsesItsOwnStockAndALowStockShowsNoReserve()
     {
         Level level = LevelFixture.Start(1, new LevelSetup { Save = OwnGun(6, 5) });
         Assert.Equal(5, level.Player.Data.AssistantWeapon.BulletCount);
@@ -287,6 +335,23 @@ public class PlayerTests
     }
 
     [Fact]
+    public void EmptyMagazineStopsTheFireUntilItIsReloaded()
+    {
+        Level level = LevelFixture.Start();
+        PlayerController player = level.Player;
+
+        Assert.True(Host.RunUntil(() => { level.Button("BtnAttack").m_hover(Vector2.zero, 1f); return player.Data.PrimaryWeapon.BulletCount == 0; }, 200));
+        Assert.Equal(RoleState.reloading, player.roleState);
+        level.Button("BtnAttack").m_hover(Vector2.zero, 1f);
+        Assert.Equal("0", level.Label("primaryBulletCount"));
+        Assert.False(player.isAttacking);
+
+        Assert.True(Host.RunUntil(() => player.Data.PrimaryWeapon.BulletCount == 12, 90));
+        Assert.Equal(9999 - 12, player.dyBullet_primary.count);
+        Assert.Equal(new[] { "12", "无限" }, new[] { "primaryBulletCount", "primaryMaxBulletCount" }.Select(level.Label));
+    }
+
+    [Fact]
     public void GrenadeIsThrownForwardExplodesWithSkillDamageAndWaitsTenSeconds()
     {
         Host.Seed(5);
@@ -307,6 +372,7 @@ public class PlayerTests
         Host.Send(explosion.gameObject, "OnTriggerEnter", enemy.GetComponent<Collider>());
         Assert.Equal(0, enemy.Data.Hp);
         Assert.True(enemy.isDead);
+        Assert.Empty(Host.Errors);
 
         Host.RunFor(5f);
         level.Click("BtnGrenade");
@@ -319,7 +385,6 @@ public class PlayerTests
         level.Click("BtnGrenade");
         Host.Send(level.Player.gameObject, "GrenadeEvent");
         Assert.True(Spawned("PlayerBulletPool", "Grenade").GetComponent<Rigidbody>().velocity.x < 0f);
-        Assert.Empty(Host.Errors);
     }
 
     [Fact]

@@ -544,7 +544,7 @@ namespace UnityEngine
         internal Vector3 center;
         internal Vector3 extents;
 
-        internal Bounds(Vector3 center, Vector3 size)
+        public Bounds(Vector3 center, Vector3 size)
         {
             this.center = center;
             extents = size * 0.5f;
@@ -586,6 +586,7 @@ namespace UnityEngine
             n[11] = "Wall";
             n[12] = "Skip";
             n[13] = "3DUI";
+            n[14] = "AirWall";
             return n;
         }
 

@@ -13,8 +13,9 @@ namespace UnityEngine
 
         public Material material { get { return Materials()[0]; } }
         public Material sharedMaterial { get { return Materials()[0]; } }
-        public Material[] materials { get { return (Material[])Materials().Clone(); } }
-        public Material[] sharedMaterials { get { return (Material[])Materials().Clone(); } }
+        // The host sets them as the prefab would.
+        public Material[] materials { get { return (Material[])Materials().Clone(); } set { mats = (Material[])value.Clone(); } }
+        public Material[] sharedMaterials { get { return (Material[])Materials().Clone(); } set { mats = (Material[])value.Clone(); } }
 
         // A renderer that was given no material gets a blank one when first asked.
         Material[] Materials()
@@ -59,7 +60,8 @@ namespace UnityEngine
     {
         internal Bounds meshBounds;
 
-        public Bounds bounds { get { return meshBounds; } }
+        // The host sets it as the mesh asset would.
+        public Bounds bounds { get { return meshBounds; } set { meshBounds = value; } }
     }
 
     public class Material : Object
