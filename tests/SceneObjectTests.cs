@@ -607,4 +607,75 @@ public class SceneObjectTests
         Assert.False(TestHost.Get<BoxCollider>(lift, "curCollider").enabled);
         Assert.Empty(Host.Errors);
     }
+
+    [Fact]
+    public void ConveyerBeltScrollsAndCarriesThePlayerAndLiftsRunTheirTrack()
+    {
+        void Lift<T>() where T : Component
+        {
+            T lift = Thing<T>(typeof(T).Name);
+            GameObject platform = LevelFixture.Child(lift.gameObject, "Platform");
+            TestHost.Set(lift, "platform", platform);
+            TestHost.Set(lift, "curCollider", platform.AddComponent<BoxCollider>());
+            TestHost.Set(lift, "tweenPath", lift.gameObject.AddComponent<iTweenPath>());
+            GameObject line = LevelFixture.Child(lift.gameObject, "Line", typeof(MeshFilter));
+            line.GetComponent<MeshFilter>().mesh.bounds = new Bounds(Vector3.zero, Vector3.one);
+            TestHost.Set(lift, "Line", line.transform);
+        }
+        Level level = LevelFixture.Start(1, new LevelSetup
+        {
+            Markers = r =>
+            {
+                Scripted(r, "Belts/ConveyerBelt-Left-4", 0f, "Terrain");
+                Scripted(r, "Lifts/Lift_Horizontal-6-2", 14f, "Terrain").transform.position = new Vector3(14f, 1f, 0f);
+                Scripted(r, "Lifts2/Lift_Vertical-4-2", 24f, "Terrain").transform.position = new Vector3(24f, 1f, 0f);
+            },
+            Assets = () =>
+            {
+                ConveyerBelt prefab = LevelFixture.Prefab("ConveyerBelt", typeof(ConveyerBelt)).GetComponent<ConveyerBelt>();
+                GameObject surface = LevelFixture.Child(prefab.gameObject, "Belt", typeof(MeshRenderer));
+                LevelFixture.Box(surface, "Terrain", Vector3.zero, new Vector3(1f, 0.1f, 1f));
+                surface.GetComponent<MeshRenderer>().materials = new[] { new Material((Shader)null), new Material((Shader)null) };
+                TestHost.Set(prefab, "belt", surface.transform);
+                foreach (string end in new[] { "leftArc", "rightArc", "leftGear", "rightGear" })
+                {
+                    TestHost.Set(prefab, end, LevelFixture.Child(prefab.gameObject, end).transform);
+                }
+                Host.RegisterResource("New/SceneObject/ConveyerBelt", prefab.gameObject);
+                Lift<Lift_Horizontal>();
+                Lift<Lift_Vertical>();
+            }
+        });
+
+        // The belt's scroll speed is -1/length; the player standing on a "Left" belt drifts left by a quarter of its speed a frame.
+        Transform belt = TestHost.Get<Transform>(level.Root.transform.GetComponentsInChildren<ConveyerBelt>().Single(), "belt");
+        Assert.Equal(-0.25f, belt.GetComponent<MeshRenderer>().materials[1].GetFloat("_Speed"));
+        float x = level.Player.transform.position.x;
+        Host.Step(15);
+        Assert.Equal(x - 15 * TestHost.Get<float>(level.Player, "movementSpeed") / 4f, level.Player.transform.position.x, 4);
+
+        // Each lift runs between its track's ends (the line's length about the marker), one pass in 2 s; the vertical one's
+        // collider is on while its platform is below the player.
+        foreach (var (lift, from, to) in new (Component, Vector3, Vector3)[]
+        {
+            (level.Root.transform.GetComponentsInChildren<Lift_Horizontal>().Single(), new Vector3(11f, 1f, 0f), new Vector3(17f, 1f, 0f)),
+            (level.Root.transform.GetComponentsInChildren<Lift_Vertical>().Single(), new Vector3(24f, -1f, 0f), new Vector3(24f, 3f, 0f))
+        })
+        {
+            Transform platform = TestHost.Get<GameObject>(lift, "platform").transform;
+            BoxCollider collider = TestHost.Get<BoxCollider>(lift, "curCollider");
+            Assert.True(Host.RunUntil(() => Vector3.Distance(platform.position, from) < 0.01f, 130));
+            Assert.Equal(from.y < 0f, collider.enabled);
+            var visited = new List<Vector3>();
+            for (int i = 0; i < 60; i++)
+            {
+                Host.Step();
+                visited.Add(platform.position);
+            }
+            Assert.True(Vector3.Distance(platform.position, to) < 0.05f, platform.position.ToString());
+            Assert.All(visited, v => Assert.True(Vector3.Distance(v, from) + Vector3.Distance(v, to) < Vector3.Distance(from, to) + 0.001f, v.ToString()));
+            Assert.False(collider.enabled);
+        }
+        Assert.Empty(Host.Errors);
+    }
 }

@@ -551,8 +551,8 @@ namespace UnityEngine
         }
 
         public Vector3 size { get { return extents * 2f; } }
-        internal Vector3 min { get { return center - extents; } }
-        internal Vector3 max { get { return center + extents; } }
+        public Vector3 min { get { return center - extents; } }
+        public Vector3 max { get { return center + extents; } }
 
         public bool Contains(Vector3 point)
         {
