@@ -347,8 +347,8 @@ public class EnemyTests
     public void EachTypeAttacksAndDies(int id)
     {
         int map = Enumerable.Range(1, 20).First(m => LocalDataService.GetStMapById(m).enemyType.Split(',').Contains(id.ToString()));
-        // Enemy4 runs up and blows itself up: its blast reaches 1.15
-        Level level = EnemyKit.Start(map, "EnemyRoot/Enemy" + id + "_1_1@" + (id == 4 ? 1.2f : 4f));
+        // Enemy4 runs up and blows itself up: its blast reaches 1.15; Enemy13 sweeps within 2.5
+        Level level = EnemyKit.Start(map, "EnemyRoot/Enemy" + id + "_1_1@" + (id == 4 ? 1.2f : id == 13 ? 2f : 4f));
         EnemyControll enemy = LevelManager.Instance.enemies.Single().GetComponent<EnemyControll>();
         int hp = level.Player.Data.Hp;
         var events = new Dictionary<string, string[]>
