@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using static ComposeFixture;
+using static MenuFixture;
 
 public class ComposeTests
 {

@@ -83,8 +83,8 @@ public class EffectTests
     {
         TestHost.FreshSave();
         GameObject popups = new GameObject("PopupUIParent");
-        HubTests.Prefab<UIPurchaseEffect>("New/Effect/UI/Effect_PurchaseSuccess", "icon:UISprite.spriteName");
-        Transform grid = HubTests.Prefab<UILevelUpEffect>("Effects/Effect_LevelUp", "levelGrid:UIGrid/3")["levelGrid"].target.transform;
+        MenuFixture.Prefab<UIPurchaseEffect>("New/Effect/UI/Effect_PurchaseSuccess", "icon:UISprite.spriteName");
+        Transform grid = MenuFixture.Prefab<UILevelUpEffect>("Effects/Effect_LevelUp", "levelGrid:UIGrid/3")["levelGrid"].target.transform;
         for (int i = 0; i < 3; i++)
         {
             grid.GetChild(i).gameObject.AddComponent<UISprite>();
@@ -174,9 +174,9 @@ public class EffectTests
         GameObject stick = new GameObject("JoyStickRoot");
         stick.SetActive(false);
         stick.AddComponent<BoxCollider>();
-        UISprite background = HubTests.Child(stick.transform, "JoyStick").gameObject.AddComponent<UISprite>();
+        UISprite background = MenuFixture.Node(stick.transform, "JoyStick").gameObject.AddComponent<UISprite>();
         (background.leftAnchor.absolute, background.rightAnchor.absolute, background.bottomAnchor.absolute, background.topAnchor.absolute) = (20, 220, 20, 220);
-        Transform item = HubTests.Child(background.transform, "Item");
+        Transform item = MenuFixture.Node(background.transform, "Item");
         item.gameObject.AddComponent<UISprite>();
         UIJoyStick joyStick = On<UIJoyStick>(c =>
         {

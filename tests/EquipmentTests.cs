@@ -2,7 +2,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using static WeaponFixture;
+using static MenuFixture;
 
 /// <summary>
 /// Issue 11: the equipment upgrade and the role's properties; the text-file and format helpers.
@@ -21,12 +21,12 @@ public class EquipmentTests
         OwnMaterial(91, 3);
         OwnMaterial(92, 3);
         OwnMaterial(99, 4);
-        OpenStorePanel();
-        WeaponUIManager weapons = OpenWeaponPanel();
-        EquipmentUIManager panel = OpenEquipmentPanel();
+        Open<StoreUIManager>(6);
+        WeaponUIManager weapons = Open<WeaponUIManager>(3);
+        EquipmentUIManager panel = Open<EquipmentUIManager>(4);
         Assert.Equal(new[] { true, false, false, false }, Enumerable.Range(1, 4).Select(i => Shown(panel, "equip" + i + "reminder")));
         Assert.Equal(new[] { "作战头盔", "800", "200", "[32FF16FF]3[-]/3", "[32FF16FF]4[-]/1" },
-            new[] { "name", "property1value", "price", "material1num", "material2num" }.Select(k => Label(panel, k)));
+            new[] { "name", "property1value", "price", "material1num", "material2num" }.Select(k => Text(panel, k)));
         Assert.True(Shown(panel, "blackstar"));
 
         panel.Compose();
@@ -38,10 +38,10 @@ public class EquipmentTests
         Assert.Null(LocalDataService.GetDyMaterialByStId(91));
         Assert.Equal(3, LocalDataService.GetDyMaterialByStId(99).num);
         Assert.Equal(800, LocalDataService.GetPlayerInfo().coin);
-        Assert.Equal("800", Label(UIManager.currentCommonPanel, "coin"));
+        Assert.Equal("800", Text(UIManager.currentCommonPanel, "coin"));
         Assert.Equal(1, TestHost.Get<DyRole>(weapons, "dyRole").equipment1);
         Assert.Equal(new[] { "改良作战头盔", "1020", "400", "[32FF16FF]3[-]/3", "[32FF16FF]3[-]/2" },
-            new[] { "name", "property1value", "price", "material1num", "material2num" }.Select(k => Label(panel, k)));
+            new[] { "name", "property1value", "price", "material1num", "material2num" }.Select(k => Text(panel, k)));
         Assert.Equal(new[] { 1, 1 }, new[] { StarsShown(panel, "stars"), StarsShown(panel, "equip1stars") });
 
         panel.Compose();
@@ -64,13 +64,13 @@ public class EquipmentTests
     {
         Scene();
         OwnMaterial(91, 3);
-        OpenStorePanel();
-        OpenWeaponPanel();
-        EquipmentUIManager panel = OpenEquipmentPanel();
+        Open<StoreUIManager>(6);
+        Open<WeaponUIManager>(3);
+        EquipmentUIManager panel = Open<EquipmentUIManager>(4);
 
         panel.SelectEquipment("2");
         Assert.Equal(new[] { false, true }, new[] { Shown(panel, "equip1select"), Shown(panel, "equip2select") });
-        Assert.Equal(new[] { "防弹背心", "80", "[FF1A17FF]3[-]/4" }, new[] { "name", "property1value", "material1num" }.Select(k => Label(panel, k)));
+        Assert.Equal(new[] { "防弹背心", "80", "[FF1A17FF]3[-]/4" }, new[] { "name", "property1value", "material1num" }.Select(k => Text(panel, k)));
         panel.Compose();
 
         Assert.Equal("材料不足!", Message());
@@ -81,7 +81,7 @@ public class EquipmentTests
 
         panel.SelectEquipment("5");
         Assert.Equal("暂未开放,敬请期待!", Message());
-        Assert.Equal("防弹背心", Label(panel, "name"));
+        Assert.Equal("防弹背心", Text(panel, "name"));
     }
 
     [Fact]

@@ -4,10 +4,11 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static MenuFixture;
 
 /// <summary>
 /// Issue 7: the managers that live on from the first scene (Exit, GameAudioManager), the Loading screen, the menu
-/// hub with its daily reset, and the bottom bar.
+/// hub with its daily reset, and the bottom bar. The hub's scene is MenuFixture's.
 /// </summary>
 public class HubTests
 {
@@ -16,97 +17,6 @@ public class HubTests
     {
         var objects = (List<GameObject>)TestHost.FindType("UnityEngine.Engine").GetField("objects", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
         return objects.Select(o => o.GetComponent<AudioSource>()).Where(s => s != null).ToArray();
-    }
-
-    const string Menu = "UIPrefabs/MainMenu/";
-
-    /// <summary>Every prefix joined with every suffix, space-separated: Each("a b", "1 2") is "a1 a2 b1 b2".</summary>
-    static string Each(string prefixes, string suffixes)
-    {
-        return string.Join(" ", prefixes.Split(' ').SelectMany(p => suffixes.Split(' ').Select(x => p + x)));
-    }
-
-    /// <summary>
-    /// Registers a prefab under path: T on its root with the keys (TestHost.Screen's syntax, space-separated; "key/n"
-    /// gives that widget n children), and a new tween or widget in each of T's tween and widget fields.
-    /// </summary>
-    internal static T Prefab<T>(string path, string keys) where T : GameCtrlBase
-    {
-        GameObject root = Host.NewPrefab(path.Substring(path.LastIndexOf('/') + 1));
-        T panel = root.AddComponent<T>();
-        string[] specs = keys.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-        panel.onSceneItems = TestHost.Screen<GameCtrlBase>(root, specs.Select(k => k.Split('/')[0]).ToArray()).onSceneItems;
-        foreach (string[] spec in specs.Where(k => k.Contains('/')).Select(k => k.Split('/')))
-        {
-            Transform parent = panel[spec[0].Split(':')[0]].target.transform;
-            for (int i = 0; i < int.Parse(spec[1]); i++)
-            {
-                Child(parent, "c" + i).localPosition = Vector3.right * 100 * i;
-            }
-        }
-        foreach (FieldInfo f in typeof(T).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-            .Where(f => typeof(UITweener).IsAssignableFrom(f.FieldType) || typeof(UIWidget).IsAssignableFrom(f.FieldType)))
-        {
-            f.SetValue(panel, typeof(GameObject).GetMethod("AddComponent").MakeGenericMethod(f.FieldType).Invoke(Child(root.transform, f.Name).gameObject, null));
-        }
-        Host.RegisterResource(path, root);
-        return panel;
-    }
-
-    internal static Transform Child(Transform parent, string name)
-    {
-        Transform t = new GameObject(name).transform;
-        t.parent = parent;
-        return t;
-    }
-
-    /// <summary>
-    /// The 'UI' scene: its roots, the audio manager from the first scene, the prefabs of the eight panels, their items and
-    /// the bottom bar, and UIManager; runs the frame in which UIManager starts.
-    /// </summary>
-    static UIManager Hub()
-    {
-        new GameObject("GameAudioManager").AddComponent<GameAudioManager>();
-        new GameObject("UI Root");
-        new GameObject("Popup Root");
-        Prefab<MainMenuUIManager>(Menu + "MainMenuPanel", "chapter");
-        Prefab<NoobGift>(Menu + "NoobGift", "");
-        Prefab<MapUIManager>(Menu + "MapPanel", "mapGrid mapPanelOffset mapPanelPos");
-        Prefab<MapItem>(Menu + "MapItem", "stargrid starbg icon chapter name difficulty difficultycolor btn_enter mission stars");
-        WeaponUIManager weapons = Prefab<WeaponUIManager>(Menu + "WeaponPanel", "3dui:UISprite weapon1 weapon2 " + Each("weaponGrid", "1 2 3 4 5 6") + " "
-            + Each("weapon1 weapon2", "upgradebtn atk hit cri leth atkspeed bullet reload stability level icon name type quality qualitycolor qualitypos btnlabel bulletname bulletcount bulleticon bulletprice"));
-        weapons.weaponBulletBtn = new[] { Child(weapons.transform, "bullet1").gameObject, Child(weapons.transform, "bullet2").gameObject };
-        Prefab<WeaponItem>(Menu + "WeaponItem", "bag1 bag2 quality frame icon name");
-        EquipmentUIManager equipment = Prefab<EquipmentUIManager>(Menu + "EquipmentPanel", "character 3dui name quality qualitycolor qualitypos type icon blackstar stars "
-            + "property1name property1value property2 property2name property2value upgrade max materials price upgradeBtnbg upgradeBtnlabel upgradeEffect "
-            + Each("equip1 equip2 equip3 equip4", "stars name quality qualitycolor qualitypos icon reminder") + " material1 material2 material3 " + Each("material1 material2 material3", "icon name num"));
-        foreach (var stars in new[] { equipment.star1TAList, equipment.star2TAList, equipment.star3TAList, equipment.star4TAList })
-        {
-            stars.Add(Child(equipment.transform, "star").gameObject.AddComponent<TweenAlpha>());
-        }
-        GameObject player = Host.NewPrefab("Sakura_UI");
-        UIPlayerCtrl playerCtrl = player.AddComponent<UIPlayerCtrl>();
-        playerCtrl.animator = player.AddComponent<Animator>();
-        playerCtrl.weapons = Child(player.transform, "weapons");
-        Child(playerCtrl.weapons, "Weapon1");
-        Host.RegisterResource("New/Player/Sakura/Sakura_UI", player);
-        Prefab<ComposeUIManager>(Menu + "ComposePanel", "composeMaterialGrid/5 3dui composeBtnbg composeBtnlabel composeBtnEffect "
-            + Each("tag", "1bgcolor 1labelcolor") + " " + Each("materialPanel", "1 2 3 4 5"));
-        Prefab<MaterialInfoItem>(Menu + "MaterialInfoItem", "info typebase btn_cancel base");
-        Prefab<StoreUIManager>(Menu + "StorePanel", "grid1 name quality type icon " + Each("tag1", "bgcolor labelcolor") + " subPanel1");
-        Prefab<StoreItem>(Menu + "StoreItem", "quality frame icon name");
-        Prefab<SignUpUIManager>(Menu + "SignUpPanel", Each("day1 day2 day3 day4 day5 day6 day7", "gain gained") + " subpanel1 btn1 buyvip gainvip gainedvip vipleftday");
-        ShopUIManager shop = Prefab<ShopUIManager>(Menu + "ShopPanel", "subpanel2/8 select2 subpanel3/8");
-        foreach (Transform item in new[] { "subpanel2", "subpanel3" }.SelectMany(k => Enumerable.Range(0, 8).Select(i => shop[k].target.transform.GetChild(i))))
-        {
-            item.gameObject.AddComponent<BoxCollider>();
-            Child(item, "soldout");
-        }
-        Prefab<CommonUIManager>(Menu + "CommonPanel", "weaponpiece coin diamond btnGrid/8 "
-            + Each("labelcolor", "1:UILabel.color 3:UILabel.color 4:UILabel.color 5:UILabel.color"));
-        UIManager hub = TestHost.Screen<UIManager>(null);
-        Host.Step();
-        return hub;
     }
 
     [Fact]

@@ -3,56 +3,17 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
-using static ComposeFixture;
+using static MenuFixture;
 
 /// <summary>
-/// Issue 9: level select, the mission panel, the chapter reward. The host's part: the menu scene of ComposeFixture
-/// (whose weapon, compose and storage panels hear the panel's events) and the map and mission prefabs.
+/// Issue 9: level select, the mission panel, the chapter reward. The host's part: the menu scene of MenuFixture
+/// (whose weapon, compose and storage panels hear the panel's events).
 /// </summary>
 public class LevelSelectTests
 {
-    // The map panel and map item prefabs with the keys their code reads, then the panel opened as UIManager does.
-    static MapUIManager OpenMapPanel()
-    {
-        MapUIManager panel = LevelPrefab<MapUIManager>("UIPrefabs/MainMenu/MapPanel",
-            "mapGrid:UIGrid.repositionNow mapPanelOffset:UIPanel.clipOffset mapPanelPos:Transform.localPosition");
-        panel.tweenPos = Part<TweenPosition>(panel);
-        MapItem item = LevelPrefab<MapItem>("UIPrefabs/MainMenu/MapItem", "stars:Transform stargrid:UIGrid.repositionNow "
-            + "starbg:Transform icon:UISprite.spriteName chapter name difficulty difficultycolor:UILabel.color "
-            + "btn_enter:Transform mission gift:Transform");
-        for (int i = 0; i < 3; i++)
-        {
-            new GameObject("star" + i).transform.parent = item["stargrid"].target.transform;
-        }
-        item.tr = Part<TweenRotation>(item);
-        return (MapUIManager)MapUIManager.OpenMapPanel();
-    }
-
-    // A prefab of screen T with its keys, registered under its Resources path.
-    internal static T LevelPrefab<T>(string path, string keys) where T : GameCtrlBase
-    {
-        T screen = TestHost.Screen<T>(Host.NewPrefab(path), keys.Split(' ', StringSplitOptions.RemoveEmptyEntries));
-        Host.RegisterResource(path, screen.gameObject);
-        return screen;
-    }
-
-    static W Part<W>(Component screen) where W : Behaviour
-    {
-        GameObject go = new GameObject(typeof(W).Name);
-        go.transform.parent = screen.transform;
-        W w = go.AddComponent<W>();
-        w.enabled = false;
-        return w;
-    }
-
     static MapItem[] Items(MapUIManager panel)
     {
         return panel["mapGrid"].target.GetComponentsInChildren<MapItem>();
-    }
-
-    internal static bool Shown(GameCtrlBase screen, string key)
-    {
-        return screen[key].target.gameObject.activeSelf;
     }
 
     static string[] Difficulties(MapUIManager panel, params int[] maps)
@@ -69,7 +30,7 @@ public class LevelSelectTests
         LocalDataService.InsertDyMap(new DyMap { star_normal = 2 });
         LocalDataService.InsertDyMap(new DyMap());
 
-        MapUIManager panel = OpenMapPanel();
+        MapUIManager panel = Open<MapUIManager>(2);
 
         MapItem[] items = Items(panel);
         Assert.Equal(LocalDataService.GetAllStMaps().Length, items.Length);
@@ -87,11 +48,7 @@ public class LevelSelectTests
         items[1].StartGame();
         Host.Step();
 
-        Assert.Equal("Loading", Host.LastLoadedScene);
-        Assert.Equal("Shooting2D", Loading.NextScene);
-        Assert.Equal(PLAY_MODE_ENUM.play_mode_customs, UIManager.gameData.GameMode);
-        Assert.Equal(Difficulty_Type_Enum.E_Normal, UIManager.gameData.Difficulty);
-        Assert.Equal(2, UIManager.gameData.CurrentLevel);
+        AssertLevelStart(2);
         Assert.Empty(Host.Errors);
     }
 
@@ -99,7 +56,7 @@ public class LevelSelectTests
     public void DifficultyComesFromTheRolesFightPointAndFollowsTheRoleEvent()
     {
         OpenMenu(1000);
-        MapUIManager panel = OpenMapPanel();
+        MapUIManager panel = Open<MapUIManager>(2);
 
         // The shipped role has 20444 against maps of 17000, 20000 and 26000.
         Assert.Equal(new[] { "简单", "普通", "困难" }, Difficulties(panel, 1, 2, 4));
@@ -118,7 +75,7 @@ public class LevelSelectTests
     public void AClosedMapHasNoEnterButtonAndNoStars()
     {
         OpenMenu(1000);
-        MapUIManager panel = OpenMapPanel();
+        MapUIManager panel = Open<MapUIManager>(2);
 
         MapItem[] items = Items(panel);
         Assert.True(Shown(items[0], "btn_enter"));
@@ -133,11 +90,7 @@ public class LevelSelectTests
     public void MissionPanelShowsTheMapsTargetsAndDrops()
     {
         OpenMenu(1000);
-        MapUIManager panel = OpenMapPanel();
-        LevelPrefab<MissionUIManager>("UIPrefabs/MainMenu/MissionPanel", "chapter star1 star2 star3 missioninfo "
-            + "icon:UISprite.spriteName root:Transform " + string.Join(" ", Enumerable.Range(1, 4).Select(i =>
-            string.Format("reward{0}:Transform rewardicon{0}:UISprite.spriteName rewardname{0} rewardquality{0} "
-            + "rewardqualitycolor{0}:UILabel.color rewardqualitypos{0}:Transform.localPosition rewardtype{0}", i))));
+        MapUIManager panel = Open<MapUIManager>(2);
 
         Items(panel)[0].OpenMissionPanel();
 
@@ -162,7 +115,7 @@ public class LevelSelectTests
     {
         // Map 1's reward: 2 of material 12 and 600 coins.
         OpenMenu(1000, (12, 3));
-        MapUIManager panel = OpenMapPanel();
+        MapUIManager panel = Open<MapUIManager>(2);
         MapItem item = Items(panel)[0];
 
         item.Gain3StarsReward();
@@ -179,7 +132,7 @@ public class LevelSelectTests
     public void ChapterRewardOfAMaterialNotOwnedAddsItsRow()
     {
         OpenMenu(1000);
-        MapUIManager panel = OpenMapPanel();
+        MapUIManager panel = Open<MapUIManager>(2);
         Transform stored = Store["grid2"].target.transform;
         int listed = stored.childCount;
 

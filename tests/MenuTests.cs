@@ -1,128 +1,14 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static MenuFixture;
 
 /// <summary>
-/// Issue 8: the main menu panel, the popups and the message box, the shop. The host's part: the UI scene's
-/// 'UI Root' and 'Popup Root', the profile and panels as UIManager holds them, and the prefabs the screens load.
+/// Issue 8: the main menu panel, the popups and the message box, the shop. The host's part: the menu scene of MenuFixture.
 /// </summary>
 public class MenuTests
 {
-    // The UI scene as the screens read it: roots, profile, the bottom bar with its money labels.
-    static CommonUIManager Scene()
-    {
-        TestHost.FreshSave();
-        UIManager.uiRoot = new GameObject("UI Root");
-        UIManager.popupRoot = new GameObject("Popup Root");
-        UIManager.playerInfo = LocalDataService.GetPlayerInfo();
-        UIManager.uiPanelDic = new Dictionary<int, GameCtrlBase>();
-        UIManager.currentCommonPanel = TestHost.Screen<CommonUIManager>(UIManager.uiRoot, "weaponpiece", "coin", "diamond");
-        return UIManager.currentCommonPanel;
-    }
-
-    // A prefab registered under its Resources path: screen T with its keys (plain names are UILabels).
-    static T Prefab<T>(string path, string keys) where T : GameCtrlBase
-    {
-        T screen = TestHost.Screen<T>(Host.NewPrefab(path), keys.Split(' ', StringSplitOptions.RemoveEmptyEntries));
-        Host.RegisterResource(path, screen.gameObject);
-        return screen;
-    }
-
-    static Transform Node(Component parent, string name)
-    {
-        GameObject go = new GameObject(name);
-        go.transform.parent = parent.transform;
-        return go.transform;
-    }
-
-    static C Child<C>(Component parent, string name = "child") where C : Component
-    {
-        return Node(parent, name).gameObject.AddComponent<C>();
-    }
-
-    static string Each(string format, int from, int to, string parts = "")
-    {
-        return string.Join(" ", Enumerable.Range(from, to - from + 1)
-            .SelectMany(i => parts.Split(' ').Select(p => string.Format(format, i, p))));
-    }
-
-    static string Label(GameCtrlBase screen, string key)
-    {
-        return TestHost.Widget<UILabel>(screen, key).text;
-    }
-
-    static GameObject[] Under(GameObject root, string name)
-    {
-        return Enumerable.Range(0, root.transform.childCount).Select(i => root.transform.GetChild(i).gameObject)
-            .Where(go => go && go.name == name).ToArray();
-    }
-
-    static MainMenuUIManager OpenMainMenu()
-    {
-        MainMenuUIManager p = Prefab<MainMenuUIManager>("UIPrefabs/MainMenu/MainMenuPanel",
-            "chapter weaponname " + Each("weapon{0} weaponindex{0}:UISprite.color", 1, 4));
-        for (int i = 2; i <= 4; i++)
-        {
-            p["weapon" + i].target.gameObject.SetActive(false);
-        }
-        Prefab<NoobGift>("UIPrefabs/MainMenu/NoobGift", "");
-        return (MainMenuUIManager)MainMenuUIManager.OpenMainMenuPanel();
-    }
-
-    // The weapon panel (3) and the storage panel (6) that listen to the purchase events, opened as UIManager does.
-    static void OpenListeningPanels()
-    {
-        WeaponUIManager w = Prefab<WeaponUIManager>("UIPrefabs/MainMenu/WeaponPanel", "weapon1 weapon2 3dui "
-            + Each("weaponGrid{0}", 1, 6) + " " + Each("weapon{0}{1}", 1, 2, "upgradebtn atk hit cri leth atkspeed bullet reload "
-            + "stability level icon name type quality qualitycolor qualitypos btnlabel bulletname bulletcount bulleticon bulletprice"));
-        w.weaponListTP = Child<TweenPosition>(w);
-        w.upgradeSubPanelTP = Child<TweenPosition>(w);
-        TestHost.Set(w, "weaponBulletBtn", new[] { w["weapon1bulletprice"].target.gameObject, w["weapon2bulletprice"].target.gameObject });
-        Prefab<WeaponItem>("UIPrefabs/MainMenu/WeaponItem", "quality frame icon name bag1 bag2 select");
-        UIManager.uiPanelDic[3] = WeaponUIManager.OpenWeaponPanel();
-
-        StoreUIManager s = Prefab<StoreUIManager>("UIPrefabs/MainMenu/StorePanel", "grid1 grid2 name quality qualitycolor type icon qualitypos "
-            + Each("tag{0}{1}", 1, 2, "bgcolor labelcolor") + " " + Each("subPanel{0}", 1, 2));
-        foreach (string tween in new[] { "storePanelTP", "subPanelTP", "detailInfoTP" })
-        {
-            TestHost.Set(s, tween, Child<TweenPosition>(s));
-        }
-        TestHost.Set(s, "subPanelTA", Child<TweenAlpha>(s));
-        TestHost.Set(s, "detailInfoTA", Child<TweenAlpha>(s));
-        TestHost.Set(s, "detailInfoTS", Child<TweenScale>(s));
-        StoreItem item = Prefab<StoreItem>("UIPrefabs/MainMenu/StoreItem", "quality frame icon name select");
-        item.num = Child<UILabel>(item);
-        item.selectTS = Child<TweenScale>(item);
-        UIManager.uiPanelDic[6] = StoreUIManager.OpenStorePanel();
-    }
-
-    // The equipment panel (4), with the 3D role preview it shows.
-    static EquipmentUIManager OpenEquipmentPanel()
-    {
-        EquipmentUIManager e = Prefab<EquipmentUIManager>("UIPrefabs/MainMenu/EquipmentPanel", "character 3dui name quality "
-            + "qualitycolor qualitypos type icon blackstar stars property1name property1value property2 property2name "
-            + "property2value upgrade max materials price upgradeBtnbg upgradeBtnlabel upgradeEffect "
-            + Each("material{0}{1}", 1, 3, " icon name num") + " "
-            + Each("equip{0}{1}", 1, 4, "stars name quality qualitycolor qualitypos icon reminder select"));
-        foreach (string list in new[] { "star1TAList", "star2TAList", "star3TAList", "star4TAList" })
-        {
-            TestHost.Get<List<TweenAlpha>>(e, list).Add(Child<TweenAlpha>(e));
-        }
-        GameObject player = Host.NewPrefab("Sakura_UI");
-        UIPlayerCtrl ctrl = player.AddComponent<UIPlayerCtrl>();
-        ctrl.animator = player.AddComponent<Animator>();
-        ctrl.weapons = Node(ctrl, "weapons");
-        for (int i = 0; i < 16; i++)
-        {
-            Node(ctrl.weapons, "weapon" + (i + 1));
-        }
-        Host.RegisterResource("New/Player/Sakura/Sakura_UI", player);
-        UIManager.uiPanelDic[4] = EquipmentUIManager.OpenEquipmentPanel();
-        return (EquipmentUIManager)UIManager.uiPanelDic[4];
-    }
-
     static int Stock(int gunId)
     {
         return LocalDataService.GetDyBulletById(gunId).count;
@@ -154,9 +40,9 @@ public class MenuTests
         LocalDataService.InsertDyMap(new DyMap());
         LocalDataService.InsertDyMap(new DyMap());
 
-        MainMenuUIManager menu = OpenMainMenu();
+        MainMenuUIManager menu = Open<MainMenuUIManager>(1);
 
-        Assert.Equal("第3章  " + LocalDataService.GetStMapById(3).chapterName_cn, Label(menu, "chapter"));
+        Assert.Equal("第3章  " + LocalDataService.GetStMapById(3).chapterName_cn, Text(menu, "chapter"));
         Assert.Single(Under(UIManager.uiRoot, "NoobGift"));
         Assert.True(LocalDataService.GetPlayerInfo().gift);
         Assert.Equal(new[] { "GameStart" }, Host.AndroidCalls.ToArray());
@@ -169,32 +55,28 @@ public class MenuTests
     public void StartGameEntersLoadingForTheLastMap()
     {
         Scene();
-        MainMenuUIManager menu = OpenMainMenu();
+        MainMenuUIManager menu = Open<MainMenuUIManager>(1);
 
         menu.StartGame();
         Host.Step();
 
-        Assert.Equal("Loading", Host.LastLoadedScene);
-        Assert.Equal("Shooting2D", Loading.NextScene);
-        Assert.Equal(PLAY_MODE_ENUM.play_mode_customs, UIManager.gameData.GameMode);
-        Assert.Equal(Difficulty_Type_Enum.E_Normal, UIManager.gameData.Difficulty);
-        Assert.Equal(1, UIManager.gameData.CurrentLevel);
+        AssertLevelStart(1);
     }
 
     [Fact]
     public void ShowcaseWrapsAroundBothWays()
     {
         Scene();
-        MainMenuUIManager menu = OpenMainMenu();
+        MainMenuUIManager menu = Open<MainMenuUIManager>(1);
 
         menu.ChangeWeapon("-1");
-        Assert.Equal(LocalDataService.GetStGunById(15).name_cn, Label(menu, "weaponname"));
+        Assert.Equal(LocalDataService.GetStGunById(15).name_cn, Text(menu, "weaponname"));
         Assert.Equal(new[] { false, false, false, true }, Enumerable.Range(1, 4).Select(i => menu["weapon" + i].target.gameObject.activeSelf));
         Assert.Equal(new Color(135.0f / 255, 219.0f / 255, 32.0f / 255), TestHost.Widget<UISprite>(menu, "weaponindex4").color);
 
         menu.ChangeWeapon("1");
         menu.ChangeWeapon("1");
-        Assert.Equal(LocalDataService.GetStGunById(9).name_cn, Label(menu, "weaponname"));
+        Assert.Equal(LocalDataService.GetStGunById(9).name_cn, Text(menu, "weaponname"));
         Assert.True(menu["weapon2"].target.gameObject.activeSelf);
         Assert.False(menu["weapon4"].target.gameObject.activeSelf);
     }
@@ -203,8 +85,9 @@ public class MenuTests
     public void BuyingTheShownWeaponAddsTheGunAndNinetyNineMagazines()
     {
         Scene();
-        OpenListeningPanels();
-        MainMenuUIManager menu = OpenMainMenu();
+        Open<WeaponUIManager>(3);
+        Open<StoreUIManager>(6);
+        MainMenuUIManager menu = Open<MainMenuUIManager>(1);
         Transform smgs = UIManager.uiPanelDic[3]["weaponGrid3"].target.transform;
         Transform stored = UIManager.uiPanelDic[6]["grid1"].target.transform;
         int[] listed = { smgs.childCount, stored.childCount };
@@ -220,17 +103,16 @@ public class MenuTests
     public void WeaponPopupShowsTheShownGunAndBuysIt()
     {
         Scene();
-        MainMenuUIManager menu = OpenMainMenu();
-        Prefab<WeaponPopup>("UIPrefabs/MainMenu/WeaponPopup", "name type attackpower attackspeed lethality bullet bulleticon:UISprite.spriteName armo");
+        MainMenuUIManager menu = Open<MainMenuUIManager>(1);
         menu.ChangeWeapon("1");
 
         menu.OpenWeaponPopup();
         WeaponPopup popup = Under(UIManager.popupRoot, "WeaponPopup").Single().GetComponent<WeaponPopup>();
         StGun st = LocalDataService.GetStGunById(9);
-        Assert.Equal("[b]" + st.name_cn, Label(popup, "name"));
-        Assert.Equal(st.attackdamage.Split(',')[0], Label(popup, "attackpower"));
+        Assert.Equal("[b]" + st.name_cn, Text(popup, "name"));
+        Assert.Equal(st.attackdamage.Split(',')[0], Text(popup, "attackpower"));
         Assert.Equal("weapon9Bullet", TestHost.Widget<UISprite>(popup, "bulleticon").spriteName);
-        Assert.Equal("（每箱包含" + Magazine(9) + "发子弹）", Label(popup, "armo"));
+        Assert.Equal("（每箱包含" + Magazine(9) + "发子弹）", Text(popup, "armo"));
 
         popup.Purchase();
         Host.Step();
@@ -242,13 +124,6 @@ public class MenuTests
 
     // ---- message box and popups ----
 
-    static MessageBoxCtrl MessageBoxPrefab()
-    {
-        MessageBoxCtrl box = Prefab<MessageBoxCtrl>("UIPrefabs/MainMenu/MessageBox", "messagelb CloseBtn OkBtnLabel");
-        box._grid = Child<UIGrid>(box, "Grid");
-        return box;
-    }
-
     static MessageBoxCtrl[] Boxes()
     {
         return UIManager.popupRoot.transform.GetComponentsInChildren<MessageBoxCtrl>();
@@ -258,12 +133,11 @@ public class MenuTests
     public void MessageBoxShowsTheButtonsOfItsFormAndRunsTheCallbacks()
     {
         Scene();
-        MessageBoxPrefab();
         List<string> calls = new List<string>();
 
         MessageBoxCtrl.ShowUp("a", () => calls.Add("ok a"));
         MessageBoxCtrl a = MessageBoxCtrl.instance;
-        Assert.Equal("a", Label(a, "messagelb"));
+        Assert.Equal("a", Text(a, "messagelb"));
         Assert.False(a["CloseBtn"].target.gameObject.activeSelf);
         a.OkButton();
         Host.Step();
@@ -275,7 +149,7 @@ public class MenuTests
         b.CloseButton();
 
         MessageBoxCtrl.ShowUp("c", "买", () => calls.Add("ok c"));
-        Assert.Equal("买", Label(MessageBoxCtrl.instance, "OkBtnLabel"));
+        Assert.Equal("买", Text(MessageBoxCtrl.instance, "OkBtnLabel"));
         MessageBoxCtrl.instance.OkButton();
         Host.Step();
 
@@ -287,7 +161,6 @@ public class MenuTests
     public void ANewMessageBoxReplacesTheOneOpen()
     {
         Scene();
-        MessageBoxPrefab();
 
         MessageBoxCtrl.ShowUp("first", null);
         MessageBoxCtrl first = MessageBoxCtrl.instance;
@@ -297,15 +170,15 @@ public class MenuTests
         Assert.False(first);
         MessageBoxCtrl box = Boxes().Single();
         Assert.Same(MessageBoxCtrl.instance, box);
-        Assert.Equal("second", Label(box, "messagelb"));
+        Assert.Equal("second", Text(box, "messagelb"));
     }
 
     [Fact]
     public void CoinPackAddsCoinsAndTwentyMagazinesForGunsFourToFifteen()
     {
         Scene();
-        OpenListeningPanels();
-        Prefab<CoinPopup>("UIPrefabs/MainMenu/CoinPopup", "");
+        Open<WeaponUIManager>(3);
+        Open<StoreUIManager>(6);
         CoinPopup.OpenCoinPopup();
         GameObject popup = Under(UIManager.popupRoot, "CoinPopup").Single();
         int[] before = Enumerable.Range(1, 16).Select(Stock).ToArray();
@@ -314,7 +187,7 @@ public class MenuTests
         Host.Step();
 
         Assert.Equal(31000, LocalDataService.GetPlayerInfo().coin);
-        Assert.Equal("31000", Label(UIManager.currentCommonPanel, "coin"));
+        Assert.Equal("31000", Text(UIManager.currentCommonPanel, "coin"));
         for (int id = 1; id <= 16; id++)
         {
             Assert.Equal(before[id - 1] + (id >= 4 && id <= 15 ? 20 * Magazine(id) : 0), Stock(id));
@@ -326,9 +199,9 @@ public class MenuTests
     public void DiamondPackAddsDiamondsPiecesAndMaterialsAndRefreshesThePanels()
     {
         Scene();
-        OpenListeningPanels();
-        EquipmentUIManager equipment = OpenEquipmentPanel();
-        Prefab<DiamondPopup>("UIPrefabs/MainMenu/DiamondPopup", "");
+        Open<WeaponUIManager>(3);
+        Open<StoreUIManager>(6);
+        EquipmentUIManager equipment = Open<EquipmentUIManager>(4);
         DiamondPopup.OpenDiamondPopup();
         GameObject popup = Under(UIManager.popupRoot, "DiamondPopup").Single();
         Transform materials = UIManager.uiPanelDic[6]["grid2"].target.transform;
@@ -340,10 +213,10 @@ public class MenuTests
         PlayerInfo info = LocalDataService.GetPlayerInfo();
         Assert.Equal(510, info.diamond);
         Assert.Equal(5, info.weaponpiece);
-        Assert.Equal("510", Label(UIManager.currentCommonPanel, "diamond"));
+        Assert.Equal("510", Text(UIManager.currentCommonPanel, "diamond"));
         Assert.All(Enumerable.Range(96, 5), id => Assert.Equal(30, LocalDataService.GetDyMaterialByStId(id).num));
         Assert.Equal(listed + 5, materials.childCount);
-        Assert.Equal("[32FF16FF]30[-]/1", Label(equipment, "material2num"));
+        Assert.Equal("[32FF16FF]30[-]/1", Text(equipment, "material2num"));
         Assert.False(popup);
     }
 
@@ -351,8 +224,6 @@ public class MenuTests
     public void ClosingTheNoobGiftLeavesTheUpgradeEffect()
     {
         Scene();
-        Prefab<NoobGift>("UIPrefabs/MainMenu/NoobGift", "");
-        Host.RegisterResource("New/Effect/UI/Effect_UpgradeSuccess", Host.NewPrefab("Effect_UpgradeSuccess"));
         GameCtrlBase gift = NoobGift.OpenNoobGift();
 
         gift.Close();
@@ -367,7 +238,6 @@ public class MenuTests
     {
         Scene();
         GameObject parent = new GameObject("PopupUIParent");
-        Prefab<UIPurchaseEffect>("New/Effect/UI/Effect_PurchaseSuccess", "icon:UISprite.spriteName");
 
         UIEffectManager.ShowPurchaseSuccessEffect(UIPurchaseEffect.ItemType.money, 5);
         UIPurchaseEffect effect = Under(parent, "UIPurchaseEffect").Single().GetComponent<UIPurchaseEffect>();
@@ -379,21 +249,6 @@ public class MenuTests
 
     // ---- shop ----
 
-    static ShopUIManager OpenShop()
-    {
-        ShopUIManager shop = Prefab<ShopUIManager>("UIPrefabs/MainMenu/ShopPanel", Each("subpanel{0} select{0}", 1, 3));
-        for (int p = 2; p <= 3; p++)
-        {
-            shop["subpanel" + p].target.gameObject.SetActive(false);
-            for (int i = 0; i < 8; i++)
-            {
-                BoxCollider button = Child<BoxCollider>(shop["subpanel" + p].target, "item" + i);
-                Node(button, "soldout").gameObject.SetActive(false);
-            }
-        }
-        return (ShopUIManager)ShopUIManager.OpenShopPanel();
-    }
-
     static GameObject ShopItem(ShopUIManager shop, int record)
     {
         return shop["subpanel" + (record < 8 ? 2 : 3)].target.transform.GetChild(record % 8).gameObject;
@@ -403,7 +258,7 @@ public class MenuTests
     public void ShopOpensOnTheWeaponsAndBuysDiamondsAndCoins()
     {
         Scene();
-        ShopUIManager shop = OpenShop();
+        ShopUIManager shop = Open<ShopUIManager>(8);
         Assert.True(shop["subpanel2"].target.gameObject.activeSelf);
         Assert.True(ShopItem(shop, 0).GetComponent<BoxCollider>().enabled);
 
@@ -414,7 +269,7 @@ public class MenuTests
         PlayerInfo info = LocalDataService.GetPlayerInfo();
         Assert.Equal(460, info.diamond);
         Assert.Equal(10000, info.coin);
-        Assert.Equal("10000", Label(UIManager.currentCommonPanel, "coin"));
+        Assert.Equal("10000", Text(UIManager.currentCommonPanel, "coin"));
         Assert.True(shop["subpanel1"].target.gameObject.activeSelf);
         Assert.False(shop["select2"].target.gameObject.activeSelf);
     }
@@ -423,8 +278,7 @@ public class MenuTests
     public void ExchangingDiamondsForCoinsAndTheRefusalWhenShort()
     {
         Scene();
-        MessageBoxPrefab();
-        ShopUIManager shop = OpenShop();
+        ShopUIManager shop = Open<ShopUIManager>(8);
         UIManager.playerInfo.diamond = 12;
 
         shop.BuyMoney("5");
@@ -432,7 +286,7 @@ public class MenuTests
         Assert.Equal(1200, LocalDataService.GetPlayerInfo().coin);
 
         shop.BuyMoney("5");
-        Assert.Equal("火币不足!", Label(MessageBoxCtrl.instance, "messagelb"));
+        Assert.Equal("火币不足!", Text(MessageBoxCtrl.instance, "messagelb"));
         Assert.Equal(2, UIManager.playerInfo.diamond);
         Assert.Equal(1200, UIManager.playerInfo.coin);
         Assert.Equal(1200, LocalDataService.GetPlayerInfo().coin);
@@ -442,14 +296,15 @@ public class MenuTests
     public void BuyingAShopWeaponPaysMarksItSoldOutAndAddsFiveMagazines()
     {
         Scene();
-        OpenListeningPanels();
-        ShopUIManager shop = OpenShop();
+        Open<WeaponUIManager>(3);
+        Open<StoreUIManager>(6);
+        ShopUIManager shop = Open<ShopUIManager>(8);
         int before = Stock(1);
 
         shop.BuyWeapon("1");
 
         Assert.Equal(0, LocalDataService.GetPlayerInfo().coin);
-        Assert.Equal("0", Label(UIManager.currentCommonPanel, "coin"));
+        Assert.Equal("0", Text(UIManager.currentCommonPanel, "coin"));
         Assert.Equal(0, LocalDataService.GetAllDyPurchases()[0].count);
         Assert.False(ShopItem(shop, 0).GetComponent<BoxCollider>().enabled);
         Assert.True(ShopItem(shop, 0).transform.Find("soldout").gameObject.activeSelf);
@@ -461,21 +316,21 @@ public class MenuTests
     public void ShopRefusesWhenShortAndShowsSoldOutItemsWhenOpened()
     {
         Scene();
-        MessageBoxPrefab();
-        OpenListeningPanels();
+        Open<WeaponUIManager>(3);
+        Open<StoreUIManager>(6);
         int guns = LocalDataService.GetAllDyGuns().Length;
-        ShopUIManager shop = OpenShop();
+        ShopUIManager shop = Open<ShopUIManager>(8);
 
         shop.BuyWeapon("2");
-        Assert.Equal("金币不足!", Label(MessageBoxCtrl.instance, "messagelb"));
+        Assert.Equal("金币不足!", Text(MessageBoxCtrl.instance, "messagelb"));
         shop.BuyWeapon("9");
-        Assert.Equal("碎片不足!", Label(MessageBoxCtrl.instance, "messagelb"));
+        Assert.Equal("碎片不足!", Text(MessageBoxCtrl.instance, "messagelb"));
         Assert.Equal(guns, LocalDataService.GetAllDyGuns().Length);
         Assert.True(ShopItem(shop, 1).GetComponent<BoxCollider>().enabled);
 
         shop.BuyMoney("8");
         shop.BuyWeapon("2");
-        shop = OpenShop();
+        shop = Open<ShopUIManager>(8);
         Assert.False(ShopItem(shop, 1).GetComponent<BoxCollider>().enabled);
         Assert.True(ShopItem(shop, 1).transform.Find("soldout").gameObject.activeSelf);
         Assert.True(ShopItem(shop, 2).GetComponent<BoxCollider>().enabled);

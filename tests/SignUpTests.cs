@@ -1,12 +1,11 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using static ComposeFixture;
-using static LevelSelectTests;
+using static MenuFixture;
 
 /// <summary>
-/// Issue 13: the daily sign-in, the gift pack, VIP. The host's part: the menu scene of ComposeFixture (whose weapon,
-/// compose and storage panels hear the sign-in panel's events), the sign-in panel and message box prefabs.
+/// Issue 13: the daily sign-in, the gift pack, VIP. The host's part: the menu scene of MenuFixture (whose weapon,
+/// compose and storage panels hear the sign-in panel's events).
 /// </summary>
 public class SignUpTests
 {
@@ -16,15 +15,7 @@ public class SignUpTests
         OpenMenu(coin);
         UIManager.playerInfo.signDay = signDay;
         LocalDataService.UpdatePlayerInfo(UIManager.playerInfo);
-        MessageBoxCtrl box = LevelPrefab<MessageBoxCtrl>("UIPrefabs/MainMenu/MessageBox", "messagelb CloseBtn:Transform");
-        GameObject grid = new GameObject("Grid");
-        grid.transform.parent = box.transform;
-        box._grid = grid.AddComponent<UIGrid>();
-        LevelPrefab<SignUpUIManager>("UIPrefabs/MainMenu/SignUpPanel", "buyvip:Transform gainvip:Transform "
-            + "gainedvip:Transform vipleftday " + string.Join(" ", Enumerable.Range(1, 7).Select(i => string.Format(
-            "day{0}gain:Transform day{0}gained:Transform", i))) + " subpanel1:Transform subpanel2:Transform subpanel3:Transform "
-            + "btn1:UISprite.color btn2:UISprite.color btn3:UISprite.color");
-        return (SignUpUIManager)SignUpUIManager.OpenSignUpPanel();
+        return Open<SignUpUIManager>(7);
     }
 
     static bool[] Gained(SignUpUIManager panel)

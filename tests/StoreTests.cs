@@ -1,7 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using static ComposeFixture;
+using static MenuFixture;
 
 public class StoreTests
 {
