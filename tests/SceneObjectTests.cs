@@ -485,7 +485,7 @@ public class SceneObjectTests
     [Fact]
     public void DeadEnemyDropsAMaterialThatFliesToThePlayerAndIsCounted()
     {
-        Level level = LevelFixture.Start(1, new LevelSetup { Markers = r => Marker(r, "EnemyRoot/Enemy1_1_1", 3f), Assets = Effects });
+        Level level = LevelFixture.Start(1, new LevelSetup { Markers = r => Marker(r, "EnemyRoot/Enemy1_1_1", 0.5f), Assets = Effects });
         // With this seed the roll of the kill below falls in the map's C band (0.1).
         Host.Seed(3);
         EnemyAIData enemy = level.Manager.enemies.Single();
