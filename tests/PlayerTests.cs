@@ -37,27 +37,12 @@ public class PlayerTests
     {
         return () =>
         {
-            StGun stGun = LocalDataService.GetStGunById(stGunId);
-            DyGun dyGun = new DyGun();
-            dyGun.stgun_id = stGun.id;
-            dyGun.level = 1;
-            dyGun.name = stGun.name_cn;
-            dyGun.attackdamage = float.Parse(stGun.attackdamage.Split(',')[0]);
-            dyGun.hitrating = float.Parse(stGun.hitrating.Split(',')[0]);
-            dyGun.criticalstrike = float.Parse(stGun.criticalstrike.Split(',')[0]);
-            dyGun.criticalstrikedamage = float.Parse(stGun.criticalstrikedamage.Split(',')[0]);
-            dyGun.lethality = float.Parse(stGun.lethality.Split(',')[0]);
-            dyGun.attackspeed = stGun.attackspeed;
-            dyGun.bulletcount = int.Parse(stGun.bulletcount.Split(',')[0]);
-            dyGun.reloadtime = float.Parse(stGun.reloadtime.Split(',')[0]);
-            dyGun.stability = float.Parse(stGun.stability.Split(',')[0]);
-            dyGun.range = stGun.range;
-            LocalDataService.InsertDyGun(dyGun);
+            DyGun dyGun = MenuFixture.OwnGun(stGunId);
             DyBullet bullet = LocalDataService.GetDyBulletById(stGunId);
             bullet.count = stock;
             LocalDataService.UpdateDyBullet(bullet);
             DyRole role = LocalDataService.GetDyRoleByStId(1);
-            role.assistantgun_id = LocalDataService.GetLastDyGun().id;
+            role.assistantgun_id = dyGun.id;
             LocalDataService.UpdateDyRole(role);
         };
     }
