@@ -120,6 +120,8 @@ public class UICamera : MonoBehaviour
 {
     // The host sets it to the screen position of the touch or click being handled.
     public static Vector2 lastEventPosition;
+    // And to the camera that saw it.
+    public static Camera currentCamera;
 }
 
 public class RealTime : MonoBehaviour

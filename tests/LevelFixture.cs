@@ -24,7 +24,7 @@ using UnityEngine;
 ///   LevelFixture.Pool("EnemyPool" | "UIPool" | "UIFontPool" | "PlayerBulletPool", prefab).
 /// - Scene: runs in the scene build after the scene objects exist (add scene objects or panels).
 /// Panels the level opens are registered: the HUD, the message box, the talking panel, the HP bar.
-/// The HUD is driven as NGUI would drive it: Level.Click/Press/Stick call the UI_GameBase handlers.
+/// The HUD is driven as NGUI would drive it: Level.Click/Press/Stick send its touch messages to the buttons.
 /// </summary>
 public static class LevelFixture
 {
@@ -117,7 +117,12 @@ public static class LevelFixture
             hud[key].target.gameObject.SetActive(false);
         }
         hud.buttons = new[] { "BtnGrenade", "BtnSkill", "BtnChangeWeapon", "BtnAttack", "BtnJump", "BtnJoystick" }
-            .Select(n => Child(hud.gameObject, n, typeof(UI_GameBase)).GetComponent<UI_GameBase>()).ToList();
+            .Select(n => Child(hud.gameObject, n, typeof(UI_GameBase), typeof(BoxCollider)).GetComponent<UI_GameBase>()).ToList();
+        foreach (UI_GameBase button in hud.buttons)
+        {
+            button.gameObject.layer = LayerMask.NameToLayer("UI");
+            button.GetComponent<BoxCollider>().size = new Vector3(100f, 100f, 0f);
+        }
         Host.RegisterResource("UIPrefabs/MainGame/MainGamePanel", hud.gameObject);
 
         MessageBoxCtrl box = TestHost.Screen<MessageBoxCtrl>(Host.NewPrefab("Prefabs"), "messagelb", "CloseBtn:UISprite", "OkBtnLabel");
@@ -165,6 +170,7 @@ public static class LevelFixture
     static void BuildScene(Level level, LevelSetup setup)
     {
         GameObject uiRoot = new GameObject("UI Root");
+        Child(uiRoot, "Camera", typeof(Camera));
         new GameObject("Popup Root").transform.parent = uiRoot.transform;
         GameObject font = new GameObject("FontCreate");
         font.transform.parent = uiRoot.transform;
@@ -377,21 +383,45 @@ public class Level
         return Hud.buttons.First(b => b.name == name);
     }
 
+    /// <summary>A tap on the button's centre: NGUI's press, release and click.</summary>
     public void Click(string button)
     {
-        Button(button).m_click(Vector2.zero);
+        Press(button, true);
+        Press(button, false);
+        Touch(button, Vector2.zero, "OnClick");
     }
 
     /// <summary>Holds (true) or lets go (false) of a button.</summary>
     public void Press(string button, bool down)
     {
-        Button(button).m_press(Vector2.zero, down ? 0 : 1);
+        Touch(button, Vector2.zero, "OnPress", down);
     }
 
-    /// <summary>Pushes the joystick that way; Vector2.zero lets it go.</summary>
+    /// <summary>Pushes the joystick that way (a share of half its size from its centre), dragging while held; Vector2.zero lets it go.</summary>
     public void Stick(Vector2 direction)
     {
-        Button("BtnJoystick").m_press(direction, direction.x == 0f && direction.y == 0f ? 1 : 0);
+        bool release = direction.x == 0f && direction.y == 0f;
+        if (release || !stickHeld)
+        {
+            Touch("BtnJoystick", direction, "OnPress", !release);
+        }
+        else
+        {
+            Touch("BtnJoystick", direction, "OnDrag", direction);
+        }
+        stickHeld = !release;
+    }
+
+    bool stickHeld;
+
+    /// <summary>Sends NGUI's message to the button with the touch this far from its centre, seen by the UI camera.</summary>
+    void Touch(string button, Vector2 offset, string message, params object[] args)
+    {
+        GameObject go = Button(button).gameObject;
+        UICamera.currentCamera = GameObject.Find("UI Root/Camera").GetComponent<Camera>();
+        Vector3 size = go.GetComponent<BoxCollider>().size;
+        UICamera.lastEventPosition = new Vector2(go.transform.position.x + offset.x * size.x / 2f, go.transform.position.y + offset.y * size.y / 2f);
+        Host.Send(go, message, args);
     }
 
     public string Label(string key)

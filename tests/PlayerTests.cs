@@ -199,6 +199,35 @@ public class PlayerTests
     }
 
     [Fact]
+    public void HudTouchesReachThePlayerFromWhereTheyLandOnTheButtons()
+    {
+        Level level = LevelFixture.Start();
+        PlayerController player = level.Player;
+
+        level.Click("BtnJump");
+        Assert.Equal(10f, player.MRigidbody.velocity.y);
+        Host.RunFor(1f);
+
+        level.Press("BtnAttack", true);
+        Assert.True(Host.RunUntil(() => player.Data.PrimaryWeapon.BulletCount <= 9, 120));
+        level.Press("BtnAttack", false);
+        int left = player.Data.PrimaryWeapon.BulletCount;
+        Host.RunFor(1f);
+        Assert.Equal(left, player.Data.PrimaryWeapon.BulletCount);
+
+        level.Stick(new Vector2(0.8f, -0.2f));
+        Host.Step(10);
+        Assert.True(player.transform.position.x > 0.5f);
+        Assert.Equal(RoleState.running, player.roleState);
+        level.Stick(new Vector2(0.2f, -0.7f));
+        Host.Step(2);
+        Assert.Equal(RoleState.lying, player.roleState);
+        level.Stick(Vector2.zero);
+        Host.Step(2);
+        Assert.Equal(RoleState.idle, player.roleState);
+    }
+
+    [Fact]
     public void JumpGivesTwoImpulsesThenNoneUntilLanding()
     {
         Level level = LevelFixture.Start();
@@ -280,7 +309,7 @@ public class PlayerTests
     {
         Level level = LevelFixture.Start();
 
-        level.Button("BtnChangeWeapon").m_click(Vector2.zero);
+        level.Click("BtnChangeWeapon");
         Assert.Equal(2, level.Player.stGun_primary.id);
         Assert.Same(level.Player.Data.PrimaryWeapon, level.Player.CurWeaponData);
         Assert.Equal(2, level.Player.Data.PrimaryWeapon.ID);
@@ -325,11 +354,13 @@ public class PlayerTests
         Level level = LevelFixture.Start();
         PlayerController player = level.Player;
 
-        Assert.True(Host.RunUntil(() => { level.Button("BtnAttack").m_hover(Vector2.zero, 1f); return player.Data.PrimaryWeapon.BulletCount == 0; }, 200));
+        level.Press("BtnAttack", true);
+        Assert.True(Host.RunUntil(() => player.Data.PrimaryWeapon.BulletCount == 0, 200));
         Assert.Equal(RoleState.reloading, player.roleState);
-        level.Button("BtnAttack").m_hover(Vector2.zero, 1f);
+        Host.Step();
         Assert.Equal("0", level.Label("primaryBulletCount"));
         Assert.False(player.isAttacking);
+        level.Press("BtnAttack", false);
 
         Assert.True(Host.RunUntil(() => player.Data.PrimaryWeapon.BulletCount == 12, 90));
         Assert.Equal(9999 - 12, player.dyBullet_primary.count);

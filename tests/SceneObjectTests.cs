@@ -110,7 +110,7 @@ public class SceneObjectTests
     }
 
     /// <summary>
-    /// Holds the attack button (NGUI repeats the hover each frame) and, as the physics would, lets
+    /// Holds the attack button (it fires each frame while held) and, as the physics would, lets
     /// every flying player bullet enter the target, until done.
     /// </summary>
     static void Shoot(Level level, Collider target, Func<bool> done)
@@ -118,7 +118,6 @@ public class SceneObjectTests
         level.Press("BtnAttack", true);
         for (int i = 0; i < 900 && !done(); i++)
         {
-            level.Button("BtnAttack").m_hover(Vector2.zero, 0f);
             Host.Step();
             foreach (BulletBase bullet in PlayerController.playerSpawnPool.GetComponentsInChildren<BulletBase>())
             {

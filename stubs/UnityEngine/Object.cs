@@ -402,7 +402,7 @@ namespace UnityEngine
             return parentTransform == null ? inParent : parentTransform.TransformPoint(inParent);
         }
 
-        internal Vector3 InverseTransformPoint(Vector3 p)
+        public Vector3 InverseTransformPoint(Vector3 p)
         {
             Vector3 inParent = parentTransform == null ? p : parentTransform.InverseTransformPoint(p);
             Vector3 v = localRot.Inverse() * (inParent - localPos);

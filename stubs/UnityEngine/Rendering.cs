@@ -218,6 +218,12 @@ namespace UnityEngine
                 return null;
             }
         }
+
+        // A camera that draws nothing: one screen pixel is one world unit from the camera's position.
+        public Vector3 ScreenToWorldPoint(Vector3 position)
+        {
+            return transform.position + position;
+        }
     }
 
     public static class RenderSettings
