@@ -59,6 +59,7 @@ public class UIManager : GameCtrlBase
 
         instance = this;
         playerInfo = LocalDataService.GetPlayerInfo();
+        InitEveryDayData();
         uiRoot = GameObject.Find("UI Root");
         popupRoot = GameObject.Find("Popup Root");
 
@@ -89,8 +90,6 @@ public class UIManager : GameCtrlBase
         currentCommonPanel = CommonUIManager.OpenCommonPanel();
 
         GameAudioManager.bgm = GameAudioManager.PlayLoopBGM("bgm_ui");
-
-        InitEveryDayData();
     }
 
     void InitEveryDayData()

@@ -137,4 +137,27 @@ public class SignUpTests
         Assert.Null(LocalDataService.GetDyMaterialByStId(3));
         Assert.True(Shown(panel, "buyvip"));
     }
+
+    [Fact]
+    public void NewDayAfterAFullWeekOpensTheSignInAtDayOne()
+    {
+        TestHost.FreshSave();
+        PlayerInfo info = LocalDataService.GetPlayerInfo();
+        System.DateTime yesterday = System.DateTime.Now.AddDays(-1);
+        (info.lastLoginDay, info.lastLoginYear) = (yesterday.DayOfYear, yesterday.Year);
+        (info.signDay, info.isSignUped, info.vipleftday, info.vipRewardGained) = (7, true, 10, true);
+        LocalDataService.UpdatePlayerInfo(info);
+        Hub();
+
+        UIManager.currentCommonPanel.OpenPanel("7");
+        SignUpUIManager panel = (SignUpUIManager)UIManager.uiPanelDic[7];
+        // Today's reset shows: a new week, and the VIP's days less one with its reward to take.
+        Assert.Equal(new bool[7], Gained(panel));
+        Assert.True(Shown(panel, "day1gain") && Shown(panel, "gainvip"));
+        Assert.Equal("9", Text(panel, "vipleftday"));
+
+        panel.SignUp("1");
+        Assert.Equal(new[] { true, false, false, false, false, false, false }, Gained(panel));
+        Assert.Equal(1, LocalDataService.GetDyExpCardByStId(3).count);
+    }
 }
