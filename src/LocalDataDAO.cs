@@ -657,6 +657,6 @@ public static class LocalDataDAO
     private static string SqlValue(object value)
     {
         // Null becomes an empty string. Quotes are doubled so the value stays inside its literal.
-        return value == null ? string.Empty : value.ToString().Replace("'", "''");
+        return value == null ? string.Empty : Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture).Replace("'", "''");
     }
 }

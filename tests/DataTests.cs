@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Xunit;
@@ -141,5 +142,24 @@ public class DataTests
         Assert.Equal(Enemy_Drop_Type.Large, enemies[0].enemyDropType);
         Assert.Equal(2.5f, enemies[0].attackdamage);
         Assert.Equal(Enemy_Drop_Type.Large, enemies[1].enemyDropType);
+    }
+
+    [Fact]
+    public void DecimalsWrittenUnderADecimalCommaCultureReadBackTheSame()
+    {
+        TestHost.FreshSave();
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            DyGun gun = LocalDataService.GetDyGunById(1);
+            gun.attackdamage = 18.72f;
+            LocalDataService.UpdateDyGun(gun);
+            Assert.Equal(18.72f, LocalDataService.GetDyGunById(1).attackdamage);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 }
