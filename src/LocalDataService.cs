@@ -239,6 +239,7 @@ public class LocalDataService : MonoBehaviour {
 	public static void InsertDyMaterial (DyMaterial dyMaterial)
 	{
 		LocalDataDAO.InsertObjects<DyMaterial> (new DyMaterial[] { dyMaterial });
+		dyMaterial.id = LocalDataDAO.GetLastDyGun<DyMaterial> ().id;
 	}
 
 	/// <summary>

@@ -103,4 +103,28 @@ public class ComposeTests
         Assert.All(parts, id => Assert.Null(Slot(LocalDataService.GetStMaterialById(id).part).stMaterial));
         Assert.Empty(Host.Errors);
     }
+
+    [Fact]
+    public void PartsFromTheGiftPackAreSpentInTheSave()
+    {
+        TestHost.FreshSave();
+        PlayerInfo info = LocalDataService.GetPlayerInfo();
+        info.coin = 2000;
+        LocalDataService.UpdatePlayerInfo(info);
+        Hub();
+        UIManager.currentCommonPanel.OpenPanel("7");
+        ((SignUpUIManager)UIManager.uiPanelDic[7]).BuyGift();
+        int[] parts = { 3, 6, 9, 12, 15 };
+        int[] got = parts.Select(id => LocalDataService.GetDyMaterialByStId(id).num).ToArray();
+
+        UIManager.currentCommonPanel.OpenPanel("5");
+        foreach (int id in parts)
+        {
+            PutInSlot(id);
+        }
+        Host.Send(RunCompose(1).gameObject, "Close");
+
+        Assert.Equal(got.Select(n => n - 1), parts.Select(id => LocalDataService.GetDyMaterialByStId(id)?.num ?? 0));
+    }
+
 }
