@@ -319,7 +319,7 @@ public class ComposeUIManager : GameCtrlBase
 
     private void RemoveComposeMaterial(int part)
     {
-        selectedsMaterialCtrlList[part-1].UnSelect();
+        if (selectedsMaterialCtrlList[part - 1] != null) selectedsMaterialCtrlList[part - 1].UnSelect();
         selectedsMaterialCtrlList[part - 1] = null;
 
         // Emptying any slot disables assembly until all five are filled again.
@@ -930,7 +930,7 @@ public class ComposeUIManager : GameCtrlBase
                 // popup closes.
                 if (materialInfoList[i].dyMaterial.num == 0)
                 {
-                    materialInfoList[i].Remove(false);
+                    materialInfoList[i].Remove(true);
                 }
                 materialInfoList[i].Clear();
             }

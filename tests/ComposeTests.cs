@@ -127,4 +127,28 @@ public class ComposeTests
         Assert.Equal(got.Select(n => n - 1), parts.Select(id => LocalDataService.GetDyMaterialByStId(id)?.num ?? 0));
     }
 
+    [Fact]
+    public void AfterAComposeUsesUpAPartTheNextPressAsksForParts()
+    {
+        TestHost.FreshSave();
+        int[] parts = { 1, 4, 7, 10, 13 };
+        foreach (int id in parts)
+        {
+            OwnMaterial(id, id == 1 ? 1 : 2);
+        }
+        Hub();
+        UIManager.currentCommonPanel.OpenPanel("5");
+        foreach (int id in parts)
+        {
+            PutInSlot(id);
+        }
+        Host.Send(RunCompose(1).gameObject, "Close");
+
+        Compose.Compose();
+
+        Assert.Equal("请放入足够的材料!", Message());
+        Assert.Equal(900, LocalDataService.GetPlayerInfo().coin);
+        Assert.All(parts.Skip(1), id => Assert.Equal(1, LocalDataService.GetDyMaterialByStId(id).num));
+        Assert.Empty(Host.Errors);
+    }
 }
