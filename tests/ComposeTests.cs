@@ -11,6 +11,7 @@ public class ComposeTests
     {
         int[] parts = { 1, 4, 7, 10, 13 };
         OpenMenu(1000, parts.Select(id => (id, 2)).ToArray());
+        Open<ComposeUIManager>(5);
         foreach (int id in parts)
         {
             PutInSlot(id);
@@ -44,6 +45,7 @@ public class ComposeTests
         // Qualities 2, 3, 2, 4, 2 for parts 1 to 5.
         int[] parts = { 1, 34, 7, 70, 13 };
         OpenMenu(100, parts.Select(id => (id, 1)).Append((16, 1)).ToArray());
+        Open<ComposeUIManager>(5);
         foreach (int id in parts.Prepend(16))
         {
             PutInSlot(id);
@@ -78,6 +80,7 @@ public class ComposeTests
         // Five parts of quality 4: a gun of quality 4 or weapon pieces.
         int[] parts = { 61, 64, 67, 70, 73 };
         OpenMenu(1000, parts.Select(id => (id, 3)).ToArray());
+        Open<ComposeUIManager>(5);
         foreach (int id in parts)
         {
             PutInSlot(id);

@@ -260,14 +260,7 @@ public class DialogueTests
     {
         TestHost.FreshSave();
         Host.RegisterResource("UIPrefabs/Guide/UIGuideManager", GuidePanel<UIGuideManager>().gameObject);
-        Host.RegisterScene("UI", () =>
-        {
-            new GameObject("UI Root");
-            // What UIManager.InitUI does first.
-            UIManager.playerInfo = LocalDataService.GetPlayerInfo();
-        });
-        UnityEngine.SceneManagement.SceneManager.LoadScene("UI");
-        Host.Step();
+        MenuFixture.Hub();
         bool clicked = false, closed = false;
         GameObject go = UIGuideManager.OpenGuidePanel(GameObject.Find("UI Root"), 4, () => clicked = true, () => closed = true);
         Assert.True(TestHost.Get<List<GameObject>>(go.GetComponent<UIGuideManager>(), "guides")[3].activeSelf);

@@ -17,12 +17,8 @@ public class EquipmentTests
     [Fact]
     public void ComposeSpendsMaterialsAndCoinsRaisesTheSlotAndRecomputesTheRole()
     {
-        Scene();
-        OwnMaterial(91, 3);
-        OwnMaterial(92, 3);
-        OwnMaterial(99, 4);
-        Open<StoreUIManager>(6);
-        WeaponUIManager weapons = Open<WeaponUIManager>(3);
+        OpenMenu(1000, (91, 3), (92, 3), (99, 4));
+        GameCtrlBase weapons = UIManager.uiPanelDic[3];
         EquipmentUIManager panel = Open<EquipmentUIManager>(4);
         Assert.Equal(new[] { true, false, false, false }, Enumerable.Range(1, 4).Select(i => Shown(panel, "equip" + i + "reminder")));
         Assert.Equal(new[] { "作战头盔", "800", "200", "[32FF16FF]3[-]/3", "[32FF16FF]4[-]/1" },
@@ -62,10 +58,7 @@ public class EquipmentTests
     [Fact]
     public void TooFewMaterialsChangeNothingAndSlotsFiveAndSixAreClosed()
     {
-        Scene();
-        OwnMaterial(91, 3);
-        Open<StoreUIManager>(6);
-        Open<WeaponUIManager>(3);
+        OpenMenu(1000, (91, 3));
         EquipmentUIManager panel = Open<EquipmentUIManager>(4);
 
         panel.SelectEquipment("2");

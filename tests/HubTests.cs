@@ -132,14 +132,6 @@ public class HubTests
         Assert.Empty(Host.Errors);
     }
 
-    /// <summary>Changes the profile in the test's own save.</summary>
-    static void Profile(Action<PlayerInfo> change)
-    {
-        PlayerInfo info = LocalDataService.GetPlayerInfo();
-        change(info);
-        LocalDataService.UpdatePlayerInfo(info);
-    }
-
     [Fact]
     public void HubOpensTheEightPanelsTheBottomBarAndTheMusic()
     {
@@ -202,8 +194,8 @@ public class HubTests
     [Fact]
     public void BottomBarSwitchesPanelsAndHoldsComposeWhileItAnimates()
     {
-        TestHost.FreshSave();
-        Hub();
+        int[] parts = { 1, 4, 7, 10, 13 };
+        OpenMenu(1000, parts.Select(id => (id, 1)).ToArray());
         CommonUIManager bar = UIManager.currentCommonPanel;
         GameCtrlBase weapons = UIManager.uiPanelDic[3];
         GameObject view3d = weapons["3dui"].target.gameObject;
@@ -223,18 +215,17 @@ public class HubTests
         Host.RunFor(weapons.tweenPos.duration + 0.1f);
         Assert.True(view3d.activeSelf);
 
+        // While a compose plays, up to its result popup, the bar stays on the compose panel.
         bar.OpenPanel("5");
-        ComposeUIManager.isComposeAnimationPlaying = true;
-        try
+        foreach (int id in parts)
         {
-            bar.OpenPanel("1");
-            Assert.Equal(5, bar.curPanelIndex);
-            Assert.Equal(Vector3.right * 7500, UIManager.uiPanelDic[1].transform.localPosition);
+            PutInSlot(id);
         }
-        finally
-        {
-            ComposeUIManager.isComposeAnimationPlaying = false;
-        }
+        ComposeResultPopup popup = RunCompose(1);
+        bar.OpenPanel("1");
+        Assert.Equal(5, bar.curPanelIndex);
+        Assert.Equal(Vector3.right * 7500, UIManager.uiPanelDic[1].transform.localPosition);
+        Host.Send(popup.gameObject, "Close");
         bar.OpenPanel("1");
         Assert.Equal(Vector3.zero, UIManager.uiPanelDic[1].transform.localPosition);
         Assert.Empty(Host.Errors);

@@ -1,6 +1,4 @@
-using System;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using static MenuFixture;
@@ -26,10 +24,11 @@ public class LevelSelectTests
     [Fact]
     public void MapListShowsEveryMapScrolledToTheLastOpenAndStartsOne()
     {
-        OpenMenu(1000);
+        TestHost.FreshSave();
         LocalDataService.InsertDyMap(new DyMap { star_normal = 2 });
         LocalDataService.InsertDyMap(new DyMap());
 
+        Hub();
         MapUIManager panel = Open<MapUIManager>(2);
 
         MapItem[] items = Items(panel);
@@ -55,20 +54,21 @@ public class LevelSelectTests
     [Fact]
     public void DifficultyComesFromTheRolesFightPointAndFollowsTheRoleEvent()
     {
-        OpenMenu(1000);
+        // The save holds what the vest's first level takes.
+        OpenMenu(1000, (91, 4), (99, 1));
         MapUIManager panel = Open<MapUIManager>(2);
 
         // The shipped role has 20444 against maps of 17000, 20000 and 26000.
         Assert.Equal(new[] { "简单", "普通", "困难" }, Difficulties(panel, 1, 2, 4));
         Assert.Equal(UIManager.difficultyHardColor, TestHost.Widget<UILabel>(Items(panel)[3], "difficultycolor").color);
 
-        // The weapon panel raises the role event on a weapon swap.
-        DyRole role = LocalDataService.GetDyRoleByStId(1);
-        role.fightpoint = 39600;
-        ((Delegate)typeof(WeaponUIManager).GetField("UpdateDyRoleEvent", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).DynamicInvoke(role);
+        // The equipment panel raises the role event on an upgrade: the vest's 20 defence makes 24444.
+        EquipmentUIManager equipment = Open<EquipmentUIManager>(4);
+        equipment.SelectEquipment("2");
+        equipment.Compose();
+        Open<MapUIManager>(2);
 
-        // 39600 against maps of 32000, 44000 (0.9) and 50000.
-        Assert.Equal(new[] { "简单", "普通", "困难" }, Difficulties(panel, 6, 10, 12));
+        Assert.Equal(new[] { "简单", "普通" }, Difficulties(panel, 2, 4));
     }
 
     [Fact]

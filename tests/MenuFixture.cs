@@ -6,75 +6,57 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The menu ('UI') scene for the menu screens' tests: its roots, the profile and UIManager's statics, the prefabs of
-/// the panels, their items, popups and effects (with the keys and serialized fields their code reads), the panels
-/// opened the way UIManager opens them, and the owned items a save would hold before the job.
+/// The menu ('UI') scene for the menu screens' tests: its objects, the prefabs of the panels, their items, popups and
+/// effects (with the keys and serialized fields their code reads), the panels opened from the bottom bar, and the
+/// profile and owned items a save would hold before the job.
 /// </summary>
 public static class MenuFixture
 {
     const string Menu = "UIPrefabs/MainMenu/";
 
-    // The panels by their UIManager index, opened as UIManager.InitUI opens them.
-    static readonly Func<GameCtrlBase>[] Openers = { null, MainMenuUIManager.OpenMainMenuPanel, MapUIManager.OpenMapPanel,
-        WeaponUIManager.OpenWeaponPanel, EquipmentUIManager.OpenEquipmentPanel, ComposeUIManager.OpenComposePanel,
-        StoreUIManager.OpenStorePanel, SignUpUIManager.OpenSignUpPanel, ShopUIManager.OpenShopPanel };
-
-    /// <summary>A fresh save, the prefabs, the roots, profile and panel table, and a bottom bar with its money labels.</summary>
-    public static CommonUIManager Scene()
+    /// <summary>The profile of the save the player brings, changed before the hub starts.</summary>
+    public static void Profile(Action<PlayerInfo> change)
     {
-        TestHost.FreshSave();
-        Roots();
-        UIManager.currentCommonPanel = TestHost.Screen<CommonUIManager>(UIManager.uiRoot, "weaponpiece", "coin", "diamond");
-        return UIManager.currentCommonPanel;
+        PlayerInfo info = LocalDataService.GetPlayerInfo();
+        change(info);
+        LocalDataService.UpdatePlayerInfo(info);
     }
 
-    /// <summary>A fresh save that owns these parts (static id, count) and coins, and the opened menu.</summary>
-    public static void OpenMenu(int coin, params (int stId, int num)[] parts)
+    /// <summary>A fresh save that owns these parts (static id, count) and coins, and the hub started on it.</summary>
+    public static UIManager OpenMenu(int coin, params (int stId, int num)[] parts)
     {
         TestHost.FreshSave();
         foreach (var part in parts)
         {
             OwnMaterial(part.stId, part.num);
         }
-        PlayerInfo info = LocalDataService.GetPlayerInfo();
-        info.coin = coin;
-        LocalDataService.UpdatePlayerInfo(info);
-        Roots();
-        // What UIManager.InitUI does for the weapon, compose and storage panels.
-        UIManager.uiPanelDic.Add(1, TestHost.Screen<GameCtrlBase>(UIManager.uiRoot));
-        foreach (int index in new[] { 3, 5, 6 })
-        {
-            UIManager.uiPanelDic.Add(index, Openers[index]());
-        }
-        UIManager.currentCommonPanel = CommonUIManager.OpenCommonPanel();
+        Profile(p => p.coin = coin);
+        return Hub();
     }
 
-    /// <summary>The whole 'UI' scene with the audio manager from the first scene; runs the frame in which UIManager starts.</summary>
+    /// <summary>
+    /// The 'UI' scene ('UI Root', 'Popup Root', the UIManager) with the audio manager from the first scene; loads it and
+    /// runs the frame in which UIManager starts. Loading the scene again restarts the hub.
+    /// </summary>
     public static UIManager Hub()
     {
         Prefabs();
         new GameObject("GameAudioManager").AddComponent<GameAudioManager>();
-        new GameObject("UI Root");
-        new GameObject("Popup Root");
-        UIManager hub = TestHost.Screen<UIManager>(null);
-        Host.Step();
-        return hub;
+        Host.RegisterScene("UI", () =>
+        {
+            new GameObject("UI Root");
+            new GameObject("Popup Root");
+            TestHost.Screen<UIManager>(null);
+        });
+        UnityEngine.SceneManagement.SceneManager.LoadScene("UI");
+        Host.Step(2);
+        return UIManager.instance;
     }
 
-    static void Roots()
-    {
-        Prefabs();
-        UIManager.uiRoot = new GameObject("UI Root");
-        UIManager.popupRoot = new GameObject("Popup Root");
-        UIManager.playerInfo = LocalDataService.GetPlayerInfo();
-        UIManager.uiPanelDic = new Dictionary<int, GameCtrlBase>();
-        ComposeUIManager.isComposeAnimationPlaying = false;
-    }
-
-    /// <summary>Opens panel index into UIManager's table as UIManager does, and runs a frame.</summary>
+    /// <summary>Presses the bottom bar's button of panel index, and runs a frame.</summary>
     public static P Open<P>(int index) where P : GameCtrlBase
     {
-        UIManager.uiPanelDic[index] = Openers[index]();
+        UIManager.currentCommonPanel.OpenPanel(index.ToString());
         Host.Step();
         return (P)UIManager.uiPanelDic[index];
     }

@@ -36,10 +36,11 @@ public class MenuTests
     [Fact]
     public void MainMenuShowsTheLastMapGivesTheNoobGiftOnceAndTellsThePhone()
     {
-        Scene();
+        TestHost.FreshSave();
         LocalDataService.InsertDyMap(new DyMap());
         LocalDataService.InsertDyMap(new DyMap());
 
+        Hub();
         MainMenuUIManager menu = Open<MainMenuUIManager>(1);
 
         Assert.Equal("第3章  " + LocalDataService.GetStMapById(3).chapterName_cn, Text(menu, "chapter"));
@@ -47,14 +48,15 @@ public class MenuTests
         Assert.True(LocalDataService.GetPlayerInfo().gift);
         Assert.Equal(new[] { "GameStart" }, Host.AndroidCalls.ToArray());
 
-        MainMenuUIManager.OpenMainMenuPanel();
-        Assert.Single(Under(UIManager.uiRoot, "NoobGift"));
+        UnityEngine.SceneManagement.SceneManager.LoadScene("UI");
+        Host.Step(2);
+        Assert.Empty(Under(UIManager.uiRoot, "NoobGift"));
     }
 
     [Fact]
     public void StartGameEntersLoadingForTheLastMap()
     {
-        Scene();
+        OpenMenu(1000);
         MainMenuUIManager menu = Open<MainMenuUIManager>(1);
 
         menu.StartGame();
@@ -66,7 +68,7 @@ public class MenuTests
     [Fact]
     public void ShowcaseWrapsAroundBothWays()
     {
-        Scene();
+        OpenMenu(1000);
         MainMenuUIManager menu = Open<MainMenuUIManager>(1);
 
         menu.ChangeWeapon("-1");
@@ -84,9 +86,7 @@ public class MenuTests
     [Fact]
     public void BuyingTheShownWeaponAddsTheGunAndNinetyNineMagazines()
     {
-        Scene();
-        Open<WeaponUIManager>(3);
-        Open<StoreUIManager>(6);
+        OpenMenu(1000);
         MainMenuUIManager menu = Open<MainMenuUIManager>(1);
         Transform smgs = UIManager.uiPanelDic[3]["weaponGrid3"].target.transform;
         Transform stored = UIManager.uiPanelDic[6]["grid1"].target.transform;
@@ -102,7 +102,7 @@ public class MenuTests
     [Fact]
     public void WeaponPopupShowsTheShownGunAndBuysIt()
     {
-        Scene();
+        OpenMenu(1000);
         MainMenuUIManager menu = Open<MainMenuUIManager>(1);
         menu.ChangeWeapon("1");
 
@@ -132,7 +132,7 @@ public class MenuTests
     [Fact]
     public void MessageBoxShowsTheButtonsOfItsFormAndRunsTheCallbacks()
     {
-        Scene();
+        OpenMenu(1000);
         List<string> calls = new List<string>();
 
         MessageBoxCtrl.ShowUp("a", () => calls.Add("ok a"));
@@ -160,7 +160,7 @@ public class MenuTests
     [Fact]
     public void ANewMessageBoxReplacesTheOneOpen()
     {
-        Scene();
+        OpenMenu(1000);
 
         MessageBoxCtrl.ShowUp("first", null);
         MessageBoxCtrl first = MessageBoxCtrl.instance;
@@ -176,9 +176,7 @@ public class MenuTests
     [Fact]
     public void CoinPackAddsCoinsAndTwentyMagazinesForGunsFourToFifteen()
     {
-        Scene();
-        Open<WeaponUIManager>(3);
-        Open<StoreUIManager>(6);
+        OpenMenu(1000);
         CoinPopup.OpenCoinPopup();
         GameObject popup = Under(UIManager.popupRoot, "CoinPopup").Single();
         int[] before = Enumerable.Range(1, 16).Select(Stock).ToArray();
@@ -198,9 +196,7 @@ public class MenuTests
     [Fact]
     public void DiamondPackAddsDiamondsPiecesAndMaterialsAndRefreshesThePanels()
     {
-        Scene();
-        Open<WeaponUIManager>(3);
-        Open<StoreUIManager>(6);
+        OpenMenu(1000);
         EquipmentUIManager equipment = Open<EquipmentUIManager>(4);
         DiamondPopup.OpenDiamondPopup();
         GameObject popup = Under(UIManager.popupRoot, "DiamondPopup").Single();
@@ -223,8 +219,8 @@ public class MenuTests
     [Fact]
     public void ClosingTheNoobGiftLeavesTheUpgradeEffect()
     {
-        Scene();
-        GameCtrlBase gift = NoobGift.OpenNoobGift();
+        OpenMenu(1000);
+        GameCtrlBase gift = Under(UIManager.uiRoot, "NoobGift").Single().GetComponent<NoobGift>();
 
         gift.Close();
         Host.Step();
@@ -236,7 +232,7 @@ public class MenuTests
     [Fact]
     public void PurchaseEffectShowsTheItemsIconThenGoes()
     {
-        Scene();
+        OpenMenu(1000);
         GameObject parent = new GameObject("PopupUIParent");
 
         UIEffectManager.ShowPurchaseSuccessEffect(UIPurchaseEffect.ItemType.money, 5);
@@ -257,7 +253,7 @@ public class MenuTests
     [Fact]
     public void ShopOpensOnTheWeaponsAndBuysDiamondsAndCoins()
     {
-        Scene();
+        OpenMenu(1000);
         ShopUIManager shop = Open<ShopUIManager>(8);
         Assert.True(shop["subpanel2"].target.gameObject.activeSelf);
         Assert.True(ShopItem(shop, 0).GetComponent<BoxCollider>().enabled);
@@ -277,9 +273,10 @@ public class MenuTests
     [Fact]
     public void ExchangingDiamondsForCoinsAndTheRefusalWhenShort()
     {
-        Scene();
+        TestHost.FreshSave();
+        Profile(p => p.diamond = 12);
+        Hub();
         ShopUIManager shop = Open<ShopUIManager>(8);
-        UIManager.playerInfo.diamond = 12;
 
         shop.BuyMoney("5");
         Assert.Equal(2, LocalDataService.GetPlayerInfo().diamond);
@@ -295,9 +292,7 @@ public class MenuTests
     [Fact]
     public void BuyingAShopWeaponPaysMarksItSoldOutAndAddsFiveMagazines()
     {
-        Scene();
-        Open<WeaponUIManager>(3);
-        Open<StoreUIManager>(6);
+        OpenMenu(1000);
         ShopUIManager shop = Open<ShopUIManager>(8);
         int before = Stock(1);
 
@@ -315,9 +310,7 @@ public class MenuTests
     [Fact]
     public void ShopRefusesWhenShortAndShowsSoldOutItemsWhenOpened()
     {
-        Scene();
-        Open<WeaponUIManager>(3);
-        Open<StoreUIManager>(6);
+        OpenMenu(1000);
         int guns = LocalDataService.GetAllDyGuns().Length;
         ShopUIManager shop = Open<ShopUIManager>(8);
 
@@ -330,6 +323,8 @@ public class MenuTests
 
         shop.BuyMoney("8");
         shop.BuyWeapon("2");
+        UnityEngine.SceneManagement.SceneManager.LoadScene("UI");
+        Host.Step(2);
         shop = Open<ShopUIManager>(8);
         Assert.False(ShopItem(shop, 1).GetComponent<BoxCollider>().enabled);
         Assert.True(ShopItem(shop, 1).transform.Find("soldout").gameObject.activeSelf);

@@ -9,12 +9,12 @@ using static MenuFixture;
 /// </summary>
 public class SignUpTests
 {
-    // A profile that signed this many days before today, and the sign-in panel opened as UIManager does.
+    // A save that signed this many days before today, and the sign-in panel opened from the bottom bar.
     static SignUpUIManager OpenSignUp(int coin, int signDay = 0)
     {
-        OpenMenu(coin);
-        UIManager.playerInfo.signDay = signDay;
-        LocalDataService.UpdatePlayerInfo(UIManager.playerInfo);
+        TestHost.FreshSave();
+        Profile(p => { p.coin = coin; p.signDay = signDay; });
+        Hub();
         return Open<SignUpUIManager>(7);
     }
 

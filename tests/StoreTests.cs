@@ -14,6 +14,7 @@ public class StoreTests
     public void StoreListsOwnedGunsAndMaterialsAndShowsTheSelectedOne()
     {
         OpenMenu(1000, (1, 3), (95, 2));
+        Open<StoreUIManager>(6);
 
         Assert.Equal(new[] { "手枪1型", "冲锋枪2型" }, Items(1).Select(i => Text(i, "name")));
         Store.SelectStoreListType("2");
@@ -40,17 +41,16 @@ public class StoreTests
     {
         int[] parts = { 1, 4, 7, 10, 13 };
         OpenMenu(1000, parts.Select(id => (id, id == 1 ? 1 : 2)).ToArray());
-        Store.SelectStoreListType("2");
-        Host.Send(Items(2).First(i => i.stMaterial.id == 1).gameObject, "Select");
+        Open<ComposeUIManager>(5);
         foreach (int id in parts)
         {
             PutInSlot(id);
         }
 
         Host.Send(RunCompose(6).gameObject, "Close");
+        Open<StoreUIManager>(6).SelectStoreListType("2");
 
         Assert.DoesNotContain(Items(2), i => i.stMaterial.id == 1);
-        Assert.Equal("", Text(Store, "name"));
         Assert.All(Items(2), i => Assert.Equal("1", i.num.text));
         Assert.Empty(Host.Errors);
     }

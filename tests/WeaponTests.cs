@@ -24,8 +24,9 @@ public class WeaponTests
     [Fact]
     public void PanelListsTheGunsAndEquippingWritesTheRoleAndArmsTheCharacter()
     {
-        Scene();
+        TestHost.FreshSave();
         DyGun smg = OwnGun(6);
+        Hub();
         EquipmentUIManager equipment = Open<EquipmentUIManager>(4);
         WeaponUIManager panel = Open<WeaponUIManager>(3);
 
@@ -64,8 +65,7 @@ public class WeaponTests
     [Fact]
     public void TheGunInTheOtherSlotIsRefused()
     {
-        Scene();
-        Open<EquipmentUIManager>(4);
+        OpenMenu(1000);
         WeaponUIManager panel = Open<WeaponUIManager>(3);
 
         Item(panel, 2).Select();
@@ -84,8 +84,9 @@ public class WeaponTests
     [Fact]
     public void HoldingUpgradeUsesTheCardEachCooldownUntilItIsGone()
     {
-        Scene();
+        TestHost.FreshSave();
         OwnExpCard(2, 2);
+        Hub();
         WeaponUIManager panel = Open<WeaponUIManager>(3);
         panel.ShowUpgradeUI("1");
         Assert.Equal(new[] { "手枪1型", "1级" }, new[] { Text(panel, "weapon3name"), Text(panel, "weapon3level") });
@@ -118,9 +119,10 @@ public class WeaponTests
     [Fact]
     public void OneCardCanRaiseTwoLevelsAndTooFewCoinsChangeNothing()
     {
-        Scene();
+        TestHost.FreshSave();
         OwnExpCard(4, 1);
         OwnExpCard(5, 1);
+        Hub();
         WeaponUIManager panel = Open<WeaponUIManager>(3);
         panel.ShowUpgradeUI("2");
 
@@ -148,11 +150,12 @@ public class WeaponTests
     [Fact]
     public void BuyingAmmoAddsFiveMagazinesForTheQualityPriceAndPistolsNeedNone()
     {
-        Scene();
+        TestHost.FreshSave();
         DyGun smg = OwnGun(6);
         DyRole role = LocalDataService.GetDyRoleByStId(1);
         role.assistantgun_id = smg.id;
         LocalDataService.UpdateDyRole(role);
+        Hub();
         WeaponUIManager panel = Open<WeaponUIManager>(3);
 
         panel.BuyBullet("2");
@@ -170,7 +173,7 @@ public class WeaponTests
     [Fact]
     public void AmmoTooDearForTheCoinsIsRefused()
     {
-        Scene();
+        OpenMenu(1000);
         WeaponUIManager panel = Open<WeaponUIManager>(3);
 
         panel.BuyBullet("2");
