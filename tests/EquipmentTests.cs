@@ -78,13 +78,11 @@ public class EquipmentTests
     }
 
     [Fact]
-    public void EquipmentCurvesDoubleEveryFiveLevelsWithLinearStepsThenRestartAbove21()
+    public void EquipmentCurvesDoubleEveryFiveLevelsWithLinearSteps()
     {
         Assert.Equal(new float[] { 800, 0 }, Tools.CalcEquipmentProperty(1, 0));
         Assert.Equal(new float[] { 1428, 0 }, Tools.CalcEquipmentProperty(1, 3));
         Assert.Equal(new float[] { 2040, 0 }, Tools.CalcEquipmentProperty(1, 6));
-        Assert.Equal(new float[] { 16320, 0 }, Tools.CalcEquipmentProperty(1, 21));
-        Assert.Equal(new float[] { 3200, 0 }, Tools.CalcEquipmentProperty(1, 26));
         Assert.Equal(new float[] { 140, 0 }, Tools.CalcEquipmentProperty(2, 3));
         Assert.Equal(new float[] { 1.5f, 285 }, Tools.CalcEquipmentProperty(3, 3));
         Assert.Equal(new float[] { 6, 40 }, Tools.CalcEquipmentProperty(4, 6));

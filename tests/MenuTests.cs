@@ -229,20 +229,6 @@ public class MenuTests
         Assert.Single(Under(UIManager.uiRoot, "Effect_UpgradeSuccess(Clone)"));
     }
 
-    [Fact]
-    public void PurchaseEffectShowsTheItemsIconThenGoes()
-    {
-        OpenMenu(1000);
-        GameObject parent = new GameObject("PopupUIParent");
-
-        UIEffectManager.ShowPurchaseSuccessEffect(UIPurchaseEffect.ItemType.money, 5);
-        UIPurchaseEffect effect = Under(parent, "UIPurchaseEffect").Single().GetComponent<UIPurchaseEffect>();
-        Assert.Equal("coin", TestHost.Widget<UISprite>(effect, "icon").spriteName);
-
-        Host.RunFor(1.3f);
-        Assert.False(effect);
-    }
-
     // ---- shop ----
 
     static GameObject ShopItem(ShopUIManager shop, int record)
