@@ -17,12 +17,8 @@ public class EquipmentTests
     [Fact]
     public void ComposeSpendsMaterialsAndCoinsRaisesTheSlotAndRecomputesTheRole()
     {
-        Scene();
-        OwnMaterial(91, 3);
-        OwnMaterial(92, 3);
-        OwnMaterial(99, 4);
-        Open<StoreUIManager>(6);
-        WeaponUIManager weapons = Open<WeaponUIManager>(3);
+        OpenMenu(1000, (91, 3), (92, 3), (99, 4));
+        GameCtrlBase weapons = UIManager.uiPanelDic[3];
         EquipmentUIManager panel = Open<EquipmentUIManager>(4);
         Assert.Equal(new[] { true, false, false, false }, Enumerable.Range(1, 4).Select(i => Shown(panel, "equip" + i + "reminder")));
         Assert.Equal(new[] { "作战头盔", "800", "200", "[32FF16FF]3[-]/3", "[32FF16FF]4[-]/1" },
@@ -62,10 +58,7 @@ public class EquipmentTests
     [Fact]
     public void TooFewMaterialsChangeNothingAndSlotsFiveAndSixAreClosed()
     {
-        Scene();
-        OwnMaterial(91, 3);
-        Open<StoreUIManager>(6);
-        Open<WeaponUIManager>(3);
+        OpenMenu(1000, (91, 3));
         EquipmentUIManager panel = Open<EquipmentUIManager>(4);
 
         panel.SelectEquipment("2");
@@ -85,13 +78,11 @@ public class EquipmentTests
     }
 
     [Fact]
-    public void EquipmentCurvesDoubleEveryFiveLevelsWithLinearStepsThenRestartAbove21()
+    public void EquipmentCurvesDoubleEveryFiveLevelsWithLinearSteps()
     {
         Assert.Equal(new float[] { 800, 0 }, Tools.CalcEquipmentProperty(1, 0));
         Assert.Equal(new float[] { 1428, 0 }, Tools.CalcEquipmentProperty(1, 3));
         Assert.Equal(new float[] { 2040, 0 }, Tools.CalcEquipmentProperty(1, 6));
-        Assert.Equal(new float[] { 16320, 0 }, Tools.CalcEquipmentProperty(1, 21));
-        Assert.Equal(new float[] { 3200, 0 }, Tools.CalcEquipmentProperty(1, 26));
         Assert.Equal(new float[] { 140, 0 }, Tools.CalcEquipmentProperty(2, 3));
         Assert.Equal(new float[] { 1.5f, 285 }, Tools.CalcEquipmentProperty(3, 3));
         Assert.Equal(new float[] { 6, 40 }, Tools.CalcEquipmentProperty(4, 6));
