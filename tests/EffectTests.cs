@@ -106,64 +106,32 @@ public class EffectTests
     }
 
     [Fact]
-    public void CameraFollowsThePlayerWithinTheBoundsShakesAndFades()
+    public void CameraFollowsThePlayerWithinTheBoundsAndShakes()
     {
-        TestHost.FreshSave();
-        SceneManager scene = new GameObject("Scene").AddComponent<SceneManager>();
-        scene.startPoint = new GameObject("StartPoint").transform;
-        scene.leftBound = new GameObject("LeftAirWall").transform;
-        scene.rightBound = new GameObject("RightAirWall").transform;
-        scene.leftBound.position = Vector3.left * 10;
-        scene.rightBound.position = Vector3.right * 100;
-        // The level's state as LevelManager.Start leaves it (its Start loads a whole level, so it is not run here).
-        GameObject level = new GameObject("LevelManager");
-        level.SetActive(false);
-        LevelManager levelManager = level.AddComponent<LevelManager>();
-        levelManager.sceneManager = scene;
-        levelManager.MCurrentLevel = 2;
-        TestHost.Set(levelManager, "_instance", levelManager);
-        LevelManager.gameIsBegin = true;
-        LevelManager.gameIsOver = false;
-        GameObject player = new GameObject("Player");
-        player.SetActive(false);
-        PlayerController.curPlayer = player.AddComponent<PlayerController>();
-        player.transform.position = new Vector3(30, 2, 0);
-        Transform shakeRoot = new GameObject("ShakeRoot").transform;
-        CameraFollow camera = On<CameraFollow>(c => TestHost.Set(c, "shakeRoot", shakeRoot));
-        shakeRoot.parent = camera.transform;
-        camera.transform.position = new Vector3(0, 5, -10);
-
-        Host.RunFor(3f);
-        Assert.Equal(30f, camera.transform.position.x, 1);
+        Level level = LevelFixture.Start();
+        CameraFollow camera = level.Manager.sceneCamera;
+        Transform shakeRoot = camera.transform.Find("ShakeRoot");
+        // Past 10 from both walls (x -6 and 30) the camera follows the player.
+        level.Stick(Vector2.right);
+        Assert.True(Host.RunUntil(() => level.Player.transform.position.x >= 12f, 300));
+        level.Stick(Vector2.zero);
+        Host.RunFor(2f);
+        Assert.Equal(level.Player.transform.position.x, camera.transform.position.x, 1);
         Assert.Equal(0f, camera.transform.position.y, 1);
         Assert.Equal(-10f, camera.transform.position.z);
-        // Within 10 of a bound the camera holds its x.
-        player.transform.position = new Vector3(95, 2, 0);
+        // Within 10 of a wall the camera holds its x while the player walks on.
+        level.Stick(Vector2.right);
+        Assert.True(Host.RunUntil(() => level.Player.transform.position.x >= 22f, 300));
+        float held = camera.transform.position.x;
         Host.RunFor(1f);
-        Assert.Equal(30f, camera.transform.position.x, 1);
+        Assert.Equal(held, camera.transform.position.x);
+        Assert.True(level.Player.transform.position.x > held + 4f);
 
         camera.StartShake(0.5f, 1f);
         Host.Step();
         Assert.NotEqual(Vector3.zero, shakeRoot.localPosition);
         Host.RunFor(0.6f);
         Assert.Equal(Vector3.zero, shakeRoot.localPosition);
-
-        ScreenFade fade = On<ScreenFade>(c => TestHost.Set(c, "fadeMaterial", new Material((Shader)null)), camera.gameObject);
-        Material overlay = TestHost.Get<Material>(fade, "fadeMaterial");
-        bool faded = false;
-        fade.StartCoroutine(fade.FadeIn(() => faded = true));
-        Host.RunFor(1.5f);
-        Assert.False(faded);
-        Assert.InRange(overlay.color.a, 0.4f, 0.6f);
-        Host.RunFor(0.6f);
-        Assert.True(faded);
-        Assert.Equal(0f, overlay.color.a);
-        fade.StartCoroutine(fade.FadeOut(() => faded = false));
-        Host.RunFor(1.1f);
-        Assert.Equal(1f, overlay.color.a);
-        Assert.True(faded);
-        Host.RunFor(0.5f);
-        Assert.False(faded);
         Assert.Empty(Host.Errors);
     }
 

@@ -160,10 +160,17 @@ public class PlayerTests
             }
         });
 
+        Material overlay = TestHost.Get<Material>(opening.screenFade, "fadeMaterial");
         opening.OpenningFinish();
-        Host.RunFor(4f);
-        Assert.True(LevelManager.gameIsBegin);
+        Host.RunFor(0.5f);
+        Assert.InRange(overlay.color.a, 0.4f, 0.6f);
+        // The fade-out holds 0.5 s at full, then the fade-in holds 1 s before it clears.
+        Host.RunFor(2.5f);
         Assert.False(opening);
+        Assert.InRange(overlay.color.a, 0.4f, 0.6f);
+        Host.RunFor(1f);
+        Assert.Equal(0f, overlay.color.a);
+        Assert.True(LevelManager.gameIsBegin);
         Assert.Same(level.Player, PlayerController.curPlayer);
         Assert.Equal(1, GameObject.Find("Scene").transform.childCount);
         Assert.True(level.Manager.maingameUI.activeSelf);
