@@ -41,8 +41,8 @@ public class LevelEndTests
         Host.RegisterResource("New/SceneObject/Terminal", terminal);
     }
 
-    /// <summary>The level with the result panel, a Terminal marker at x=20 and a pit; save prepares the profile.</summary>
-    public static Level Start(int mapId = 1, Action<PlayerInfo> save = null)
+    /// <summary>The level with the result panel, a Terminal marker at x=20, a pit and the enemy markers; save prepares the profile.</summary>
+    public static Level Start(int mapId = 1, Action<PlayerInfo> save = null, params string[] enemies)
     {
         return LevelFixture.Start(mapId, new LevelSetup
         {
@@ -54,8 +54,12 @@ public class LevelEndTests
                 save?.Invoke(info);
                 LocalDataService.UpdatePlayerInfo(info);
             },
-            Markers = root => LevelFixture.Marker(root, "RoadRoot/Terminal").transform.position = new Vector3(20f, 0f, 0f),
-            Assets = RegisterResultPanel,
+            Markers = root =>
+            {
+                LevelFixture.Marker(root, "RoadRoot/Terminal").transform.position = new Vector3(20f, 0f, 0f);
+                Array.ForEach(enemies, e => EnemyKit.Place(root, e));
+            },
+            Assets = () => { RegisterResultPanel(); EnemyKit.Assets(mapId); },
             Scene = () => LevelFixture.Child(new GameObject("Pit"), "DeadTrigger", typeof(DeadTrigger))
         });
     }
@@ -95,8 +99,12 @@ public class LevelEndTests
     [Fact]
     public void WonLevel_ShowsStarsAndRewards_AndSavesThem()
     {
-        Level level = Start();
-        level.Manager.enemyDropDic.Add(5, 1);
+        Level level = Start(1, null, "EnemyRoot/Enemy1_1_1@4");
+        // With this seed the killed enemy drops material 16, of the map's C band.
+        Host.Seed(16);
+        EnemyAIData enemy = level.Manager.enemies.Single();
+        enemy.GetComponent<ITakeDamage>().TakeDamage(enemy.Data.Hp, DAMAGE_TYPE_ENUM.damage_type_normal);
+        Assert.True(Host.RunUntil(() => level.Manager.enemyDropDic.Count > 0, 150));
         int cards = LocalDataService.GetDyExpCardByStId(1)?.count ?? 0;
         ReachTerminal(level);
         Host.Step();
@@ -111,11 +119,11 @@ public class LevelEndTests
         // drop1..drop4 of map 1 are "8,2", "101,1", "91,1", "null"; then the level's drop.
         Transform grid = result["rewardGrid"].target.transform;
         Assert.Equal(new[] { true, true, true, true, false }, Enumerable.Range(0, 5).Select(i => grid.GetChild(i).gameObject.activeSelf));
-        Assert.Equal(new[] { "WeaponPart_8", "EXP1", "WeaponPart_91", "WeaponPart_5" },
+        Assert.Equal(new[] { "WeaponPart_8", "EXP1", "WeaponPart_91", "WeaponPart_16" },
             Enumerable.Range(1, 4).Select(n => TestHost.Widget<UISprite>(result, "rewardicon" + n).spriteName));
         Assert.Equal(2, LocalDataService.GetDyMaterialByStId(8).num);
         Assert.Equal(1, LocalDataService.GetDyMaterialByStId(91).num);
-        Assert.Equal(1, LocalDataService.GetDyMaterialByStId(5).num);
+        Assert.Equal(1, LocalDataService.GetDyMaterialByStId(16).num);
         Assert.Equal(cards + 1, LocalDataService.GetDyExpCardByStId(1).count);
         Assert.Equal(3, LocalDataService.GetDyMapById(1).star_normal);
         Assert.Equal(0, LocalDataService.GetDyMapById(2).star_normal);
@@ -253,7 +261,7 @@ public class LevelEndTests
     public void Win_WithAClosingDialogue_PlaysItBeforeTheResult()
     {
         Level level = Start(2);
-        level.Manager.GameState = Game_State_Enum.S_Win;
+        ReachTerminal(level);
         Assert.True(Host.RunUntil(() => level.Manager.GameState == Game_State_Enum.S_Talking, 300));
         Assert.True(MainGameResultUIManager.Instance == null);
         // st_talking 5 is map 2's line at position 4.
