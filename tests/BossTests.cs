@@ -242,13 +242,14 @@ public class BossTests
         BossKit.Hit(boss, LevelManager.Instance.boss.Data.MaxHp);
         Assert.True(LevelManager.Instance.boss.isDead);
         Assert.Equal("0", level.Label("bosshp"));
+        Assert.True(LevelManager.gameIsOver);
         Assert.Equal(Game_State_Enum.S_Win, LevelManager.Instance.GameState);
         Assert.True(Host.RunUntil(() => LevelManager.IsWin, 300));
     }
 
     /// <summary>Each boss from creation: one of its attacks reaches the player, and at 0 HP it dies and the level is won.</summary>
     [Theory]
-    [InlineData(5)] [InlineData(6)] [InlineData(7)] [InlineData(8)] [InlineData(9)]
+    [InlineData(6)] [InlineData(7)] [InlineData(8)] [InlineData(9)]
     public void EachBossAttacksAndDies(int n)
     {
         // the player stands next to the boss

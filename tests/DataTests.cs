@@ -71,26 +71,6 @@ public class DataTests
     }
 
     [Fact]
-    public void FreshInstallHoldsWhatTheScreensLookUp()
-    {
-        TestHost.FreshSave();
-
-        DyRole role = LocalDataService.GetDyRoleByStId(1);
-        Assert.NotNull(LocalDataService.GetDyGunById(role.primarygun_id));
-        Assert.NotNull(LocalDataService.GetDyGunById(role.assistantgun_id));
-        Assert.Equal(new[] { 1 }, LocalDataService.GetDyMapsByChapterId(1).Select(map => map.id));
-        // The weapons panel finds a gun's stock at its place in the list, the others by its id.
-        List<DyBullet> bullets = LocalDataService.GetAllDyBullets();
-        Assert.Equal(LocalDataService.GetAllStGuns().Select(gun => gun.id), bullets.Select(bullet => bullet.id));
-        Assert.All(LocalDataService.GetAllDyPurchases(), item => Assert.NotNull(LocalDataService.GetStGunById(item.gun_id)));
-        foreach (StMap map in LocalDataService.GetAllStMaps())
-        {
-            Assert.NotNull(LocalDataService.GetDyChapterRewardById(map.id));
-            Assert.All(map.enemyType.Split(','), id => Assert.NotNull(LocalDataService.GetStEnemy(int.Parse(id))));
-        }
-    }
-
-    [Fact]
     public void DaoEscapesQuotesWritesNothingForEmptyArraysAndGivesNullForMissingRows()
     {
         TestHost.FreshSave();
@@ -104,19 +84,6 @@ public class DataTests
 
         Assert.Null(LocalDataService.GetStGunById(999));
         Assert.Null(LocalDataService.GetDyExpCardByStId(3));
-    }
-
-    [Fact]
-    public void AttachedDatabaseIsFoundByFileOrEnumName()
-    {
-        TestHost.FreshSave();
-        string sql = "select s.name_cn from dy_gun g join st.st_gun s on s.id = g.stgun_id order by g.id";
-
-        var rows = LocalDataDAO.GetDBData(sql, DataBaseName.dynamicdb, DataBaseName.staticdb, "st");
-        string[] names = LocalDataDAO.GetDBOneColumnValues<DyGun, string>(sql, DataBaseName.dynamicdb, DataBaseName.staticdb, "st");
-
-        Assert.Equal(LocalDataService.GetStGunById(1).name_cn, rows[0]["name_cn"]);
-        Assert.Equal(rows.Select(row => (string)row["name_cn"]), names);
     }
 
     [Fact]

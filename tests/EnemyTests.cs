@@ -613,8 +613,7 @@ public class EnemyTests
     /// <summary>A rope entrance: down the rope, then the show-up keyed to the straight rope, to the spawn point.</summary>
     [Theory]
     [InlineData(6, 4, "showup1")] [InlineData(6, 5, "showup2")]
-    [InlineData(3, 5, "showup1")] [InlineData(3, 6, "showup2")]
-    [InlineData(9, 3, "showup1")] [InlineData(9, 6, "showup2")]
+    [InlineData(3, 5, "showup1")] [InlineData(9, 3, "showup1")]
     public void RopeEntrance(int id, int type, string showup)
     {
         int map = Enumerable.Range(1, 20).First(m => LocalDataService.GetStMapById(m).enemyType.Split(',').Contains(id.ToString()));

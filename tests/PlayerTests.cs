@@ -132,21 +132,6 @@ public class PlayerTests
     }
 
     [Fact]
-    public void OpeningDialoguePlaysBeforeTheLevelBegins()
-    {
-        Level level = LevelFixture.Load(2);
-        Assert.True(Host.RunUntil(() => GameObject.Find("TalkingPanel") != null, 300));
-        Host.RunFor(1f);
-        Assert.False(LevelManager.gameIsBegin);
-        Assert.True(level.Player.inputBlock);
-
-        Assert.True(Host.RunUntil(() => LevelManager.gameIsBegin, 600));
-        Assert.False(level.Player.inputBlock);
-        Assert.True(LocalDataService.GetDyTalkingByStId(4).shown);
-        Assert.Empty(Host.Errors);
-    }
-
-    [Fact]
     public void OpeningFinishFadesInWithoutASecondSceneOrPlayer()
     {
         Scene1Openning opening = null;

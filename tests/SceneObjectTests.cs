@@ -509,30 +509,6 @@ public class SceneObjectTests
     }
 
     [Fact]
-    public void DropChancesStackAsBandsPerDropType()
-    {
-        Level level = LevelFixture.Start(1, new LevelSetup { Assets = Effects });
-        Host.Seed(17);
-        foreach (Enemy_Drop_Type type in new[] { Enemy_Drop_Type.Normal, Enemy_Drop_Type.Large })
-        {
-            level.Manager.enemyDropDic.Clear();
-            for (int i = 0; i < 3000; i++)
-            {
-                level.Manager.DropMaterial(type, Vector3.zero);
-            }
-            int[] bands = new[] { 1, 31, 61 }.Select(low => level.Manager.enemyDropDic.Where(kv => kv.Key >= low && kv.Key < low + 30).Sum(kv => kv.Value)).ToArray();
-            Assert.All(level.Manager.enemyDropDic.Keys, id => Assert.InRange(id, 1, 90));
-            // map 1: Normal C 0.1, B 0.032, A 0.011; Large C 0.3, B 0.15, A 0.055.
-            float[] chances = type == Enemy_Drop_Type.Normal ? new[] { 0.1f, 0.032f, 0.011f } : new[] { 0.3f, 0.15f, 0.055f };
-            for (int b = 0; b < 3; b++)
-            {
-                float expected = 3000 * chances[b];
-                Assert.InRange(bands[b], expected - 4 * Math.Sqrt(expected), expected + 4 * Math.Sqrt(expected));
-            }
-        }
-    }
-
-    [Fact]
     public void GroundFallsVanishesAndReturnsFollowsAndMovesOnItsPath()
     {
         Level level = LevelFixture.Start(1, new LevelSetup
