@@ -4,7 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// Plays the host's part of the first scene, as Unity would, and no more: it points the engine stand-in's data
-/// folders at this machine, makes the first scene's objects with their real components (Logo, and the managers
+/// folder at this machine, makes the first scene's objects with their real components (Logo, and the managers
 /// that live on from it), runs the frames until Logo has routed the player, and prints what happened.
 /// </summary>
 public static class Boot
@@ -31,7 +31,6 @@ public static class Boot
     {
         Directory.CreateDirectory(saveFolder);
         Host.PersistentDataPath = saveFolder;
-        Host.StreamingAssetsPath = saveFolder;
         new GameObject("GameAudioManager").AddComponent<GameAudioManager>();
         new GameObject("PurchaseManager").AddComponent<PurchaseManager>();
         new GameObject("Exit").AddComponent<Exit>();

@@ -63,7 +63,6 @@ public class UISprite : UIWidget
 
 public class UI2DSprite : UIWidget
 {
-    public Sprite sprite2D;
 }
 
 public class UILabel : UIWidget

@@ -15,7 +15,7 @@ public class iTween : MonoBehaviour
     Vector3[] path;
     float time = 1f;
     bool easeInOutQuad;
-    // "none" stops at the end, "loop" starts over, "pingPong" goes back and forth.
+    // "none" stops at the end, "pingPong" goes back and forth.
     string loopType = "none";
     float elapsed;
 
@@ -41,11 +41,7 @@ public class iTween : MonoBehaviour
         elapsed += Time.deltaTime;
         float t = time > 0f ? elapsed / time : 1f;
         bool done = false;
-        if (loopType == "loop")
-        {
-            t -= Mathf.Floor(t);
-        }
-        else if (loopType == "pingPong")
+        if (loopType == "pingPong")
         {
             float pass = Mathf.Floor(t);
             t -= pass;

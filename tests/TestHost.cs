@@ -21,7 +21,6 @@ public static class TestHost
         string dir = Path.Combine(Path.GetTempPath(), "shooter2d-test-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dir);
         Host.PersistentDataPath = dir;
-        Host.StreamingAssetsPath = dir;
         Type dataBase = typeof(GameCtrlBase).Assembly.GetType("LocalDataBase");
         dataBase.GetField("dynamicdb", All).SetValue(null, null);
         dataBase.GetField("staticdb", All).SetValue(null, null);

@@ -23,7 +23,6 @@ namespace UnityEngine
         public static readonly List<Exception> Errors = new List<Exception>();
 
         static string persistentDataPath;
-        static string streamingAssetsPath;
 
         public static void Step(int frames = 1)
         {
@@ -89,21 +88,10 @@ namespace UnityEngine
             Input.Set(Input.keys, (int)key, down);
         }
 
-        public static void SetMouseButton(int button, bool down)
-        {
-            Input.Set(Input.mouseButtons, button, down);
-        }
-
         public static string PersistentDataPath
         {
             get { return persistentDataPath ?? (persistentDataPath = NewFolder("persistent")); }
             set { persistentDataPath = value; }
-        }
-
-        public static string StreamingAssetsPath
-        {
-            get { return streamingAssetsPath ?? (streamingAssetsPath = NewFolder("streaming")); }
-            set { streamingAssetsPath = value; }
         }
 
         static string NewFolder(string kind)
@@ -202,7 +190,6 @@ namespace UnityEngine
             activeScene = "";
             Resources.placeholders.Clear();
             Input.keys.Clear();
-            Input.mouseButtons.Clear();
             Time.time = 0f;
             Time.unscaledTime = 0f;
             Time.frameCount = 0;

@@ -525,17 +525,8 @@ namespace UnityEngine
 
     public struct Rect
     {
-        float x;
-        float y;
-        float width;
-        float height;
-
         public Rect(float x, float y, float width, float height)
         {
-            this.x = x;
-            this.y = y;
-            this.width = width;
-            this.height = height;
         }
     }
 

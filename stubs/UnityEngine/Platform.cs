@@ -87,9 +87,8 @@ namespace UnityEngine
 
     public static class Input
     {
-        // Held keys and buttons, each with the frame in which it first reads as down.
+        // Held keys, each with the frame in which it first reads as down.
         internal static readonly Dictionary<int, int> keys = new Dictionary<int, int>();
-        internal static readonly Dictionary<int, int> mouseButtons = new Dictionary<int, int>();
 
         internal static void Set(Dictionary<int, int> held, int code, bool down)
         {
@@ -114,9 +113,10 @@ namespace UnityEngine
             return keys.TryGetValue((int)key, out frame) && frame == Time.frameCount;
         }
 
+        // The stand-in has no mouse.
         public static bool GetMouseButton(int button)
         {
-            return mouseButtons.ContainsKey(button);
+            return false;
         }
     }
 
@@ -133,7 +133,6 @@ namespace UnityEngine
         public static NetworkReachability internetReachability { get { return NetworkReachability.NotReachable; } }
 
         public static string persistentDataPath { get { return Host.PersistentDataPath; } }
-        public static string streamingAssetsPath { get { return Host.StreamingAssetsPath; } }
     }
 
     public static class SystemInfo

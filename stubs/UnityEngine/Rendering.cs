@@ -41,11 +41,9 @@ namespace UnityEngine
 
     public class ParticleSystemRenderer : Renderer
     {
-        internal Mesh meshAsset;
-
         public Mesh mesh
         {
-            set { meshAsset = value; }
+            set { }
         }
     }
 
@@ -71,10 +69,7 @@ namespace UnityEngine
 
         public Material(Shader shader)
         {
-            this.shader = shader;
         }
-
-        internal Shader shader;
 
         public Color color
         {
@@ -270,16 +265,13 @@ namespace UnityEngine
         internal MinMaxCurve startLifetime = 5f;
         internal bool emissionEnabled = true;
         internal MinMaxCurve rateOverTime = 10f;
-        internal Mesh shapeMesh;
-        internal float shapeAngle = 25f;
 
         public MainModule main { get { return new MainModule(this); } }
         public EmissionModule emission { get { return new EmissionModule(this); } }
-        public ShapeModule shape { get { return new ShapeModule(this); } }
+        public ShapeModule shape { get { return new ShapeModule(); } }
 
         public struct MinMaxCurve
         {
-            float min;
             float max;
 
             public float constant { get { return max; } }
@@ -288,7 +280,6 @@ namespace UnityEngine
             public static implicit operator MinMaxCurve(float constant)
             {
                 MinMaxCurve c;
-                c.min = constant;
                 c.max = constant;
                 return c;
             }
@@ -347,15 +338,8 @@ namespace UnityEngine
 
         public struct ShapeModule
         {
-            readonly ParticleSystem ps;
-
-            internal ShapeModule(ParticleSystem ps)
-            {
-                this.ps = ps;
-            }
-
-            public Mesh mesh { set { ps.shapeMesh = value; } }
-            public float angle { set { ps.shapeAngle = value; } }
+            public Mesh mesh { set { } }
+            public float angle { set { } }
         }
     }
 }
