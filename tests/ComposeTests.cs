@@ -110,17 +110,12 @@ public class ComposeTests
     [Fact]
     public void PartsFromTheGiftPackAreSpentInTheSave()
     {
-        TestHost.FreshSave();
-        PlayerInfo info = LocalDataService.GetPlayerInfo();
-        info.coin = 2000;
-        LocalDataService.UpdatePlayerInfo(info);
-        Hub();
-        UIManager.currentCommonPanel.OpenPanel("7");
-        ((SignUpUIManager)UIManager.uiPanelDic[7]).BuyGift();
+        OpenMenu(2000);
+        Open<SignUpUIManager>(7).BuyGift();
         int[] parts = { 3, 6, 9, 12, 15 };
         int[] got = parts.Select(id => LocalDataService.GetDyMaterialByStId(id).num).ToArray();
 
-        UIManager.currentCommonPanel.OpenPanel("5");
+        Open<ComposeUIManager>(5);
         foreach (int id in parts)
         {
             PutInSlot(id);
@@ -133,14 +128,9 @@ public class ComposeTests
     [Fact]
     public void AfterAComposeUsesUpAPartTheNextPressAsksForParts()
     {
-        TestHost.FreshSave();
         int[] parts = { 1, 4, 7, 10, 13 };
-        foreach (int id in parts)
-        {
-            OwnMaterial(id, id == 1 ? 1 : 2);
-        }
-        Hub();
-        UIManager.currentCommonPanel.OpenPanel("5");
+        OpenMenu(1000, parts.Select(id => (id, id == 1 ? 1 : 2)).ToArray());
+        Open<ComposeUIManager>(5);
         foreach (int id in parts)
         {
             PutInSlot(id);

@@ -142,15 +142,11 @@ public class SignUpTests
     public void NewDayAfterAFullWeekOpensTheSignInAtDayOne()
     {
         TestHost.FreshSave();
-        PlayerInfo info = LocalDataService.GetPlayerInfo();
         System.DateTime yesterday = System.DateTime.Now.AddDays(-1);
-        (info.lastLoginDay, info.lastLoginYear) = (yesterday.DayOfYear, yesterday.Year);
-        (info.signDay, info.isSignUped, info.vipleftday, info.vipRewardGained) = (7, true, 10, true);
-        LocalDataService.UpdatePlayerInfo(info);
+        Profile(p => { (p.lastLoginDay, p.lastLoginYear) = (yesterday.DayOfYear, yesterday.Year); (p.signDay, p.isSignUped, p.vipleftday, p.vipRewardGained) = (7, true, 10, true); });
         Hub();
 
-        UIManager.currentCommonPanel.OpenPanel("7");
-        SignUpUIManager panel = (SignUpUIManager)UIManager.uiPanelDic[7];
+        SignUpUIManager panel = Open<SignUpUIManager>(7);
         // Today's reset shows: a new week, and the VIP's days less one with its reward to take.
         Assert.Equal(new bool[7], Gained(panel));
         Assert.True(Shown(panel, "day1gain") && Shown(panel, "gainvip"));
