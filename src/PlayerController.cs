@@ -1633,9 +1633,10 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 		GameDataWeapon primaryWeapon = Data.PrimaryWeapon;
 		Data.PrimaryWeapon = Data.AssistantWeapon;
 		Data.AssistantWeapon = primaryWeapon;
+		curWeaponData = Data.PrimaryWeapon;
 		attackingMovementSpeed = 0.09f * CurWeaponData.AttackingMovementSpeed;
 		noAttackingMovementSpeed = 0.09f * CurWeaponData.MovementSpeed;
-		curWeaponData = Data.PrimaryWeapon;
+		UpdateMovementSpeed();
 		primaryWeaponAttackStartTime = 0f;
 		primaryWeaponReloadStartTime = 0f;
 		assistantWeaponReloadStartTime = 0f;

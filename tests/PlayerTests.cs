@@ -312,6 +312,18 @@ public class PlayerTests
     }
 
     [Fact]
+    public void SwitchedGunSetsTheWalkingSpeed()
+    {
+        Level level = LevelFixture.Start();
+
+        // The smg walks at 95% of the pistol's 0.09 per step.
+        level.Click("BtnChangeWeapon");
+        level.Stick(Vector2.right);
+        Host.Step(10);
+        Assert.Equal(0.855f, level.Player.transform.position.x, 3);
+    }
+
+    [Fact]
     public void EquippedGunUsesItsOwnStockAndALowStockShowsNoReserve()
     {
         Level level = LevelFixture.Start(1, new LevelSetup { Save = OwnGun(6, 5) });
