@@ -936,7 +936,7 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 				MCollider.height = originalHeight;
 				// Ground checks are suspended for 0.2 s after the first jump and 0.4 s after the
 				// second, so the ground rays cannot land the player while still at floor level.
-				StartCoroutine(WaitCheckGround(0.2f));
+				StartCoroutine("WaitCheckGround", 0.2f);
 				playerAnimator.SetBool(Jumping, true);
 				playerAnimator.SetBool(JumpingEnd, true);
 				roleState = RoleState.jumping;
@@ -951,7 +951,7 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 				StopCoroutine("WaitCheckGround");
 				needCheckGround = false;
 				tempConveyerBeltSpeed = 0f;
-				StartCoroutine(WaitCheckGround(0.4f));
+				StartCoroutine("WaitCheckGround", 0.4f);
 				playerAnimator.SetBool(DoubleJumping, true);
 				playerAnimator.SetBool(JumpingEnd, true);
 				playerAnimator.SetBool(DoubleJumpingEnd, true);
@@ -978,7 +978,7 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 		MRigidbody.velocity = new Vector3(MRigidbody.velocity.x, 0f, MRigidbody.velocity.z);
 		MRigidbody.AddForce(Vector3.up * jumpForce * 1.2f, ForceMode.Impulse);
 		needCheckGround = false;
-		StartCoroutine(WaitCheckGround(0.2f));
+		StartCoroutine("WaitCheckGround", 0.2f);
 		GameAudioManager.PlayBGM("jump");
 	}
 
@@ -1924,7 +1924,7 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 		StopCoroutine("WaitCheckGround");
 		needCheckGround = false;
 		tempConveyerBeltSpeed = 0f;
-		StartCoroutine(WaitCheckGround(0.4f));
+		StartCoroutine("WaitCheckGround", 0.4f);
 		roleState = RoleState.stunning;
 		MRigidbody.velocity = new Vector3(MRigidbody.velocity.x, 0f, MRigidbody.velocity.z);
 		MRigidbody.AddForce(Vector3.up * 7.5f, ForceMode.Impulse);

@@ -35,6 +35,17 @@ namespace UnityEngine
             return Engine.StartCoroutine(this, m.Invoke(this, null) as IEnumerator, methodName);
         }
 
+        public Coroutine StartCoroutine(string methodName, object value)
+        {
+            MethodInfo m = Engine.FindMethod(GetType(), methodName, 1);
+            if (m == null)
+            {
+                Debug.Log("Coroutine '" + methodName + "' couldn't be started!");
+                return null;
+            }
+            return Engine.StartCoroutine(this, m.Invoke(this, new[] { value }) as IEnumerator, methodName);
+        }
+
         public void StopCoroutine(IEnumerator routine)
         {
             foreach (Coroutine co in Engine.coroutines)
