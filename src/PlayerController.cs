@@ -412,15 +412,15 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 			terrainHeight = base.transform.position.y;
 			// The surface under the leading foot decides the road name. If only one ray hit, that
 			// ray's object is used.
-			if (curDirection == PlayerDirection.left && hitBox != null)
+			if (curDirection == PlayerDirection.left && hitBox2 != null)
 			{
 				// The road name is taken from the grandparent of the hit object, so level prefabs
 				// have to keep that two-level hierarchy.
-				tempRoad = hitBox.value.parent.parent.name;
-			}
-			else if (curDirection == PlayerDirection.right && hitBox2 != null)
-			{
 				tempRoad = hitBox2.value.parent.parent.name;
+			}
+			else if (curDirection == PlayerDirection.right && hitBox != null)
+			{
+				tempRoad = hitBox.value.parent.parent.name;
 			}
 			else
 			{
