@@ -713,6 +713,11 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 	{
 		if (PlayerControllerBase.isShowByUI || inputBlock || GameGuideManager.isGuiding)
 		{
+			if (runAudio != null)
+			{
+				UnityEngine.Object.Destroy(runAudio.gameObject);
+				runAudio = null;
+			}
 			return;
 		}
 		// Pushing the stick below -0.6 while on the ground crouches. The collider shrinks to the
@@ -726,6 +731,11 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 			playerAnimator.SetBool(AttackingBack, false);
 			playerAnimator.SetBool(Running, false);
 			runAttack = false;
+			if (runAudio != null)
+			{
+				UnityEngine.Object.Destroy(runAudio.gameObject);
+				runAudio = null;
+			}
 			playerAnimator.SetBool(Lying, true);
 			roleState = RoleState.lying;
 			MCollider.center = new Vector3(0f, centerY, 0.1f);
