@@ -1985,8 +1985,8 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 	}
 
 	/// <summary>
-	/// Restores the jumpForce captured at start. If two boosts overlap, the one that ends last
-	/// restores the value that was in place when it started.
+	/// Each boost takes back what it added to jumpForce when it ends, so once overlapping boosts
+	/// have all ended, jumpForce is back to the value from before them.
 	/// </summary>
 	private IEnumerator TemporaryIncreaseJumpForceYield(float time, float _jumpForce)
 	{
@@ -1994,7 +1994,7 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 		float tempJumpForce = jumpForce;
 		jumpForce = _jumpForce;
 		yield return new WaitForSeconds(time);
-		jumpForce = tempJumpForce;
+		jumpForce -= _jumpForce - tempJumpForce;
 	}
 
 	/// <summary>
