@@ -217,7 +217,7 @@ public class BossAIBase : MonoBehaviour, ITakeDamage
             currentDirection = Boss_Direction_Enum.Boss_Direction_Right;
             RotateBoss();
         }
-        if (currentDirection == Boss_Direction_Enum.Boss_Direction_Right && bossControll.m_ColliderRight)
+        else if (currentDirection == Boss_Direction_Enum.Boss_Direction_Right && bossControll.m_ColliderRight)
         {
             currentDirection = Boss_Direction_Enum.Boss_Direction_Left;
             RotateBoss();

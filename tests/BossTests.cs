@@ -103,7 +103,12 @@ public static class BossKit
             {
                 foreach (string m in new[] { "BossRoot/BossPos@" + bossX, "BossRoot/LeftBossAirWall@-2", "BossRoot/RightBossAirWall@18", "BossRoot/TopAirWall@8,9", "BossRoot/CameraPos@8,1" })
                 {
-                    EnemyKit.Place(root, m);
+                    GameObject point = EnemyKit.Place(root, m);
+                    if (m.Contains("AirWall"))
+                    {
+                        // the wall points are on the walls' layer, which AddChild hands down to the walls
+                        point.layer = LayerMask.NameToLayer("Wall");
+                    }
                 }
                 EnemyKit.Place(root, "TriggerRoot/BossSpawn-1-L@4").tag = "SceneObjectScriptable";
                 EnemyKit.Place(root, "TriggerRoot/BossSpawn-1-L/Enemies@4").tag = "SceneObject_Skip";
@@ -245,6 +250,17 @@ public class BossTests
         Assert.True(LevelManager.gameIsOver);
         Assert.Equal(Game_State_Enum.S_Win, LevelManager.Instance.GameState);
         Assert.True(Host.RunUntil(() => LevelManager.IsWin, 300));
+    }
+
+    [Fact]
+    public void Boss5TurnsAroundAfterEachAttack()
+    {
+        // the arena's walls are within reach of both side rays: each attack's end turns the boss
+        Level level = BossKit.Start(5);
+        BossAIBase boss = BossKit.Enter(level);
+        Assert.Equal(270f, boss.transform.eulerAngles.y, 1);
+        Assert.True(BossKit.RunUntil(() => Mathf.Abs(boss.transform.eulerAngles.y - 90f) < 0.1f), EnemyKit.Errors());
+        Assert.True(BossKit.RunUntil(() => Mathf.Abs(boss.transform.eulerAngles.y - 270f) < 0.1f), EnemyKit.Errors());
     }
 
     /// <summary>Each boss from creation: one of its attacks reaches the player, and at 0 HP it dies and the level is won.</summary>
