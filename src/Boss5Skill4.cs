@@ -22,6 +22,7 @@ public class Boss5Skill4 : MonoBehaviour
 		if (collider.tag.Equals("Player") && !damageIsDone && !PlayerController.curPlayer.invincible)
 		{
 			PlayerController.curPlayer.TakeDamage(LevelManager.Instance.boss.Data.AttackDamage, DAMAGE_TYPE_ENUM.damage_type_normal);
+			damageIsDone = true;
 		}
 	}
 

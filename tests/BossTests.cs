@@ -263,6 +263,26 @@ public class BossTests
         Assert.True(BossKit.RunUntil(() => Mathf.Abs(boss.transform.eulerAngles.y - 270f) < 0.1f), EnemyKit.Errors());
     }
 
+    [Fact]
+    public void Boss5BeamsHurtThePlayerOnceEach()
+    {
+        Level level = BossKit.Start(5, 1.5f);
+        BossKit.Enter(level);
+        Assert.True(BossKit.RunUntil(() => EnemyKit.Live("Boss5Skill1").Count == 2, 40f), EnemyKit.Errors());
+        int hp = level.Player.Data.Hp;
+        BossKit.Frame();
+        Assert.True(level.Player.Data.Hp < hp);
+        // she steps out of the beams and back in
+        hp = level.Player.Data.Hp;
+        level.Stick(Vector2.left);
+        Assert.True(BossKit.RunUntil(() => level.Player.transform.position.x < -1f, 1f));
+        level.Stick(Vector2.right);
+        Assert.True(BossKit.RunUntil(() => level.Player.transform.position.x > 0f, 1f));
+        level.Stick(Vector2.zero);
+        BossKit.Frame();
+        Assert.Equal(hp, level.Player.Data.Hp);
+    }
+
     /// <summary>Each boss from creation: one of its attacks reaches the player, and at 0 HP it dies and the level is won.</summary>
     [Theory]
     [InlineData(6)] [InlineData(7)] [InlineData(8)] [InlineData(9)]
