@@ -49,9 +49,9 @@ public class Boss6Skill2 : MonoBehaviour
 			LevelManager.Instance.enemySpawnPool.Despawn(base.transform);
 		}
 		dir = (PlayerController.curPlayer.center.position - base.transform.position).normalized;
-		// Moves at 2.5 units per second toward the player's center; Translate is in local space,
-		// as it stands.
-		base.transform.Translate(dir * Time.deltaTime * 2.5f);
+		// Moves at 2.5 units per second toward the player's center; dir is a world direction, so
+		// it is applied in world space, whatever the missile's rotation.
+		base.transform.Translate(dir * Time.deltaTime * 2.5f, Space.World);
 		// Angle in degrees (57.29578 per radian) from the horizontal to the player, from absolute
 		// offsets, so 0 to 90.
 		attackAngle = Mathf.Atan2(Mathf.Abs(PlayerController.curPlayer.center.position.y - base.transform.position.y), Mathf.Abs(PlayerController.curPlayer.center.position.x - base.transform.position.x)) * 57.29578f;

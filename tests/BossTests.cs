@@ -302,6 +302,23 @@ public class BossTests
     }
 
     [Fact]
+    public void Boss6BigMissileHomesOnThePlayer()
+    {
+        // the boss starts far to the right: its big missile drops, then flies at the player at 2.5 a second
+        Level level = BossKit.Start(6, 17f);
+        BossKit.Enter(level);
+        Assert.True(BossKit.RunUntil(() => EnemyKit.Live("Boss6Skill2").Count == 1, 20f), EnemyKit.Errors());
+        Boss6Skill2 missile = EnemyKit.Live("Boss6Skill2")[0].GetComponent<Boss6Skill2>();
+        Assert.True(BossKit.RunUntil(() => TestHost.Get<bool>(missile, "follow"), 2f));
+        float distance = Vector3.Distance(missile.transform.position, level.Player.center.position);
+        BossKit.RunUntil(() => false, 2f);
+        Assert.Equal(distance - 5f, Vector3.Distance(missile.transform.position, level.Player.center.position), 0.2f);
+        int hp = level.Player.Data.Hp;
+        Assert.True(BossKit.RunUntil(() => !missile.gameObject.activeSelf, 3f));
+        Assert.True(level.Player.Data.Hp < hp);
+    }
+
+    [Fact]
     public void DamageNumbersOnTheBoss()
     {
         Level level = BossKit.Start(6);
