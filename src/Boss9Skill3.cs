@@ -41,8 +41,8 @@ public class Boss9Skill3 : MonoBehaviour
 
     private void OnTriggerEnter(Collider collider)
     {
-        // This checks this object's own tag, not the collider it hit.
-        if (gameObject.tag.Equals("Wall") || gameObject.tag.Equals("Terrain"))
+        // This checks the tag of the collider it entered.
+        if (collider.tag.Equals("Wall") || collider.tag.Equals("Terrain"))
         {
             ChangeDirection();
         }

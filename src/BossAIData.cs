@@ -106,11 +106,13 @@ public class BossAIData : MonoBehaviour
             }
         }
         else {//治療
-            // Healing is capped at MaxHp. Subtracting a negative damage value adds to Hp.
+            // Healing is capped at MaxHp, and the heal actually given is returned, negative like
+            // the value passed in. Subtracting a negative damage value adds to Hp.
             if ((Data.Hp - damage) >= Data.MaxHp)
             {
+                int temp = Data.Hp - Data.MaxHp;
                 Data.Hp = Data.MaxHp;
-                return damage;
+                return temp;
             }
             else
             {
