@@ -103,7 +103,12 @@ public static class BossKit
             {
                 foreach (string m in new[] { "BossRoot/BossPos@" + bossX, "BossRoot/LeftBossAirWall@-2", "BossRoot/RightBossAirWall@18", "BossRoot/TopAirWall@8,9", "BossRoot/CameraPos@8,1" })
                 {
-                    EnemyKit.Place(root, m);
+                    GameObject point = EnemyKit.Place(root, m);
+                    if (m.Contains("AirWall"))
+                    {
+                        // the wall points are on the walls' layer, which AddChild hands down to the walls
+                        point.layer = LayerMask.NameToLayer("Wall");
+                    }
                 }
                 EnemyKit.Place(root, "TriggerRoot/BossSpawn-1-L@4").tag = "SceneObjectScriptable";
                 EnemyKit.Place(root, "TriggerRoot/BossSpawn-1-L/Enemies@4").tag = "SceneObject_Skip";
@@ -247,6 +252,37 @@ public class BossTests
         Assert.True(Host.RunUntil(() => LevelManager.IsWin, 300));
     }
 
+    [Fact]
+    public void Boss5TurnsAroundAfterEachAttack()
+    {
+        // the arena's walls are within reach of both side rays: each attack's end turns the boss
+        Level level = BossKit.Start(5);
+        BossAIBase boss = BossKit.Enter(level);
+        Assert.Equal(270f, boss.transform.eulerAngles.y, 1);
+        Assert.True(BossKit.RunUntil(() => Mathf.Abs(boss.transform.eulerAngles.y - 90f) < 0.1f), EnemyKit.Errors());
+        Assert.True(BossKit.RunUntil(() => Mathf.Abs(boss.transform.eulerAngles.y - 270f) < 0.1f), EnemyKit.Errors());
+    }
+
+    [Fact]
+    public void Boss5BeamsHurtThePlayerOnceEach()
+    {
+        Level level = BossKit.Start(5, 1.5f);
+        BossKit.Enter(level);
+        Assert.True(BossKit.RunUntil(() => EnemyKit.Live("Boss5Skill1").Count == 2, 40f), EnemyKit.Errors());
+        int hp = level.Player.Data.Hp;
+        BossKit.Frame();
+        Assert.True(level.Player.Data.Hp < hp);
+        // she steps out of the beams and back in
+        hp = level.Player.Data.Hp;
+        level.Stick(Vector2.left);
+        Assert.True(BossKit.RunUntil(() => level.Player.transform.position.x < -1f, 1f));
+        level.Stick(Vector2.right);
+        Assert.True(BossKit.RunUntil(() => level.Player.transform.position.x > 0f, 1f));
+        level.Stick(Vector2.zero);
+        BossKit.Frame();
+        Assert.Equal(hp, level.Player.Data.Hp);
+    }
+
     /// <summary>Each boss from creation: one of its attacks reaches the player, and at 0 HP it dies and the level is won.</summary>
     [Theory]
     [InlineData(6)] [InlineData(7)] [InlineData(8)] [InlineData(9)]
@@ -263,6 +299,23 @@ public class BossTests
         Assert.True(LevelManager.gameIsOver);
         Assert.Equal(Game_State_Enum.S_Win, LevelManager.Instance.GameState);
         Assert.True(Host.Errors.Count == 0, EnemyKit.Errors());
+    }
+
+    [Fact]
+    public void Boss6BigMissileHomesOnThePlayer()
+    {
+        // the boss starts far to the right: its big missile drops, then flies at the player at 2.5 a second
+        Level level = BossKit.Start(6, 17f);
+        BossKit.Enter(level);
+        Assert.True(BossKit.RunUntil(() => EnemyKit.Live("Boss6Skill2").Count == 1, 20f), EnemyKit.Errors());
+        Boss6Skill2 missile = EnemyKit.Live("Boss6Skill2")[0].GetComponent<Boss6Skill2>();
+        Assert.True(BossKit.RunUntil(() => TestHost.Get<bool>(missile, "follow"), 2f));
+        float distance = Vector3.Distance(missile.transform.position, level.Player.center.position);
+        BossKit.RunUntil(() => false, 2f);
+        Assert.Equal(distance - 5f, Vector3.Distance(missile.transform.position, level.Player.center.position), 0.2f);
+        int hp = level.Player.Data.Hp;
+        Assert.True(BossKit.RunUntil(() => !missile.gameObject.activeSelf, 3f));
+        Assert.True(level.Player.Data.Hp < hp);
     }
 
     [Fact]
