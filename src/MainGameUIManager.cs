@@ -699,14 +699,16 @@ return;
 		GameAudioManager.PlayBGM ("ui_click");
 
 
-		// Four SP are added and saved before the check, so a refused restart still keeps the +4
-		// (capped at 99). A restart costs 6, so the net change is -2.
+		// Four SP are added (capped at 99) and saved before the check; a refused restart takes
+		// them back, so it refills nothing. A restart costs 6, so the net change is -2.
 		LevelManager.Instance.playerInfo.sp +=4;
 		LevelManager.Instance.playerInfo.sp = LevelManager.Instance.playerInfo.sp>=99?99:LevelManager.Instance.playerInfo.sp;
 		LocalDataService.UpdatePlayerInfo (LevelManager.Instance.playerInfo);
 
 		// VIP players may restart even when SP is below 6, and then SP can go negative.
 		if (!LevelManager.Instance.playerInfo.vip&&LevelManager.Instance.playerInfo.sp < 6) {
+			LevelManager.Instance.playerInfo.sp -=4;
+			LocalDataService.UpdatePlayerInfo (LevelManager.Instance.playerInfo);
 			MessageBoxCtrl.ShowUp ("Sp is not enough!", null);
 			return;
 		}

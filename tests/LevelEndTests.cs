@@ -197,7 +197,7 @@ public class LevelEndTests
     [InlineData("result", false, 1, 5, "Shooting2D")]
     [InlineData("result", true, 1, -1, "Loading")]
     [InlineData("result", false, 30, 28, "Loading")]
-    [InlineData("pause", false, 1, 5, "Shooting2D")]
+    [InlineData("pause", false, 1, 1, "Shooting2D")]
     [InlineData("pause", false, 30, 28, "Loading")]
     public void Restart_CostsSixSp_AndIsRefusedBelowSixUnlessVip(string from, bool vip, int sp, int spAfter, string scene)
     {
