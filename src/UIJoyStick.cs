@@ -122,7 +122,7 @@ public class UIJoyStick : MonoBehaviour
             firstDownFollowJoyStick(v);
         }
         // A click with no drag would otherwise leave the stick held; this releases it after 0.3
-        // seconds.
+        // seconds, with the end event a release sends.
         if(isDownSelf)
         StartCoroutine(overClick(0.3f));
     }
@@ -133,7 +133,10 @@ public class UIJoyStick : MonoBehaviour
     {
         isDownSelf = true;
         yield return new WaitForSeconds(time);
-       
+        if (joyStickTouchEnd != null)
+        {
+            joyStickTouchEnd();
+        }
         clearAll();
     }
     void Update()

@@ -183,6 +183,14 @@ public class EffectTests
             Host.Send(stick, "OnPress", true);
             Host.Step();
             Assert.Equal(0f, weight);
+            // A tap (press, release, click): the click holds the stick a moment, then lets it go.
+            UICamera.lastEventPosition = new Vector2(120, 170);
+            Host.Send(stick, "OnPress", true);
+            Host.Send(stick, "OnPress", false);
+            ended = false;
+            Host.Send(stick, "OnClick");
+            Host.RunFor(0.5f);
+            Assert.True(ended);
 
             // Follow mode: the stick comes up where the touch lands.
             joyStick.change();
