@@ -236,9 +236,10 @@ return;
 					}
 				}
 			} else {
-				// This runs when the player is missing or input is blocked. curPlayer is
-				// dereferenced here even when it may be null.
-				PlayerController.curPlayer.InputJoystick(Vector2.zero);
+				// This runs when the player is missing or input is blocked; only a player there is
+				// stopped.
+				if (PlayerController.curPlayer != null)
+					PlayerController.curPlayer.InputJoystick(Vector2.zero);
 				this ["down"].Set (0.4f);
 				this ["right"].Set (0.4f);
 				this ["left"].Set (0.4f);
@@ -246,7 +247,8 @@ return;
 			}
 
 		} else {
-			PlayerController.curPlayer.InputJoystick(Vector2.zero);
+			if (PlayerController.curPlayer != null)
+				PlayerController.curPlayer.InputJoystick(Vector2.zero);
 			this ["down"].Set (0.4f);
 			this ["right"].Set (0.4f);
 			this ["left"].Set (0.4f);
@@ -300,7 +302,8 @@ return;
 					}
 				}
 			} else {
-				PlayerController.curPlayer.InputJoystick(Vector2.zero);
+				if (PlayerController.curPlayer != null)
+					PlayerController.curPlayer.InputJoystick(Vector2.zero);
 				this ["down"].Set (0.4f);
 				this ["right"].Set (0.4f);
 				this ["left"].Set (0.4f);
@@ -348,7 +351,8 @@ return;
 					}
 				}
 			} else {
-				PlayerController.curPlayer.InputJoystick(Vector2.zero);
+				if (PlayerController.curPlayer != null)
+					PlayerController.curPlayer.InputJoystick(Vector2.zero);
 				this ["down"].Set (0.4f);
 				this ["right"].Set (0.4f);
 				this ["left"].Set (0.4f);
