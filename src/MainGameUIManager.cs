@@ -145,10 +145,12 @@ public class MainGameUIManager : GameCtrlBase
 		//1 整块部分 0 press 2 越
 		if (LevelManager.Instance.GameState != Game_State_Enum.S_Playing) {
 			this["primarypress"].target.gameObject.SetActive (false);
+			if (type == 1 && PlayerController.curPlayer != null)
+				PlayerController.curPlayer.InputAttackCancel ();
 			return;
 		}
 		// Press starts continuous attack input and release cancels it, so a release must always
-		// follow a press or the player keeps firing.
+		// follow a press or the player keeps firing; a release cancels even while input is blocked.
 		bool press = type == 0 || type == 2;
 		if (press) {
 			if (PlayerController.curPlayer != null && !PlayerController.curPlayer.inputBlock) {
@@ -157,7 +159,7 @@ public class MainGameUIManager : GameCtrlBase
 			}
 
 		} else {
-			if (PlayerController.curPlayer != null && !PlayerController.curPlayer.inputBlock) {
+			if (PlayerController.curPlayer != null) {
 				this ["primarypress"].target.gameObject.SetActive (false);
 				PlayerController.curPlayer.InputAttackCancel ();
 			}
