@@ -16,8 +16,8 @@ public class SignUpUIManager : GameCtrlBase
     private Color selectedColor = new Color(135/255f, 219/255f,32/255f);
     private Color normalColor = new Color(218/255f,205/255f,173/255f);
     /// <summary>
-    /// Static events with no null check when raised: a sign-up reward throws if nothing has
-    /// subscribed to the matching event.
+    /// Static events, raised only when a screen has subscribed; a reward is granted and recorded
+    /// either way.
     /// </summary>
     public static event UpdateWeaponUIDelegate UpdateWeaponUIEvent;
     public static event UpdateWeaponBulletCountDelegate UpdateWeaponBulletEvent;
@@ -138,7 +138,7 @@ public class SignUpUIManager : GameCtrlBase
                     dyBullet.count = dyBullet.count + int.Parse(gun.bulletcount.Split(',')[0]) * 5;
                     LocalDataService.UpdateDyBullet(dyBullet);
                 }
-                UpdateWeaponBulletEvent();
+                UpdateWeaponBulletEvent?.Invoke();
                 break;
             case 5:
                 UIManager.playerInfo.coin += 1000;
@@ -170,8 +170,8 @@ public class SignUpUIManager : GameCtrlBase
                 LocalDataService.InsertDyGun(dyGun);
                 // Reads back the last inserted gun so listeners get the stored record, while the
                 // store list gets the local object.
-                UpdateWeaponUIEvent(gun11, LocalDataService.GetLastDyGun());
-                UpdateStoreUIWeaponListEvent(gun11, dyGun);
+                UpdateWeaponUIEvent?.Invoke(gun11, LocalDataService.GetLastDyGun());
+                UpdateStoreUIWeaponListEvent?.Invoke(gun11, dyGun);
                 break;
         }
         // Claim is recorded only after the reward is granted, then saved and the day markers
@@ -209,8 +209,8 @@ public class SignUpUIManager : GameCtrlBase
                     LocalDataService.UpdateDyMaterial(dyMaterial);
                 }
                 // false means add or update the store entry, never remove it.
-                UpdateStoreUIMaterialListEvent(stMaterial, dyMaterial, false);
-                UpdateMaterialEvent(stMaterial, dyMaterial);
+                UpdateStoreUIMaterialListEvent?.Invoke(stMaterial, dyMaterial, false);
+                UpdateMaterialEvent?.Invoke(stMaterial, dyMaterial);
             }
         }
         else
