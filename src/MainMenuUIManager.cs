@@ -133,6 +133,7 @@ public class MainMenuUIManager : GameCtrlBase
             if (dyBullet == null)
             {
                 dyBullet = new DyBullet();
+                dyBullet.id = stGun.id;
                 dyBullet.count = dyGun.bulletcount * 99;
                 LocalDataService.InsertDyBullet(dyBullet);
             }
