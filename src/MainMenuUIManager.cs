@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Handlers how to interact with MainMenuPanel
@@ -107,15 +108,15 @@ public class MainMenuUIManager : GameCtrlBase
             dyGun.stgun_id = stGun.id;
             dyGun.level = 1;
             dyGun.exp = 0;
-            dyGun.attackdamage = float.Parse(stGun.attackdamage.Split(',')[0]);
-            dyGun.hitrating = float.Parse(stGun.hitrating.Split(',')[0]);
-            dyGun.criticalstrike = float.Parse(stGun.criticalstrike.Split(',')[0]);
-            dyGun.criticalstrikedamage = float.Parse(stGun.criticalstrikedamage.Split(',')[0]);
-            dyGun.lethality = float.Parse(stGun.lethality.Split(',')[0]);
+            dyGun.attackdamage = float.Parse(stGun.attackdamage.Split(',')[0], CultureInfo.InvariantCulture);
+            dyGun.hitrating = float.Parse(stGun.hitrating.Split(',')[0], CultureInfo.InvariantCulture);
+            dyGun.criticalstrike = float.Parse(stGun.criticalstrike.Split(',')[0], CultureInfo.InvariantCulture);
+            dyGun.criticalstrikedamage = float.Parse(stGun.criticalstrikedamage.Split(',')[0], CultureInfo.InvariantCulture);
+            dyGun.lethality = float.Parse(stGun.lethality.Split(',')[0], CultureInfo.InvariantCulture);
             dyGun.attackspeed = stGun.attackspeed;
             dyGun.bulletcount = int.Parse(stGun.bulletcount.Split(',')[0]);
-            dyGun.reloadtime = float.Parse(stGun.reloadtime.Split(',')[0]);
-            dyGun.stability = float.Parse(stGun.stability.Split(',')[0]);
+            dyGun.reloadtime = float.Parse(stGun.reloadtime.Split(',')[0], CultureInfo.InvariantCulture);
+            dyGun.stability = float.Parse(stGun.stability.Split(',')[0], CultureInfo.InvariantCulture);
             dyGun.range = stGun.range;
             dyGun.name = stGun.name_cn;
 
