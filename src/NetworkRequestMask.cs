@@ -13,7 +13,7 @@ public class NetworkRequestMask : MonoBehaviour
     /// </summary>
     void OnEnable()
     {
-        StartCoroutine(TimeOut());
+        StartCoroutine("TimeOut");
     }
 
     /// <summary>
@@ -41,7 +41,7 @@ public class NetworkRequestMask : MonoBehaviour
 
     void OnDisable()
     {
-        // This stops a fresh enumerator rather than the running one.
-        StopCoroutine(TimeOut());
+        // Stopped by name, so the running countdown stops; OnEnable starts a new one.
+        StopCoroutine("TimeOut");
     }
 }

@@ -97,11 +97,11 @@ public class StoreUIManager : GameCtrlBase
         this["tag" + curStoreListType + "bgcolor"].Set(UIManager.tagSelectColor);
         this["tag" + curStoreListType + "labelcolor"].Set(UIManager.tagSelectColor);
         this["subPanel" + curStoreListType].target.gameObject.SetActive(true);
-        // Only on the material tab; firstOpen is never cleared here, so this runs on every switch
-        // to tab 2.
+        // Only on the material tab, and only the first time it opens.
         if(firstOpen && curStoreListType == 2)
         {
             StartCoroutine(Fix());
+            firstOpen = false;
         }
         UpdateSelectedDetail();
         subPanelTP.ResetToBeginning();

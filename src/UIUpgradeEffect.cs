@@ -28,7 +28,7 @@ public class UIUpgradeEffect : GameCtrlBase
         Destroy(gameObject, 1.25f);
     }
 
-    void OnDisabel()
+    void OnDisable()
     {
         Destroy(gameObject);
     }
