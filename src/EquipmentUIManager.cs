@@ -372,6 +372,10 @@ public class EquipmentUIManager : GameCtrlBase
                 }
             }
         }
+        bool canUpgrade = (UIManager.playerInfo.coin >= curStUpgrade.price && materialIsEnough);
+        this["upgradeBtnbg"].Set(canUpgrade ? UIManager.tagSelectColor : UIManager.tagNormalColor);
+        this["upgradeBtnlabel"].Set(canUpgrade ? UIManager.tagSelectColor : UIManager.tagNormalColor);
+        this["upgradeEffect"].target.gameObject.SetActive(canUpgrade);
     }
 
     /// <summary>
