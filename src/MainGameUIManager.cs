@@ -145,10 +145,12 @@ public class MainGameUIManager : GameCtrlBase
 		//1 整块部分 0 press 2 越
 		if (LevelManager.Instance.GameState != Game_State_Enum.S_Playing) {
 			this["primarypress"].target.gameObject.SetActive (false);
+			if (type == 1 && PlayerController.curPlayer != null)
+				PlayerController.curPlayer.InputAttackCancel ();
 			return;
 		}
 		// Press starts continuous attack input and release cancels it, so a release must always
-		// follow a press or the player keeps firing.
+		// follow a press or the player keeps firing; a release cancels even while input is blocked.
 		bool press = type == 0 || type == 2;
 		if (press) {
 			if (PlayerController.curPlayer != null && !PlayerController.curPlayer.inputBlock) {
@@ -157,7 +159,7 @@ public class MainGameUIManager : GameCtrlBase
 			}
 
 		} else {
-			if (PlayerController.curPlayer != null && !PlayerController.curPlayer.inputBlock) {
+			if (PlayerController.curPlayer != null) {
 				this ["primarypress"].target.gameObject.SetActive (false);
 				PlayerController.curPlayer.InputAttackCancel ();
 			}
@@ -236,9 +238,10 @@ return;
 					}
 				}
 			} else {
-				// This runs when the player is missing or input is blocked. curPlayer is
-				// dereferenced here even when it may be null.
-				PlayerController.curPlayer.InputJoystick(Vector2.zero);
+				// This runs when the player is missing or input is blocked; only a player there is
+				// stopped.
+				if (PlayerController.curPlayer != null)
+					PlayerController.curPlayer.InputJoystick(Vector2.zero);
 				this ["down"].Set (0.4f);
 				this ["right"].Set (0.4f);
 				this ["left"].Set (0.4f);
@@ -246,7 +249,8 @@ return;
 			}
 
 		} else {
-			PlayerController.curPlayer.InputJoystick(Vector2.zero);
+			if (PlayerController.curPlayer != null)
+				PlayerController.curPlayer.InputJoystick(Vector2.zero);
 			this ["down"].Set (0.4f);
 			this ["right"].Set (0.4f);
 			this ["left"].Set (0.4f);
@@ -300,7 +304,8 @@ return;
 					}
 				}
 			} else {
-				PlayerController.curPlayer.InputJoystick(Vector2.zero);
+				if (PlayerController.curPlayer != null)
+					PlayerController.curPlayer.InputJoystick(Vector2.zero);
 				this ["down"].Set (0.4f);
 				this ["right"].Set (0.4f);
 				this ["left"].Set (0.4f);
@@ -348,7 +353,8 @@ return;
 					}
 				}
 			} else {
-				PlayerController.curPlayer.InputJoystick(Vector2.zero);
+				if (PlayerController.curPlayer != null)
+					PlayerController.curPlayer.InputJoystick(Vector2.zero);
 				this ["down"].Set (0.4f);
 				this ["right"].Set (0.4f);
 				this ["left"].Set (0.4f);
@@ -699,14 +705,16 @@ return;
 		GameAudioManager.PlayBGM ("ui_click");
 
 
-		// Four SP are added and saved before the check, so a refused restart still keeps the +4
-		// (capped at 99). A restart costs 6, so the net change is -2.
+		// Four SP are added (capped at 99) and saved before the check; a refused restart takes
+		// them back, so it refills nothing. A restart costs 6, so the net change is -2.
 		LevelManager.Instance.playerInfo.sp +=4;
 		LevelManager.Instance.playerInfo.sp = LevelManager.Instance.playerInfo.sp>=99?99:LevelManager.Instance.playerInfo.sp;
 		LocalDataService.UpdatePlayerInfo (LevelManager.Instance.playerInfo);
 
 		// VIP players may restart even when SP is below 6, and then SP can go negative.
 		if (!LevelManager.Instance.playerInfo.vip&&LevelManager.Instance.playerInfo.sp < 6) {
+			LevelManager.Instance.playerInfo.sp -=4;
+			LocalDataService.UpdatePlayerInfo (LevelManager.Instance.playerInfo);
 			MessageBoxCtrl.ShowUp ("Sp is not enough!", null);
 			return;
 		}
