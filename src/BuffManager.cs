@@ -78,10 +78,9 @@ public class BuffManager : MonoBehaviour {
 
     public void AddCoin(int coin)
     {
-        // The percentage is cast to int before multiplying, so only whole multiples count: 150
-        // gives a factor of 1 and 250 gives 2, so 10 coins become 10 or 20; below 100 the factor
-        // is 0 and no coins are added.
-        this.Coin += coin * (int)(LevelManager.Instance.buffManager[Buff_Type_Enum.E_Coin] / 100f);
+        // The coins are scaled by the percentage, then cut to whole coins: at 150, 10 coins
+        // become 15; at 50 they become 5.
+        this.Coin += (int)(coin * LevelManager.Instance.buffManager[Buff_Type_Enum.E_Coin] / 100f);
     }
 
     public int Diamond { get; private set; }

@@ -433,7 +433,7 @@ public class SceneObjectTests
     }
 
     [Fact]
-    public void CoinsAddToTheLevelsCoinsAtTheCoinBuffsWholeRate()
+    public void CoinsAddToTheLevelsCoinsAtTheCoinBuffsRate()
     {
         Level level = LevelFixture.Start(1, new LevelSetup
         {
@@ -477,7 +477,7 @@ public class SceneObjectTests
             gains += (buffs.Coin - before) + " ";
             before = buffs.Coin;
         }
-        Assert.Equal("20 10 0 ", gains);
+        Assert.Equal("25 15 5 ", gains);
         Assert.Empty(Host.Errors);
     }
 
