@@ -50,13 +50,13 @@ public class DisappearedBrickQueue : SceneObjectScriptableBase
             bricks[index].SetActive(true);
             if (index < count)
             {
-                // The hard-coded 4 is the hide offset: it assumes four bricks are visible at a
-                // time, and index - 4 wraps back from the end of the list.
-                bricks[bricks.Count - (4 - index)].SetActive(false);
+                // The brick count places back from the one just shown is hidden, so count bricks stay
+                // visible; index - count wraps back from the end of the list.
+                bricks[bricks.Count - (count - index)].SetActive(false);
             }
             else
             {
-                bricks[index - 4].SetActive(false);
+                bricks[index - count].SetActive(false);
             }
             index++;
         }

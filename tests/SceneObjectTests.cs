@@ -516,6 +516,7 @@ public class SceneObjectTests
             {
                 LevelFixture.Marker(r, "Traps/IceCone").transform.position = new Vector3(5f, 4f, 0f);
                 Scripted(r, "Bricks/DisappearedBrickQueue-4-1", 12f, "Terrain");
+                Scripted(r, "Bricks2/DisappearedBrickQueue-3-1", 14f, "Terrain");
                 Scripted(r, "Lifts/Lift_L-2", 20f, "Terrain").transform.position = new Vector3(20f, 1f, 0f);
                 Marker(r, "Boards/Skateboard", 10f);
             },
@@ -545,8 +546,8 @@ public class SceneObjectTests
         GameObject platform = TestHost.Get<GameObject>(lift, "platform");
         IceCone cone = level.Root.transform.GetComponentsInChildren<IceCone>().Single();
         Rigidbody coneBody = cone.GetComponent<Rigidbody>();
-        GameObject[] bricks = TestHost.Get<List<GameObject>>(level.Root.transform.GetComponentsInChildren<DisappearedBrickQueue>().Single(), "bricks").ToArray();
-        Func<string> shown = () => string.Concat(bricks.Select(b => b.activeSelf ? "1" : "0"));
+        Func<string> shown = () => string.Join(" ", level.Root.transform.GetComponentsInChildren<DisappearedBrickQueue>()
+            .Select(q => string.Concat(TestHost.Get<List<GameObject>>(q, "bricks").Select(b => b.activeSelf ? "1" : "0"))));
 
         // The icicle falls once the player is within 3.5 of it, and hurts the player it hits.
         Host.Step();
@@ -563,11 +564,11 @@ public class SceneObjectTests
         Transform board = level.Root.transform.GetComponentsInChildren<Skateboard>().Single().transform;
         Assert.Equal(level.Player.transform.position.x, board.position.x, 3);
 
-        // The brick queue shows four of six bricks, the window moving on one a second.
-        string window = shown();
-        Assert.Equal(4, window.Count(c => c == '1'));
+        // A brick queue shows its count of six bricks, the window moving on one a second.
+        string[] windows = shown().Split(' ');
+        Assert.Equal(new[] { 4, 3 }, windows.Select(w => w.Count(c => c == '1')));
         Host.RunFor(1f);
-        Assert.Equal(window.Substring(5) + window.Substring(0, 5), shown());
+        Assert.Equal(string.Join(" ", windows.Select(w => w.Substring(5) + w.Substring(0, 5))), shown());
 
         // The lift runs its path back and forth, its collider off while the player is below it.
         var visited = new List<Vector3>();
