@@ -136,8 +136,9 @@ public class Flamethrower : SceneObjectBase
             }
             else
             {
-                // Leaving range stops the effects but does not disable the damage trigger.
+                // Leaving range stops the effects and the damage trigger.
                 currentActionState = ActionState.Idle;
+                flamethrowerFireTrigger.enabled = false;
                 foreach (var ps in flamethrowerReadys)
                 {
                     var emission = ps.emission;

@@ -247,6 +247,41 @@ public class SceneObjectTests
     }
 
     [Fact]
+    public void FlamethrowerFiresInReachAndItsFlameGoesOutWhenThePlayerLeaves()
+    {
+        Level level = LevelFixture.Start(1, new LevelSetup
+        {
+            Markers = r => Marker(r, "Traps/Flamethrower", 2f),
+            Assets = () =>
+            {
+                Flamethrower prefab = Turret<Flamethrower>("Flamethrower", SceneObjectBase.TurretType.Flamethrower, 3f);
+                TestHost.Set(prefab, "flamethrowerReady", LevelFixture.Child(prefab.gameObject, "Ready", typeof(ParticleSystem)).transform);
+                TestHost.Set(prefab, "flamethrowerFire", LevelFixture.Child(prefab.gameObject, "Fire", typeof(ParticleSystem)).transform);
+                GameObject flame = LevelFixture.Child(prefab.gameObject, "Flame", typeof(FlamethrowerBullet));
+                TestHost.Set(flame.GetComponent<FlamethrowerBullet>(), "flamethrower", prefab);
+                BoxCollider box = flame.AddComponent<BoxCollider>();
+                box.isTrigger = true;
+                box.enabled = false;
+                TestHost.Set(prefab, "flamethrowerFireTrigger", box);
+            }
+        });
+        Flamethrower thrower = level.Root.transform.GetComponentsInChildren<Flamethrower>().Single();
+        BoxCollider flame = TestHost.Get<BoxCollider>(thrower, "flamethrowerFireTrigger");
+        ParticleSystem fire = thrower.transform.Find("Fire").GetComponent<ParticleSystem>();
+
+        // A second of warm-up, then the flames, the damage a quarter of a second after them.
+        Assert.True(Host.RunUntil(() => flame.enabled, 90));
+        Assert.True(fire.emission.enabled);
+        level.Stick(Vector2.left);
+        Assert.True(Host.RunUntil(() => thrower.distance > 3f, 120));
+        level.Stick(Vector2.zero);
+        Host.Step();
+        Assert.False(fire.emission.enabled);
+        Assert.False(flame.enabled);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
     public void GearBombHurtsThePlayerItTouchesByItsShareOfMaxHp()
     {
         Level level = LevelFixture.Start(1, new LevelSetup
