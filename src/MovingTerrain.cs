@@ -37,7 +37,7 @@ public class MovingTerrain : MonoBehaviour
     private void Moving()
     {
         // Translate uses local space by default, so a rotated parent moves along its own axes.
-        transform.Translate(-transform.right * movingSpeed * Time.deltaTime);
+        transform.Translate(Vector3.left * movingSpeed * Time.deltaTime);
         if (direction == Direction.Left)
         {
             // Each time the parent passes another brick width, the next child in round-robin order
@@ -55,7 +55,7 @@ public class MovingTerrain : MonoBehaviour
         }
         else
         {
-            if (transform.position.x <= movingWidth * movingIndex)
+            if (transform.position.x >= movingWidth * movingIndex)
             {
                 movingIndex++;
                 movingObjectIndex++;

@@ -620,6 +620,34 @@ public class SceneObjectTests
     }
 
     [Fact]
+    public void ScrollingTerrainMovesABrickAroundOncePerBrickWidth()
+    {
+        LevelFixture.Start(1, new LevelSetup
+        {
+            Markers = r =>
+            {
+                // three bricks of width 1 leftwards of the origin, scrolling right at 2 a second
+                MovingTerrain prefab = LevelFixture.Marker(r, "Scroll/RoadRoot").AddComponent<MovingTerrain>();
+                foreach (int i in Enumerable.Range(0, 3))
+                {
+                    GameObject brick = LevelFixture.Marker(r, "Scroll/RoadRoot/Road" + i);
+                    brick.transform.localPosition = new Vector3(-i, 0f, 0f);
+                    brick.tag = "SceneObject_Skip";
+                }
+                TestHost.Set(prefab, "movingWidth", 1f);
+                TestHost.Set(prefab, "movingIndex", 1);
+                TestHost.Set(prefab, "movingObjectIndex", 2);
+                TestHost.Set(prefab, "movingSpeed", -2f);
+                SetEnum(prefab, "direction", 2);
+            }
+        });
+        MovingTerrain terrain = GameObject.Find("Scroll/RoadRoot").GetComponent<MovingTerrain>();
+        Assert.True(Host.RunUntil(() => terrain.transform.position.x >= 3.5f, 150));
+        Assert.Equal("-3 -4 -5", string.Join(" ", Enumerable.Range(0, 3).Select(i => terrain.transform.GetChild(i).localPosition.x)));
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
     public void ConveyerBeltScrollsAndCarriesThePlayerAndLiftsRunTheirTrack()
     {
         void Lift<T>() where T : Component
