@@ -53,7 +53,7 @@ public class Bullet6 : BulletBase
             jumpCount = 2 + (chargeGear - 1) / 2;
         }
 
-        GameAudioManager.PlayBGM("attack6");
+        GameAudioManager.PlayAudio("attack6");
     }
 
     protected override void OnUpdate(float at)
@@ -69,9 +69,9 @@ public class Bullet6 : BulletBase
         }
         else
         {
-            // A chaining shot with a target set keeps flying after its lifetime runs out until it
-            // hits; m_LiveTime is reset on each jump.
-            if ((m_LiveTime -= Time.deltaTime) <= 0 && target == null)
+            // A chaining shot goes out when its lifetime runs out, with a target set or not;
+            // m_LiveTime is reset on each jump.
+            if ((m_LiveTime -= Time.deltaTime) <= 0)
             {
                 ShowExplosionAndDestory(null);
                 return;
@@ -222,8 +222,8 @@ public class Bullet6 : BulletBase
                 }
                 else
                 {
-                    // For leftward travel the result is negative whatever the sign of dir.y.
-                    transform.localEulerAngles = new Vector3(0, 0, -(180 - bulletAngle));
+                    // For leftward travel the angle is taken from 180, signed by dir.y as above.
+                    transform.localEulerAngles = new Vector3(0, 0, (180 - bulletAngle) * (dir.y >= 0 ? 1 : -1));
                 }
                 break;
 

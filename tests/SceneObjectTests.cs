@@ -177,6 +177,49 @@ public class SceneObjectTests
     }
 
     [Fact]
+    public void ChainShotRedirectedToATurretGoesOutAfterHittingIt()
+    {
+        Level level = LevelFixture.Start(1, new LevelSetup
+        {
+            Save = () =>
+            {
+                // the pulse gun (its shots Bullet6) with its ammo, equipped as the primary gun
+                DyRole role = LocalDataService.GetDyRoleByStId(1);
+                role.primarygun_id = MenuFixture.OwnGun(9).id;
+                LocalDataService.UpdateDyRole(role);
+                DyBullet ammo = LocalDataService.GetDyBulletById(9);
+                ammo.count = 20;
+                LocalDataService.UpdateDyBullet(ammo);
+            },
+            Markers = r =>
+            {
+                Marker(r, "EnemyRoot/Enemy1_1_1", 3f);
+                Scripted(r, "Turrets/CannonTurret-L-4-0.5", 5f);
+            },
+            Assets = () =>
+            {
+                TestHost.Set(Resources.Load<GameObject>("New/Bullets/Bullet9").transform.GetComponentsInChildren<Bullet6>().Single(), "type", 2);
+                CannonTurret cannon = Turret<CannonTurret>("CannonTurret", SceneObjectBase.TurretType.CannonTurret, 10f);
+                TestHost.Set(cannon, "shootPos", Enumerable.Range(1, 3).Select(i => LevelFixture.Child(cannon.gameObject, "ShootPos" + i)).ToList());
+                Effects();
+            }
+        });
+        CannonTurret turret = level.Root.transform.GetComponentsInChildren<CannonTurret>().Single();
+        level.Press("BtnAttack", true);
+        Host.RunFor(0.5f);
+        level.Press("BtnAttack", false);
+        Bullet6 shot = PlayerController.playerSpawnPool.GetComponentsInChildren<Bullet6>().Single();
+
+        // It hits the enemy and turns to the turret, the one target left in reach, which takes the next hit.
+        Host.Send(shot.gameObject, "OnTriggerEnter", level.Manager.enemies.Single().GetComponent<Collider>());
+        Host.Send(shot.gameObject, "OnTriggerEnter", turret.GetComponent<BoxCollider>());
+        Assert.True(turret.data.hp < 220);
+        Host.RunFor(0.6f);
+        Assert.False(shot.transform.parent.gameObject.activeSelf);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
     public void TurretsTakeTheMapsFiguresTimesTheirRateAndFireOnlyInReachAndInFront()
     {
         Level level = LevelFixture.Start(1, new LevelSetup
