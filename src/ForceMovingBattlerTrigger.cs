@@ -130,7 +130,12 @@ public class ForceMovingBattlerTrigger : MonoBehaviour
             enemyList.Add(enemy);
             count--;
             temp++;
-            yield return new WaitForSeconds(cdTime);
+            // No wait after the wave's last enemy, so the index below moves on before a kill can
+            // start the next wave.
+            if (count > 0)
+            {
+                yield return new WaitForSeconds(cdTime);
+            }
         }
 
         // The wave index moves forward only after every enemy in the wave has spawned.

@@ -657,3 +657,42 @@ public static class EnemyNumbers
         return Math.Max(1, (int)(damage * (1f - def / (def + 100f))));
     }
 }
+
+/// <summary>Spawn triggers: the forced-moving waves and the loop spawner.</summary>
+public class SpawnTriggerTests
+{
+    /// <summary>Map 3 (forced-moving) with a ForceMovingBattlerTrigger holding those waves ("Wave-<interval>/<enemy>@x").</summary>
+    static Level Waves(params string[] markers)
+    {
+        return LevelFixture.Start(3, new LevelSetup
+        {
+            Markers = root =>
+            {
+                EnemyKit.Place(root, "CommonRoot/CameraPos@3,1");
+                GameObject trigger = EnemyKit.Place(root, "ForceMovingBattlerTrigger@0");
+                trigger.AddComponent<ForceMovingBattlerTrigger>();
+                foreach (string m in markers)
+                {
+                    EnemyKit.Place(trigger, m).tag = "SceneObject_Skip";
+                }
+            },
+            Assets = () => EnemyKit.Assets(3)
+        });
+    }
+
+    static void Kill(EnemyAIData enemy)
+    {
+        enemy.GetComponent<ITakeDamage>().TakeDamage(enemy.Data.Hp, DAMAGE_TYPE_ENUM.damage_type_normal);
+    }
+
+    [Fact]
+    public void WaveClearedBeforeItsIntervalRunsOutGivesWayToTheNextWave()
+    {
+        Waves("Wave-2@0", "Wave-2/Enemy1_1_1@6", "Wave-0.5@0", "Wave-0.5/Enemy10_1_1@8");
+        Assert.True(Host.RunUntil(() => LevelManager.Instance.enemies.Count == 1, 250));
+        Kill(LevelManager.Instance.enemies[0]);
+        Assert.True(Host.RunUntil(() => LevelManager.Instance.enemies.Count == 1, 120));
+        Assert.Equal(Enemy_Type_Enum.E_Enemy10, LevelManager.Instance.enemies[0].enemyIndex);
+        Assert.True(Host.Errors.Count == 0, EnemyKit.Errors());
+    }
+}
