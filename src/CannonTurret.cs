@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -52,8 +53,8 @@ public class CannonTurret : SceneObjectBase, ITakeDamage
     public override void Build(params string[] properties)
     {
         curDirection = (SceneObject_Direction)(properties[0].Equals("L") ? -1 : 1);
-        bulletSpeed = float.Parse(properties[1]);
-        fireTime = float.Parse(properties[2]);
+        bulletSpeed = float.Parse(properties[1], CultureInfo.InvariantCulture);
+        fireTime = float.Parse(properties[2], CultureInfo.InvariantCulture);
         currentActionState = ActionState.Fire;
         currentBulletDirection = BulletDirection.Normal;
         // Left faces 0°, Right 180°; the HP bar is turned the other way so it still reads

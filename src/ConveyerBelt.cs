@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 public class ConveyerBelt : SceneObjectScriptableBase
@@ -29,7 +30,7 @@ public class ConveyerBelt : SceneObjectScriptableBase
             transform.localScale = new Vector3(1, 1, -1);
         }
 
-        length = float.Parse(properties[1]);
+        length = float.Parse(properties[1], CultureInfo.InvariantCulture);
 
         belt.localScale = new Vector3(length, 1, 2);
 

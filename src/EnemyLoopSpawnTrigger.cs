@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -24,7 +25,7 @@ public class EnemyLoopSpawnTrigger : SceneObjectScriptableBase
     {
         // Scene-script form takes only the HP threshold and the count, so the spawned enemies join
         // no force battle (index -1).
-        Build(-1, float.Parse(properties[0]), int.Parse(properties[1]));
+        Build(-1, float.Parse(properties[0], CultureInfo.InvariantCulture), int.Parse(properties[1]));
     }
 
     public void Build(int _index, float hprate, int enemycount)
@@ -68,7 +69,7 @@ public class EnemyLoopSpawnTrigger : SceneObjectScriptableBase
             // Marker name is "<prefix><pool name>_<AI>_<AI type>_<delay>"; the first eight
             // characters of the first part are cut off to get the pool name.
             string[] temp = powerfulEnemy.name.Split('_');
-            yield return new WaitForSeconds(float.Parse(temp[3]));
+            yield return new WaitForSeconds(float.Parse(temp[3], CultureInfo.InvariantCulture));
             Transform enemy = LevelManager.Instance.enemySpawnPool.Spawn(temp[0].Substring(8));
             enemy.position = powerfulEnemy.position;
             EnemyControll ec = enemy.GetComponent<EnemyControll>();

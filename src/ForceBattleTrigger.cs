@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -53,7 +54,7 @@ public class ForceBattleTrigger : MonoBehaviour
                 GameObject powerfulEnemySpawnTrigger = 
                     NGUITools.AddChild(transform.parent.GetChild(i).gameObject, 
                         Resources.Load<GameObject>("New/SceneObject/EnemyLoopSpawn"));
-                powerfulEnemySpawnTrigger.GetComponent<EnemyLoopSpawnTrigger>().Build(LevelManager.Instance.forceBattleTriggers.Count - 1, float.Parse(temp[1]), int.Parse(temp[2]));
+                powerfulEnemySpawnTrigger.GetComponent<EnemyLoopSpawnTrigger>().Build(LevelManager.Instance.forceBattleTriggers.Count - 1, float.Parse(temp[1], CultureInfo.InvariantCulture), int.Parse(temp[2]));
                 powerfulEnemySpawnTrigger.name = "EnemyLoopSpawn(Clone)";
             }
         }

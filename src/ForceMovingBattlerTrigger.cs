@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -93,7 +94,7 @@ public class ForceMovingBattlerTrigger : MonoBehaviour
         yield return new WaitForSeconds(1.5f);    
         // Wave names carry the spawn interval after '-', e.g. "Wave-0.5" spawns one enemy every
         // half second.
-        float cdTime = float.Parse(waves[index].name.Split('-')[1]);
+        float cdTime = float.Parse(waves[index].name.Split('-')[1], CultureInfo.InvariantCulture);
         count = waves[index].childCount;
         int temp = 0;
         enemyList = new List<Transform>();

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -13,7 +14,7 @@ public class FuguBombQueue : SceneObjectScriptableBase
             GameObject fuguBomb = NGUITools.AddChild(this.gameObject, Resources.Load<GameObject>("New/SceneObject/FuguBomb"));
             // Properties: count, radius, speed, delay step; e.g. step 0.5 starts bombs at 0, 0.5,
             // 1.0 s.
-            StartCoroutine(fuguBomb.GetComponent<FuguBomb>().Build(float.Parse(properties[1]), float.Parse(properties[2]), i * float.Parse(properties[3])));
+            StartCoroutine(fuguBomb.GetComponent<FuguBomb>().Build(float.Parse(properties[1], CultureInfo.InvariantCulture), float.Parse(properties[2], CultureInfo.InvariantCulture), i * float.Parse(properties[3], CultureInfo.InvariantCulture)));
         }
     }
 }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Globalization;
 
 public class Lift_Horizontal : SceneObjectScriptableBase
 {
@@ -21,7 +22,7 @@ public class Lift_Horizontal : SceneObjectScriptableBase
         iTweenPath.paths.Add(tweenPath.pathName.ToLower(), tweenPath);
         // properties[0] is the track length, set as the line's z scale. properties[1] is the
         // duration of one pass.
-        Line.localScale = new Vector3(0.2f, 0.1f, float.Parse(properties[0]));
+        Line.localScale = new Vector3(0.2f, 0.1f, float.Parse(properties[0], CultureInfo.InvariantCulture));
         // The world length is the mesh's z extent times the scale. A mesh size of 1 at a scale of
         // 6 gives 6, so the platform starts 3 units left of the parent.
         float size = Line.GetComponent<MeshFilter>().mesh.bounds.size.z * Line.transform.lossyScale.z;
@@ -29,7 +30,7 @@ public class Lift_Horizontal : SceneObjectScriptableBase
 
         Hashtable ht = new Hashtable();
         ht.Add("easeType", iTween.EaseType.easeInOutQuad);
-        ht.Add("time", float.Parse(properties[1]));
+        ht.Add("time", float.Parse(properties[1], CultureInfo.InvariantCulture));
         // pingPong runs the path back and forth endlessly between the two end nodes.
         ht.Add("loopType", "pingPong");
         tweenPath.nodes[0] = new Vector3(-size / 2f + this.transform.parent.position.x, this.transform.parent.position.y, 0);

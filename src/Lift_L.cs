@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Globalization;
 
 public class Lift_L : SceneObjectScriptableBase
 {
@@ -19,7 +20,7 @@ public class Lift_L : SceneObjectScriptableBase
         Hashtable ht = new Hashtable();
         ht.Add("easeType", iTween.EaseType.easeInOutQuad);
         // properties[0] is the duration of one pass along the authored path.
-        ht.Add("time", float.Parse(properties[0]));
+        ht.Add("time", float.Parse(properties[0], CultureInfo.InvariantCulture));
         ht.Add("loopType", "pingPong");
 
         // Authored node offsets are turned into world positions in place by adding the parent's x

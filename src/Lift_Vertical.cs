@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Globalization;
 
 public class Lift_Vertical : SceneObjectScriptableBase
 {
@@ -20,7 +21,7 @@ public class Lift_Vertical : SceneObjectScriptableBase
         iTweenPath.paths.Add(tweenPath.pathName.ToLower(), tweenPath);
         // properties[0] is the track length, taken as the line's z scale. properties[1] is the
         // duration of one pass.
-        Line.localScale = new Vector3(0.2f, 0.1f, float.Parse(properties[0]));
+        Line.localScale = new Vector3(0.2f, 0.1f, float.Parse(properties[0], CultureInfo.InvariantCulture));
         float size = Line.GetComponent<MeshFilter>().mesh.bounds.size.z * Line.transform.lossyScale.z;
         // The platform starts at the bottom end, half the length below the parent. A length of 4
         // puts it 2 units down.
@@ -28,7 +29,7 @@ public class Lift_Vertical : SceneObjectScriptableBase
 
         Hashtable ht = new Hashtable();
         ht.Add("easeType", iTween.EaseType.easeInOutQuad);
-        ht.Add("time", float.Parse(properties[1]));
+        ht.Add("time", float.Parse(properties[1], CultureInfo.InvariantCulture));
         ht.Add("loopType", "pingPong");
 
         tweenPath.nodes[0] = new Vector3(tweenPath.nodes[0].x + this.transform.parent.position.x, this.transform.parent.position.y - size / 2f, 0);

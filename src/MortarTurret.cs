@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -63,8 +64,8 @@ public class MortarTurret : SceneObjectBase, ITakeDamage
             bulletPos = new List<int>() { int.Parse(pos[0]), int.Parse(pos[1]), int.Parse(pos[2]) };
         }
 
-        CDTime = float.Parse(properties[2]);
-        explosionRadius = float.Parse(properties[3]);
+        CDTime = float.Parse(properties[2], CultureInfo.InvariantCulture);
+        explosionRadius = float.Parse(properties[3], CultureInfo.InvariantCulture);
 
         currentActionState = ActionState.Idle;
         // Facing right is a 180 degree turn about Y; the HP anchor is turned separately so it

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -54,10 +55,10 @@ public class RockTrigger : SceneObjectScriptableBase
                 break;
         }
 
-        force = float.Parse(properties[1]);
+        force = float.Parse(properties[1], CultureInfo.InvariantCulture);
 
         style = properties[2].Equals("Once") ? Rock_Style.Once : Rock_Style.Loop;
-        cdTime = float.Parse(properties[3]);
+        cdTime = float.Parse(properties[3], CultureInfo.InvariantCulture);
 
         // The spawn point is a sibling named "RockPos" and must exist.
         rockPos = this.transform.parent.Find("RockPos");

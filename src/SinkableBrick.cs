@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Brick that sinks when the player stands on it; properties[0] is the time in seconds until it
@@ -83,7 +84,7 @@ public class SinkableBrick : SceneObjectScriptableBase
     public override void Build(params string[] properties)
     {
         curBrickState = BrickState.Normal;
-        touchToSinkTime = float.Parse(properties[0]);
+        touchToSinkTime = float.Parse(properties[0], CultureInfo.InvariantCulture);
         // The color changes halfway through; for example, 2 seconds to sink turns it red at 1
         // second.
         touchToChangeColorTime = touchToSinkTime / 2.0f;

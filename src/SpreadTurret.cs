@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Turret that fires volleys from up to five muzzles while the player is within
@@ -85,11 +86,11 @@ public class SpreadTurret : SceneObjectBase, ITakeDamage
 
         maxBulletCount = int.Parse(properties[2]);
 
-        bulletSpeed = float.Parse(properties[3]);
+        bulletSpeed = float.Parse(properties[3], CultureInfo.InvariantCulture);
 
-        perBulletCDTime = float.Parse(properties[4]);
+        perBulletCDTime = float.Parse(properties[4], CultureInfo.InvariantCulture);
 
-        CDTime = float.Parse(properties[5]);
+        CDTime = float.Parse(properties[5], CultureInfo.InvariantCulture);
         /** Properties **/
 
         currentActionState = ActionState.Idle;

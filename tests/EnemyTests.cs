@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -694,5 +695,68 @@ public class SpawnTriggerTests
         Assert.True(Host.RunUntil(() => LevelManager.Instance.enemies.Count == 1, 120));
         Assert.Equal(Enemy_Type_Enum.E_Enemy10, LevelManager.Instance.enemies[0].enemyIndex);
         Assert.True(Host.Errors.Count == 0, EnemyKit.Errors());
+    }
+
+    /// <summary>Runs the test where the decimal separator is a comma.</summary>
+    static void InCommaCulture(Action test)
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            test();
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+    }
+
+    [Fact]
+    public void WaveReadsItsIntervalTheSameUnderADecimalCommaCulture()
+    {
+        InCommaCulture(() =>
+        {
+            Waves("Wave-0.5@0", "Wave-0.5/Enemy1_1_1@6", "Wave-0.5/Enemy5_1_1@7");
+            Assert.True(Host.RunUntil(() => LevelManager.Instance.enemies.Count == 1, 250));
+            Host.RunFor(0.55f);
+            Assert.Equal(2, LevelManager.Instance.enemies.Count);
+            Assert.True(Host.Errors.Count == 0, EnemyKit.Errors());
+        });
+    }
+
+    [Fact]
+    public void LoopSpawnerReadsItsFractionsTheSameUnderADecimalCommaCulture()
+    {
+        // EnemyLoopSpawn-<hp rate>-<count> built from its own marker; its powerful enemy comes <delay> s after the first
+        InCommaCulture(() =>
+        {
+            Level level = LevelFixture.Start(1, new LevelSetup
+            {
+                Markers = root =>
+                {
+                    EnemyKit.Place(root, "Loops/EnemyLoopSpawn-62.5-2@5").tag = "SceneObjectScriptable";
+                    EnemyKit.Place(root, "Loops/EnemyLoopSpawn-62.5-2/Enemy1_1_1@8").tag = "SceneObject_Skip";
+                    EnemyKit.Place(root, "Loops/EnemyLoopSpawn-62.5-2/PowerfulEnemy2_1_1_0.5@9").tag = "SceneObject_Skip";
+                },
+                Assets = () =>
+                {
+                    EnemyKit.Assets(1);
+                    GameObject loop = LevelFixture.Prefab("EnemyLoopSpawn", typeof(EnemyLoopSpawnTrigger));
+                    TestHost.Set(loop.GetComponent<EnemyLoopSpawnTrigger>(), "trigger", loop.AddComponent<BoxCollider>());
+                    Host.RegisterResource("New/SceneObject/EnemyLoopSpawn", loop);
+                }
+            });
+            Host.Send(level.Root.transform.GetComponentsInChildren<EnemyLoopSpawnTrigger>().Single().gameObject, "OnTriggerEnter", level.Player.GetComponent<Collider>());
+            EnemyAIData first = LevelManager.Instance.enemies.Single();
+            Host.RunFor(0.55f);
+            Assert.Equal(Enemy_Type_Enum.E_Enemy2, LevelManager.Instance.enemies.Last().enemyIndex);
+
+            first.GetComponent<ITakeDamage>().TakeDamage(first.Data.MaxHp * 0.3f, DAMAGE_TYPE_ENUM.damage_type_normal);
+            Assert.Equal(2, LevelManager.Instance.enemies.Count);
+            first.GetComponent<ITakeDamage>().TakeDamage(first.Data.MaxHp * 0.1f, DAMAGE_TYPE_ENUM.damage_type_normal);
+            Assert.Equal(3, LevelManager.Instance.enemies.Count);
+            Assert.True(Host.Errors.Count == 0, EnemyKit.Errors());
+        });
     }
 }

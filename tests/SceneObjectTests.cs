@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using PathologicalGames;
@@ -690,20 +691,22 @@ public class SceneObjectTests
         Assert.Empty(Host.Errors);
     }
 
+    /// <summary>A lift prefab with a track line: its platform and collider, its path, a line mesh 1 long.</summary>
+    static void Lift<T>() where T : Component
+    {
+        T lift = Thing<T>(typeof(T).Name);
+        GameObject platform = LevelFixture.Child(lift.gameObject, "Platform");
+        TestHost.Set(lift, "platform", platform);
+        TestHost.Set(lift, "curCollider", platform.AddComponent<BoxCollider>());
+        TestHost.Set(lift, "tweenPath", lift.gameObject.AddComponent<iTweenPath>());
+        GameObject line = LevelFixture.Child(lift.gameObject, "Line", typeof(MeshFilter));
+        line.GetComponent<MeshFilter>().mesh.bounds = new Bounds(Vector3.zero, Vector3.one);
+        TestHost.Set(lift, "Line", line.transform);
+    }
+
     [Fact]
     public void ConveyerBeltScrollsAndCarriesThePlayerAndLiftsRunTheirTrack()
     {
-        void Lift<T>() where T : Component
-        {
-            T lift = Thing<T>(typeof(T).Name);
-            GameObject platform = LevelFixture.Child(lift.gameObject, "Platform");
-            TestHost.Set(lift, "platform", platform);
-            TestHost.Set(lift, "curCollider", platform.AddComponent<BoxCollider>());
-            TestHost.Set(lift, "tweenPath", lift.gameObject.AddComponent<iTweenPath>());
-            GameObject line = LevelFixture.Child(lift.gameObject, "Line", typeof(MeshFilter));
-            line.GetComponent<MeshFilter>().mesh.bounds = new Bounds(Vector3.zero, Vector3.one);
-            TestHost.Set(lift, "Line", line.transform);
-        }
         Level level = LevelFixture.Start(1, new LevelSetup
         {
             Markers = r =>
@@ -759,5 +762,30 @@ public class SceneObjectTests
             Assert.False(collider.enabled);
         }
         Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void LiftReadsItsFractionsTheSameUnderADecimalCommaCulture()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            Level level = LevelFixture.Start(1, new LevelSetup
+            {
+                Markers = r => Scripted(r, "Lifts/Lift_Horizontal-4.5-1.5", 14f, "Terrain").transform.position = new Vector3(14f, 1f, 0f),
+                Assets = Lift<Lift_Horizontal>
+            });
+            // a track 4.5 long about the marker, one pass in 1.5 s
+            Transform platform = TestHost.Get<GameObject>(level.Root.transform.GetComponentsInChildren<Lift_Horizontal>().Single(), "platform").transform;
+            Assert.True(Host.RunUntil(() => Vector3.Distance(platform.position, new Vector3(11.75f, 1f, 0f)) < 0.01f, 100));
+            Host.RunFor(1.5f);
+            Assert.True(Vector3.Distance(platform.position, new Vector3(16.25f, 1f, 0f)) < 0.05f, platform.position.ToString());
+            Assert.Empty(Host.Errors);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 }
