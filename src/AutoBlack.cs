@@ -21,8 +21,8 @@ public class AutoBlack : MonoBehaviour
     void Update()
     {
         GetComponent<MeshRenderer>().material.color = col;
-        // Once any channel reaches zero, the colour snaps to fully clear.
-        if ((col.r != 0 && col.g != 0) && (col.b != 0 && col.a != 0))
+        // Once any channel reaches or passes zero, the colour snaps to fully clear.
+        if ((col.r > 0 && col.g > 0) && (col.b > 0 && col.a > 0))
         {
             col = new Color(col.r - speed * Time.deltaTime, col.g - speed * Time.deltaTime, col.b - speed * Time.deltaTime, col.a - speed * Time.deltaTime);
         }

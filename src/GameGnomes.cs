@@ -11,14 +11,14 @@ public class AutoDeactive_enabled : MonoBehaviour
 {
 	private void OnEnable()
 	{
-		base.StartCoroutine(this.Show());
+		base.StartCoroutine("Show");
 	}
 
 	private void OnDisable()
 	{
-		// This builds a new iterator, so it does not stop the routine started in OnEnable.
-		// Disabling the behaviour halts coroutines only when the GameObject itself is deactivated.
-		base.StopCoroutine(this.Show());
+		// Stopped by name, so the routine started in OnEnable ends even when only the behaviour
+		// is disabled, which alone does not halt coroutines.
+		base.StopCoroutine("Show");
 	}
 
 	private IEnumerator Show()
@@ -142,13 +142,13 @@ public class AutoReleaseUI : MonoBehaviour
 
 	private void OnEnable()
 	{
-		base.StartCoroutine(this.AutoRelease());
+		base.StartCoroutine("AutoRelease");
 	}
 
 	private void OnDisable()
 	{
-		// This builds a new iterator, so it does not stop the routine started in OnEnable.
-		base.StopCoroutine(this.AutoRelease());
+		// Stopped by name, so the routine started in OnEnable ends.
+		base.StopCoroutine("AutoRelease");
 	}
 
 	private IEnumerator AutoRelease()
