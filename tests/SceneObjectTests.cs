@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using PathologicalGames;
@@ -177,6 +178,49 @@ public class SceneObjectTests
     }
 
     [Fact]
+    public void ChainShotRedirectedToATurretGoesOutAfterHittingIt()
+    {
+        Level level = LevelFixture.Start(1, new LevelSetup
+        {
+            Save = () =>
+            {
+                // the pulse gun (its shots Bullet6) with its ammo, equipped as the primary gun
+                DyRole role = LocalDataService.GetDyRoleByStId(1);
+                role.primarygun_id = MenuFixture.OwnGun(9).id;
+                LocalDataService.UpdateDyRole(role);
+                DyBullet ammo = LocalDataService.GetDyBulletById(9);
+                ammo.count = 20;
+                LocalDataService.UpdateDyBullet(ammo);
+            },
+            Markers = r =>
+            {
+                Marker(r, "EnemyRoot/Enemy1_1_1", 3f);
+                Scripted(r, "Turrets/CannonTurret-L-4-0.5", 5f);
+            },
+            Assets = () =>
+            {
+                TestHost.Set(Resources.Load<GameObject>("New/Bullets/Bullet9").transform.GetComponentsInChildren<Bullet6>().Single(), "type", 2);
+                CannonTurret cannon = Turret<CannonTurret>("CannonTurret", SceneObjectBase.TurretType.CannonTurret, 10f);
+                TestHost.Set(cannon, "shootPos", Enumerable.Range(1, 3).Select(i => LevelFixture.Child(cannon.gameObject, "ShootPos" + i)).ToList());
+                Effects();
+            }
+        });
+        CannonTurret turret = level.Root.transform.GetComponentsInChildren<CannonTurret>().Single();
+        level.Press("BtnAttack", true);
+        Host.RunFor(0.5f);
+        level.Press("BtnAttack", false);
+        Bullet6 shot = PlayerController.playerSpawnPool.GetComponentsInChildren<Bullet6>().Single();
+
+        // It hits the enemy and turns to the turret, the one target left in reach, which takes the next hit.
+        Host.Send(shot.gameObject, "OnTriggerEnter", level.Manager.enemies.Single().GetComponent<Collider>());
+        Host.Send(shot.gameObject, "OnTriggerEnter", turret.GetComponent<BoxCollider>());
+        Assert.True(turret.data.hp < 220);
+        Host.RunFor(0.6f);
+        Assert.False(shot.transform.parent.gameObject.activeSelf);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
     public void TurretsTakeTheMapsFiguresTimesTheirRateAndFireOnlyInReachAndInFront()
     {
         Level level = LevelFixture.Start(1, new LevelSetup
@@ -243,6 +287,41 @@ public class SceneObjectTests
         playerHp = level.Player.Data.Hp;
         Host.Send(strike.gameObject, "OnTriggerEnter", Body(level));
         Assert.Equal(playerHp - Taken(level, 11), level.Player.Data.Hp);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void FlamethrowerFiresInReachAndItsFlameGoesOutWhenThePlayerLeaves()
+    {
+        Level level = LevelFixture.Start(1, new LevelSetup
+        {
+            Markers = r => Marker(r, "Traps/Flamethrower", 2f),
+            Assets = () =>
+            {
+                Flamethrower prefab = Turret<Flamethrower>("Flamethrower", SceneObjectBase.TurretType.Flamethrower, 3f);
+                TestHost.Set(prefab, "flamethrowerReady", LevelFixture.Child(prefab.gameObject, "Ready", typeof(ParticleSystem)).transform);
+                TestHost.Set(prefab, "flamethrowerFire", LevelFixture.Child(prefab.gameObject, "Fire", typeof(ParticleSystem)).transform);
+                GameObject flame = LevelFixture.Child(prefab.gameObject, "Flame", typeof(FlamethrowerBullet));
+                TestHost.Set(flame.GetComponent<FlamethrowerBullet>(), "flamethrower", prefab);
+                BoxCollider box = flame.AddComponent<BoxCollider>();
+                box.isTrigger = true;
+                box.enabled = false;
+                TestHost.Set(prefab, "flamethrowerFireTrigger", box);
+            }
+        });
+        Flamethrower thrower = level.Root.transform.GetComponentsInChildren<Flamethrower>().Single();
+        BoxCollider flame = TestHost.Get<BoxCollider>(thrower, "flamethrowerFireTrigger");
+        ParticleSystem fire = thrower.transform.Find("Fire").GetComponent<ParticleSystem>();
+
+        // A second of warm-up, then the flames, the damage a quarter of a second after them.
+        Assert.True(Host.RunUntil(() => flame.enabled, 90));
+        Assert.True(fire.emission.enabled);
+        level.Stick(Vector2.left);
+        Assert.True(Host.RunUntil(() => thrower.distance > 3f, 120));
+        level.Stick(Vector2.zero);
+        Host.Step();
+        Assert.False(fire.emission.enabled);
+        Assert.False(flame.enabled);
         Assert.Empty(Host.Errors);
     }
 
@@ -433,7 +512,7 @@ public class SceneObjectTests
     }
 
     [Fact]
-    public void CoinsAddToTheLevelsCoinsAtTheCoinBuffsWholeRate()
+    public void CoinsAddToTheLevelsCoinsAtTheCoinBuffsRate()
     {
         Level level = LevelFixture.Start(1, new LevelSetup
         {
@@ -477,7 +556,7 @@ public class SceneObjectTests
             gains += (buffs.Coin - before) + " ";
             before = buffs.Coin;
         }
-        Assert.Equal("20 10 0 ", gains);
+        Assert.Equal("25 15 5 ", gains);
         Assert.Empty(Host.Errors);
     }
 
@@ -516,6 +595,7 @@ public class SceneObjectTests
             {
                 LevelFixture.Marker(r, "Traps/IceCone").transform.position = new Vector3(5f, 4f, 0f);
                 Scripted(r, "Bricks/DisappearedBrickQueue-4-1", 12f, "Terrain");
+                Scripted(r, "Bricks2/DisappearedBrickQueue-3-1", 14f, "Terrain");
                 Scripted(r, "Lifts/Lift_L-2", 20f, "Terrain").transform.position = new Vector3(20f, 1f, 0f);
                 Marker(r, "Boards/Skateboard", 10f);
             },
@@ -545,8 +625,8 @@ public class SceneObjectTests
         GameObject platform = TestHost.Get<GameObject>(lift, "platform");
         IceCone cone = level.Root.transform.GetComponentsInChildren<IceCone>().Single();
         Rigidbody coneBody = cone.GetComponent<Rigidbody>();
-        GameObject[] bricks = TestHost.Get<List<GameObject>>(level.Root.transform.GetComponentsInChildren<DisappearedBrickQueue>().Single(), "bricks").ToArray();
-        Func<string> shown = () => string.Concat(bricks.Select(b => b.activeSelf ? "1" : "0"));
+        Func<string> shown = () => string.Join(" ", level.Root.transform.GetComponentsInChildren<DisappearedBrickQueue>()
+            .Select(q => string.Concat(TestHost.Get<List<GameObject>>(q, "bricks").Select(b => b.activeSelf ? "1" : "0"))));
 
         // The icicle falls once the player is within 3.5 of it, and hurts the player it hits.
         Host.Step();
@@ -563,11 +643,11 @@ public class SceneObjectTests
         Transform board = level.Root.transform.GetComponentsInChildren<Skateboard>().Single().transform;
         Assert.Equal(level.Player.transform.position.x, board.position.x, 3);
 
-        // The brick queue shows four of six bricks, the window moving on one a second.
-        string window = shown();
-        Assert.Equal(4, window.Count(c => c == '1'));
+        // A brick queue shows its count of six bricks, the window moving on one a second.
+        string[] windows = shown().Split(' ');
+        Assert.Equal(new[] { 4, 3 }, windows.Select(w => w.Count(c => c == '1')));
         Host.RunFor(1f);
-        Assert.Equal(window.Substring(5) + window.Substring(0, 5), shown());
+        Assert.Equal(string.Join(" ", windows.Select(w => w.Substring(5) + w.Substring(0, 5))), shown());
 
         // The lift runs its path back and forth, its collider off while the player is below it.
         var visited = new List<Vector3>();
@@ -584,19 +664,49 @@ public class SceneObjectTests
     }
 
     [Fact]
+    public void ScrollingTerrainMovesABrickAroundOncePerBrickWidth()
+    {
+        LevelFixture.Start(1, new LevelSetup
+        {
+            Markers = r =>
+            {
+                // three bricks of width 1 leftwards of the origin, scrolling right at 2 a second
+                MovingTerrain prefab = LevelFixture.Marker(r, "Scroll/RoadRoot").AddComponent<MovingTerrain>();
+                foreach (int i in Enumerable.Range(0, 3))
+                {
+                    GameObject brick = LevelFixture.Marker(r, "Scroll/RoadRoot/Road" + i);
+                    brick.transform.localPosition = new Vector3(-i, 0f, 0f);
+                    brick.tag = "SceneObject_Skip";
+                }
+                TestHost.Set(prefab, "movingWidth", 1f);
+                TestHost.Set(prefab, "movingIndex", 1);
+                TestHost.Set(prefab, "movingObjectIndex", 2);
+                TestHost.Set(prefab, "movingSpeed", -2f);
+                SetEnum(prefab, "direction", 2);
+            }
+        });
+        MovingTerrain terrain = GameObject.Find("Scroll/RoadRoot").GetComponent<MovingTerrain>();
+        Assert.True(Host.RunUntil(() => terrain.transform.position.x >= 3.5f, 150));
+        Assert.Equal("-3 -4 -5", string.Join(" ", Enumerable.Range(0, 3).Select(i => terrain.transform.GetChild(i).localPosition.x)));
+        Assert.Empty(Host.Errors);
+    }
+
+    /// <summary>A lift prefab with a track line: its platform and collider, its path, a line mesh 1 long.</summary>
+    static void Lift<T>() where T : Component
+    {
+        T lift = Thing<T>(typeof(T).Name);
+        GameObject platform = LevelFixture.Child(lift.gameObject, "Platform");
+        TestHost.Set(lift, "platform", platform);
+        TestHost.Set(lift, "curCollider", platform.AddComponent<BoxCollider>());
+        TestHost.Set(lift, "tweenPath", lift.gameObject.AddComponent<iTweenPath>());
+        GameObject line = LevelFixture.Child(lift.gameObject, "Line", typeof(MeshFilter));
+        line.GetComponent<MeshFilter>().mesh.bounds = new Bounds(Vector3.zero, Vector3.one);
+        TestHost.Set(lift, "Line", line.transform);
+    }
+
+    [Fact]
     public void ConveyerBeltScrollsAndCarriesThePlayerAndLiftsRunTheirTrack()
     {
-        void Lift<T>() where T : Component
-        {
-            T lift = Thing<T>(typeof(T).Name);
-            GameObject platform = LevelFixture.Child(lift.gameObject, "Platform");
-            TestHost.Set(lift, "platform", platform);
-            TestHost.Set(lift, "curCollider", platform.AddComponent<BoxCollider>());
-            TestHost.Set(lift, "tweenPath", lift.gameObject.AddComponent<iTweenPath>());
-            GameObject line = LevelFixture.Child(lift.gameObject, "Line", typeof(MeshFilter));
-            line.GetComponent<MeshFilter>().mesh.bounds = new Bounds(Vector3.zero, Vector3.one);
-            TestHost.Set(lift, "Line", line.transform);
-        }
         Level level = LevelFixture.Start(1, new LevelSetup
         {
             Markers = r =>
@@ -652,5 +762,30 @@ public class SceneObjectTests
             Assert.False(collider.enabled);
         }
         Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void LiftReadsItsFractionsTheSameUnderADecimalCommaCulture()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            Level level = LevelFixture.Start(1, new LevelSetup
+            {
+                Markers = r => Scripted(r, "Lifts/Lift_Horizontal-4.5-1.5", 14f, "Terrain").transform.position = new Vector3(14f, 1f, 0f),
+                Assets = Lift<Lift_Horizontal>
+            });
+            // a track 4.5 long about the marker, one pass in 1.5 s
+            Transform platform = TestHost.Get<GameObject>(level.Root.transform.GetComponentsInChildren<Lift_Horizontal>().Single(), "platform").transform;
+            Assert.True(Host.RunUntil(() => Vector3.Distance(platform.position, new Vector3(11.75f, 1f, 0f)) < 0.01f, 100));
+            Host.RunFor(1.5f);
+            Assert.True(Vector3.Distance(platform.position, new Vector3(16.25f, 1f, 0f)) < 0.05f, platform.position.ToString());
+            Assert.Empty(Host.Errors);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 }
