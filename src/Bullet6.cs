@@ -53,7 +53,7 @@ public class Bullet6 : BulletBase
             jumpCount = 2 + (chargeGear - 1) / 2;
         }
 
-        GameAudioManager.PlayAudio("attack6");
+        GameAudioManager.PlayBGM("attack6");
     }
 
     protected override void OnUpdate(float at)

@@ -51,7 +51,7 @@ public class RadarTurret : SceneObjectBase
                     case ActionState.Fire:
                         if (Time.time - fireStartTime >= fireTime)
                         {
-                            GameAudioManager.PlayAudio("turret_radar");    
+                            GameAudioManager.PlayBGM("turret_radar");    
                             // The bullet is placed at the player's x and tempPosY, not their
                             // current y, with z fixed at 0.
                             GameObject temp = GameObject.Instantiate(Resources.Load<GameObject>("New/SceneObject/RadarBullet"), new Vector3(PlayerController.curPlayer.transform.position.x, PlayerController.curPlayer.tempPosY, 0), Quaternion.identity);
