@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using Random = UnityEngine.Random;
@@ -615,15 +616,15 @@ public class ComposeUIManager : GameCtrlBase
                 dyGun.stgun_id = sameQualityGunList[gunIndex].id;
                 dyGun.level = 1;
                 dyGun.exp = 0;
-                dyGun.attackdamage = float.Parse(sameQualityGunList[gunIndex].attackdamage.Split(',')[0]);
-                dyGun.hitrating = float.Parse(sameQualityGunList[gunIndex].hitrating.Split(',')[0]);
-                dyGun.criticalstrike = float.Parse(sameQualityGunList[gunIndex].criticalstrike.Split(',')[0]);
-                dyGun.criticalstrikedamage = float.Parse(sameQualityGunList[gunIndex].criticalstrikedamage.Split(',')[0]);
-                dyGun.lethality = float.Parse(sameQualityGunList[gunIndex].lethality.Split(',')[0]);
+                dyGun.attackdamage = float.Parse(sameQualityGunList[gunIndex].attackdamage.Split(',')[0], CultureInfo.InvariantCulture);
+                dyGun.hitrating = float.Parse(sameQualityGunList[gunIndex].hitrating.Split(',')[0], CultureInfo.InvariantCulture);
+                dyGun.criticalstrike = float.Parse(sameQualityGunList[gunIndex].criticalstrike.Split(',')[0], CultureInfo.InvariantCulture);
+                dyGun.criticalstrikedamage = float.Parse(sameQualityGunList[gunIndex].criticalstrikedamage.Split(',')[0], CultureInfo.InvariantCulture);
+                dyGun.lethality = float.Parse(sameQualityGunList[gunIndex].lethality.Split(',')[0], CultureInfo.InvariantCulture);
                 dyGun.attackspeed = sameQualityGunList[gunIndex].attackspeed;
                 dyGun.bulletcount = int.Parse(sameQualityGunList[gunIndex].bulletcount.Split(',')[0]);
-                dyGun.reloadtime = float.Parse(sameQualityGunList[gunIndex].reloadtime.Split(',')[0]);
-                dyGun.stability = float.Parse(sameQualityGunList[gunIndex].stability.Split(',')[0]);
+                dyGun.reloadtime = float.Parse(sameQualityGunList[gunIndex].reloadtime.Split(',')[0], CultureInfo.InvariantCulture);
+                dyGun.stability = float.Parse(sameQualityGunList[gunIndex].stability.Split(',')[0], CultureInfo.InvariantCulture);
                 dyGun.range = sameQualityGunList[gunIndex].range;
 
                 //合成材料对枪械属性的修正

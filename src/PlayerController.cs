@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using PathologicalGames;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -461,7 +462,7 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 					// token. For example, "Road_6_A" gives 6. A non-numeric token makes
 					// float.Parse throw, so road names that contain an underscore have to follow
 					// this pattern.
-					CameraFollow.Instance.curCameraHeight = float.Parse(tempRoad.Split(new char[1] { '_' })[1]);
+					CameraFollow.Instance.curCameraHeight = float.Parse(tempRoad.Split(new char[1] { '_' })[1], CultureInfo.InvariantCulture);
 				}
 			}
 			tempPosY = base.transform.position.y;

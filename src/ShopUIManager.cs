@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class ShopUIManager : GameCtrlBase
 {
@@ -276,15 +277,15 @@ public class ShopUIManager : GameCtrlBase
         dyGun.level = 1;
         dyGun.exp = 0;
         // Stat strings are comma lists, and a new gun takes the first entry as its level-1 value.
-        dyGun.attackdamage = float.Parse(stGun.attackdamage.Split(new char[] { ',' })[0]);
-        dyGun.hitrating = float.Parse(stGun.hitrating.Split(new char[] { ',' })[0]);
-        dyGun.criticalstrike = float.Parse(stGun.criticalstrike.Split(new char[] { ',' })[0]);
-        dyGun.criticalstrikedamage = float.Parse(stGun.criticalstrikedamage.Split(new char[] { ',' })[0]);
-        dyGun.lethality = float.Parse(stGun.lethality.Split(new char[] { ',' })[0]);
+        dyGun.attackdamage = float.Parse(stGun.attackdamage.Split(new char[] { ',' })[0], CultureInfo.InvariantCulture);
+        dyGun.hitrating = float.Parse(stGun.hitrating.Split(new char[] { ',' })[0], CultureInfo.InvariantCulture);
+        dyGun.criticalstrike = float.Parse(stGun.criticalstrike.Split(new char[] { ',' })[0], CultureInfo.InvariantCulture);
+        dyGun.criticalstrikedamage = float.Parse(stGun.criticalstrikedamage.Split(new char[] { ',' })[0], CultureInfo.InvariantCulture);
+        dyGun.lethality = float.Parse(stGun.lethality.Split(new char[] { ',' })[0], CultureInfo.InvariantCulture);
         dyGun.attackspeed = stGun.attackspeed;
         dyGun.bulletcount = int.Parse(stGun.bulletcount.Split(new char[] { ',' })[0]);
-        dyGun.reloadtime = float.Parse(stGun.reloadtime.Split(new char[] { ',' })[0]);
-        dyGun.stability = float.Parse(stGun.stability.Split(new char[] { ',' })[0]);
+        dyGun.reloadtime = float.Parse(stGun.reloadtime.Split(new char[] { ',' })[0], CultureInfo.InvariantCulture);
+        dyGun.stability = float.Parse(stGun.stability.Split(new char[] { ',' })[0], CultureInfo.InvariantCulture);
         dyGun.range = stGun.range;
         dyGun.name = stGun.name_cn;
         LocalDataService.InsertDyGun(dyGun);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -157,15 +158,15 @@ public class SignUpUIManager : GameCtrlBase
                 dyGun.exp = 0;
                 // Each stat string holds comma-separated per-level values; index 0 is the level 1
                 // value used for a new gun.
-                dyGun.attackdamage = float.Parse(gun11.attackdamage.Split(',')[0]);
-                dyGun.hitrating = float.Parse(gun11.hitrating.Split(',')[0]);
-                dyGun.criticalstrike = float.Parse(gun11.criticalstrike.Split(',')[0]);
-                dyGun.criticalstrikedamage = float.Parse(gun11.criticalstrikedamage.Split(',')[0]);
-                dyGun.lethality = float.Parse(gun11.lethality.Split(',')[0]);
+                dyGun.attackdamage = float.Parse(gun11.attackdamage.Split(',')[0], CultureInfo.InvariantCulture);
+                dyGun.hitrating = float.Parse(gun11.hitrating.Split(',')[0], CultureInfo.InvariantCulture);
+                dyGun.criticalstrike = float.Parse(gun11.criticalstrike.Split(',')[0], CultureInfo.InvariantCulture);
+                dyGun.criticalstrikedamage = float.Parse(gun11.criticalstrikedamage.Split(',')[0], CultureInfo.InvariantCulture);
+                dyGun.lethality = float.Parse(gun11.lethality.Split(',')[0], CultureInfo.InvariantCulture);
                 dyGun.attackspeed = gun11.attackspeed;
                 dyGun.bulletcount = int.Parse(gun11.bulletcount.Split(',')[0]);
-                dyGun.reloadtime = float.Parse(gun11.reloadtime.Split(',')[0]);
-                dyGun.stability = float.Parse(gun11.stability.Split(',')[0]);
+                dyGun.reloadtime = float.Parse(gun11.reloadtime.Split(',')[0], CultureInfo.InvariantCulture);
+                dyGun.stability = float.Parse(gun11.stability.Split(',')[0], CultureInfo.InvariantCulture);
                 dyGun.range = gun11.range;
                 dyGun.name = gun11.name_cn;
                 LocalDataService.InsertDyGun(dyGun);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using UnityEngine;
@@ -391,37 +392,36 @@ public static class Tools
       {
       case 1:
         bounds = stGun.attackdamage.Split (',');
-        // float.Parse follows the current culture, so the decimal separator in the data must match
-        // it.
-        dyGun.attackdamage = Mathf.RoundToInt(dyGun.attackdamage * (1 + float.Parse (bounds [UnityEngine.Random.Range (1, 4)])));
+        // The data is read invariant: its decimal point holds whatever the device's culture.
+        dyGun.attackdamage = Mathf.RoundToInt(dyGun.attackdamage * (1 + float.Parse (bounds [UnityEngine.Random.Range (1, 4)], CultureInfo.InvariantCulture)));
         break;
       case 2:
         bounds = stGun.hitrating.Split (',');
-        dyGun.hitrating = Mathf.RoundToInt(dyGun.hitrating * (1 + float.Parse (bounds [UnityEngine.Random.Range (1, 4)])));
+        dyGun.hitrating = Mathf.RoundToInt(dyGun.hitrating * (1 + float.Parse (bounds [UnityEngine.Random.Range (1, 4)], CultureInfo.InvariantCulture)));
         break;
       case 3:
         bounds = stGun.lethality.Split (',');
-        dyGun.lethality = Mathf.RoundToInt(dyGun.lethality * (1 + float.Parse (bounds [UnityEngine.Random.Range (1, 4)])));
+        dyGun.lethality = Mathf.RoundToInt(dyGun.lethality * (1 + float.Parse (bounds [UnityEngine.Random.Range (1, 4)], CultureInfo.InvariantCulture)));
         break;
       case 4:
         bounds = stGun.criticalstrike.Split (',');
-        dyGun.criticalstrike = Mathf.RoundToInt(dyGun.criticalstrike * (1 + float.Parse (bounds [UnityEngine.Random.Range (1, 4)])));
+        dyGun.criticalstrike = Mathf.RoundToInt(dyGun.criticalstrike * (1 + float.Parse (bounds [UnityEngine.Random.Range (1, 4)], CultureInfo.InvariantCulture)));
         break;
       case 5:
         bounds = stGun.criticalstrikedamage.Split (',');
-        dyGun.criticalstrikedamage = Mathf.RoundToInt(dyGun.criticalstrikedamage * (1 + float.Parse (bounds [UnityEngine.Random.Range (1, 4)])));
+        dyGun.criticalstrikedamage = Mathf.RoundToInt(dyGun.criticalstrikedamage * (1 + float.Parse (bounds [UnityEngine.Random.Range (1, 4)], CultureInfo.InvariantCulture)));
         break;
       case 6:
         bounds = stGun.bulletcount.Split (',');
-        dyGun.bulletcount = Mathf.RoundToInt(dyGun.bulletcount * (1 + float.Parse (bounds [UnityEngine.Random.Range (1, 4)])));
+        dyGun.bulletcount = Mathf.RoundToInt(dyGun.bulletcount * (1 + float.Parse (bounds [UnityEngine.Random.Range (1, 4)], CultureInfo.InvariantCulture)));
         break;
       case 7:
         bounds = stGun.reloadtime.Split (',');
-        dyGun.reloadtime = Mathf.RoundToInt(dyGun.reloadtime * (1 + float.Parse (bounds [UnityEngine.Random.Range (1, 4)])));
+        dyGun.reloadtime = Mathf.RoundToInt(dyGun.reloadtime * (1 + float.Parse (bounds [UnityEngine.Random.Range (1, 4)], CultureInfo.InvariantCulture)));
         break;
       case 8:
         bounds = stGun.stability.Split (',');
-        dyGun.stability = Mathf.RoundToInt(dyGun.stability * (1 + float.Parse (bounds [UnityEngine.Random.Range (1, 4)])));
+        dyGun.stability = Mathf.RoundToInt(dyGun.stability * (1 + float.Parse (bounds [UnityEngine.Random.Range (1, 4)], CultureInfo.InvariantCulture)));
         break;
       }
     }
@@ -457,13 +457,13 @@ public static class Tools
   public static Color ParseStringToColor (string s)
   {
     string[] color = s.Split (',');
-    return new Color (float.Parse(color [0]) / 255f, float.Parse(color [1]) / 255f, float.Parse(color [2]) / 255f);
+    return new Color (float.Parse(color [0], CultureInfo.InvariantCulture) / 255f, float.Parse(color [1], CultureInfo.InvariantCulture) / 255f, float.Parse(color [2], CultureInfo.InvariantCulture) / 255f);
   }
 
   public static Vector3 ParseStringToVector3 (string s)
   {
     string[] parts = s.Split (',');
-    return new Vector3 (float.Parse (parts [0]), float.Parse (parts [1]), float.Parse (parts [2]));
+    return new Vector3 (float.Parse (parts [0], CultureInfo.InvariantCulture), float.Parse (parts [1], CultureInfo.InvariantCulture), float.Parse (parts [2], CultureInfo.InvariantCulture));
   }
 
   /// <summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -25,9 +26,9 @@ public class WeaponPopup : GameCtrlBase {
         StGun config = LocalDataService.GetStGunById(id);
         this["name"].Set("[b]"+config.name_cn);
         this["type"].Set("[b]"+config.gunType);
-        this["attackpower"].Set(float.Parse(config.attackdamage.Split(new char[]{','})[0]));
+        this["attackpower"].Set(float.Parse(config.attackdamage.Split(new char[]{','})[0], CultureInfo.InvariantCulture));
         this["attackspeed"].Set(config.attackspeed);
-        this["lethality"].Set(float.Parse(config.lethality.Split(new char[]{','})[0]));
+        this["lethality"].Set(float.Parse(config.lethality.Split(new char[]{','})[0], CultureInfo.InvariantCulture));
         this["bullet"].Set(config.name_cn + "子弹x99箱");
         this["bulleticon"].Set("weapon" + config.id + "Bullet");
         // Shows the per-crate count from the first bulletcount entry, the same value used when
@@ -44,15 +45,15 @@ public class WeaponPopup : GameCtrlBase {
             dyGunAR.exp = 0;
             // Config stats are comma-separated lists, and the new gun at level 1 takes only the
             // first entry of each; float.Parse throws if that entry isn't a number.
-            dyGunAR.attackdamage = float.Parse(config.attackdamage.Split(new char[]{','})[0]);
-            dyGunAR.hitrating = float.Parse(config.hitrating.Split(new char[]{','})[0]);
-            dyGunAR.criticalstrike = float.Parse(config.criticalstrike.Split(new char[]{','})[0]);
-            dyGunAR.criticalstrikedamage = float.Parse(config.criticalstrikedamage.Split(new char[]{','})[0]);
-            dyGunAR.lethality = float.Parse(config.lethality.Split(new char[]{','})[0]);
+            dyGunAR.attackdamage = float.Parse(config.attackdamage.Split(new char[]{','})[0], CultureInfo.InvariantCulture);
+            dyGunAR.hitrating = float.Parse(config.hitrating.Split(new char[]{','})[0], CultureInfo.InvariantCulture);
+            dyGunAR.criticalstrike = float.Parse(config.criticalstrike.Split(new char[]{','})[0], CultureInfo.InvariantCulture);
+            dyGunAR.criticalstrikedamage = float.Parse(config.criticalstrikedamage.Split(new char[]{','})[0], CultureInfo.InvariantCulture);
+            dyGunAR.lethality = float.Parse(config.lethality.Split(new char[]{','})[0], CultureInfo.InvariantCulture);
             dyGunAR.attackspeed = config.attackspeed;
             dyGunAR.bulletcount = int.Parse(config.bulletcount.Split(new char[]{','})[0]);
-            dyGunAR.reloadtime = float.Parse(config.reloadtime.Split(new char[]{','})[0]);
-            dyGunAR.stability = float.Parse(config.stability.Split(new char[]{','})[0]);
+            dyGunAR.reloadtime = float.Parse(config.reloadtime.Split(new char[]{','})[0], CultureInfo.InvariantCulture);
+            dyGunAR.stability = float.Parse(config.stability.Split(new char[]{','})[0], CultureInfo.InvariantCulture);
             dyGunAR.range = config.range;
             dyGunAR.name = config.name_cn;
             LocalDataService.InsertDyGun(dyGunAR);

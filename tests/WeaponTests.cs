@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -143,6 +144,31 @@ public class WeaponTests
         Assert.Equal(600, LocalDataService.GetPlayerInfo().coin);
         Assert.Equal(1, LocalDataService.GetDyExpCardByStId(5).count);
         Assert.Equal(new[] { 3, 107 }, new[] { LocalDataService.GetDyGunById(2).level, LocalDataService.GetDyGunById(2).exp });
+    }
+
+    [Fact]
+    public void ALevelUpUnderADecimalCommaCultureRaisesTheGunByItsFewPercents()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            TestHost.FreshSave();
+            OwnExpCard(4, 1);
+            Hub();
+            WeaponUIManager panel = Open<WeaponUIManager>(3);
+            panel.ShowUpgradeUI("1");
+            Card(panel, 4).Select();
+            panel.Upgrade();
+
+            DyGun gun = LocalDataService.GetDyGunById(1);
+            Assert.Equal(3, gun.level);
+            Assert.InRange(gun.attackdamage, 31, 34);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     // ---- ammo ----
