@@ -436,7 +436,7 @@ public class ComposeUIManager : GameCtrlBase
             //更新材料
             materialInfoList[i].dyMaterial.num--;
             // needDestroy is true when this assembly used up the last unit of the material.
-            UpdateStoreUIMaterialListEvent(materialInfoList[i].stMaterial, materialInfoList[i].dyMaterial,materialInfoList[i].dyMaterial.num==0);
+            UpdateStoreUIMaterialListEvent?.Invoke(materialInfoList[i].stMaterial, materialInfoList[i].dyMaterial,materialInfoList[i].dyMaterial.num==0);
             // The material list, its controls and the stMaterial and dyMaterial lists share one
             // index per part, so removals must hit all of them at the same index.
             if (materialInfoList[i].dyMaterial.num == 0)
@@ -868,8 +868,8 @@ public class ComposeUIManager : GameCtrlBase
                 LocalDataService.InsertDyGun(dyGun);
                 // The weapon UI receives the row read back after the insert; the store list
                 // receives the local object.
-                UpdateWeaponUIEvent(sameQualityGunList[gunIndex], LocalDataService.GetLastDyGun());
-                UpdateStoreUIWeaponListEvent(sameQualityGunList[gunIndex], dyGun);
+                UpdateWeaponUIEvent?.Invoke(sameQualityGunList[gunIndex], LocalDataService.GetLastDyGun());
+                UpdateStoreUIWeaponListEvent?.Invoke(sameQualityGunList[gunIndex], dyGun);
                 // Every assembled gun adds 300 rounds, either to a new ammunition row or to the
                 // existing one.
                 DyBullet dyBullet = LocalDataService.GetDyBulletById(sameQualityGunList[gunIndex].id);

@@ -452,7 +452,7 @@ public class EquipmentUIManager : GameCtrlBase
                 {
                     LocalDataService.UpdateDyMaterial(dyMaterialList[j]);
                 }
-                UpdateStoreUIMaterialListEvent(stMaterialList[j], dyMaterialList[j], dyMaterialList[j].num == 0 ? true : false);
+                UpdateStoreUIMaterialListEvent?.Invoke(stMaterialList[j], dyMaterialList[j], dyMaterialList[j].num == 0 ? true : false);
                 j++;
             }
         }
@@ -478,7 +478,7 @@ public class EquipmentUIManager : GameCtrlBase
         LocalDataService.UpdateDyRole(curDyRole);
 
         //Notify other pages upgrade
-        UpdateDyRoleEvent(curDyRole);
+        UpdateDyRoleEvent?.Invoke(curDyRole);
         UIManager.playerInfo.coin -= curStUpgrade.price;
         LocalDataService.UpdatePlayerInfo(UIManager.playerInfo);
 

@@ -124,10 +124,10 @@ public class MainMenuUIManager : GameCtrlBase
             LocalDataService.InsertDyGun(dyGun);
 
             //Notify the Weapon panel to show the new Weapon
-            UpdateWeaponUIEvent(stGun, LocalDataService.GetLastDyGun());
+            UpdateWeaponUIEvent?.Invoke(stGun, LocalDataService.GetLastDyGun());
 
             //Notify the Store panel that a Weapon has been purchased
-            UpdateStoreUIWeaponListEvent(stGun, dyGun);
+            UpdateStoreUIWeaponListEvent?.Invoke(stGun, dyGun);
 
             //Save 99 magazines of the corresponding bullets to local DB
             DyBullet dyBullet = LocalDataService.GetDyBulletById(weaponIds[weaponIndex - 1]);
@@ -144,7 +144,7 @@ public class MainMenuUIManager : GameCtrlBase
                 LocalDataService.UpdateDyBullet(dyBullet);
             }
             //Notify the Weapon page that bullets has been added
-            UpdateWeaponBulletEvent();
+            UpdateWeaponBulletEvent?.Invoke();
         });
 
     }

@@ -69,8 +69,8 @@ public class MapUIManager : GameCtrlBase
 
     private void OnGain3StarsReward(StMaterial stMaterial, DyMaterial dyMaterial)
     {
-        // Throws if nothing is subscribed to the static event when a three-star reward is claimed.
-        UpdateMaterialEvent(stMaterial, dyMaterial);
+        // Passed on to the screens subscribed to the static event, if any.
+        UpdateMaterialEvent?.Invoke(stMaterial, dyMaterial);
     }
 
     private void OnMapPanelOpen()

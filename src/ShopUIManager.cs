@@ -289,10 +289,10 @@ public class ShopUIManager : GameCtrlBase
         dyGun.range = stGun.range;
         dyGun.name = stGun.name_cn;
         LocalDataService.InsertDyGun(dyGun);
-        // Both static events throw if they have no subscriber when a weapon is bought; the weapon
+        // Both static events are raised only when a screen has subscribed; the weapon
         // screen gets the stored row, while the PVP list gets the local object.
-        UpdateWeaponUIEvent(stGun, LocalDataService.GetLastDyGun());
-        UpdateStoreUIWeaponListEvent(stGun, dyGun);//更新PVP购买武器界面。
+        UpdateWeaponUIEvent?.Invoke(stGun, LocalDataService.GetLastDyGun());
+        UpdateStoreUIWeaponListEvent?.Invoke(stGun, dyGun);//更新PVP购买武器界面。
         // Ammo is looked up by gun id, and each purchase adds five magazines: a 30-round magazine
         // gives 150 rounds, either as a new record or added to the existing count.
         DyBullet dy = LocalDataService.GetDyBulletById(dyPurchases[tempIndex].gun_id);
