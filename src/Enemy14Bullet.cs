@@ -54,11 +54,11 @@ public class Enemy14Bullet : EnemyBullet
         {
             if (type == 1)
             {
-                transform.Translate(dir * Time.deltaTime * moveSpeed);
+                transform.Translate(dir * Time.deltaTime * moveSpeed, Space.World);
             }
             else if (type == 2)
             {
-                transform.Translate(transform.right * Time.deltaTime * moveSpeed, Space.Self);
+                transform.Translate(transform.right * Time.deltaTime * moveSpeed, Space.World);
             }
 
         }

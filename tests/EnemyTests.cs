@@ -385,6 +385,30 @@ public class EnemyTests
         Assert.Equal(hp, level.Player.Data.Hp);
     }
 
+    [Theory]
+    [InlineData(4f)] [InlineData(-4f)]
+    public void Enemy14ShotsFlyAtThePlayerFromEitherSide(float x)
+    {
+        // Enemy14 (map 2) fires at random bullet 1, aimed at the player, or bullet 2, straight ahead
+        Level level = EnemyKit.Start(2, "EnemyRoot/Enemy14_1_1@" + x);
+        var events = new Dictionary<string, string[]>
+        {
+            { "attack1", new[] { "AttackCallBack", "AttackFinishCallBack" } },
+            { "attack2", new[] { "AttackCallBack", "AttackFinishCallBack" } }
+        };
+        // each kind comes closer to the player as it flies
+        var gaps = new Dictionary<GameObject, float>();
+        var closing = new HashSet<string>();
+        Assert.True(EnemyKit.RunUntil(() =>
+        {
+            var now = EnemyKit.Live("Enemy14Bullet").Where(b => b.GetComponent<Enemy14Bullet>() != null)
+                .ToDictionary(b => b, b => Math.Abs(b.transform.position.x - level.Player.transform.position.x));
+            closing.UnionWith(now.Keys.Where(b => gaps.ContainsKey(b) && now[b] < gaps[b]).Select(b => b.name.Substring(0, 14)));
+            gaps = now;
+            return closing.Count == 2;
+        }, 20, events), string.Join(",", closing));
+    }
+
     [Fact]
     public void WarningRangeAndHitAndRun()
     {
