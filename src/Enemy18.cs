@@ -184,10 +184,10 @@ public class Enemy18 : EnemyGroundAI
         // The attack cooldown is counted from the end of the attack, not its start.
         attackStartTime = Time.time;
         isAttacking = false;
-        StartCoroutine(AttackChargeAndMove());
-        // Set after the coroutine starts; the coroutine's first step still runs in this
-        // hit-and-run state, and at the end it goes back to chasing.
+        // Set before the coroutine starts, since a charge that cannot start (a wall or ledge)
+        // goes back to chasing at once, in its first step.
         enemyAI = Enemy_GROUND_AI.enemy_ground_hitandrun;
+        StartCoroutine(AttackChargeAndMove());
     }
 
     private IEnumerator AttackChargeAndMove()

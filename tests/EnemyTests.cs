@@ -431,6 +431,20 @@ public class EnemyTests
     }
 
     [Fact]
+    public void Enemy18FightsOnAfterAnAttackAtAWall()
+    {
+        // Enemy18 (map 6) strikes within 1.5, then charges on for a second: with the air wall at its back the charge
+        // ends at once, and it chases and strikes again
+        Level level = EnemyKit.Start(6, "EnemyRoot/Enemy18_1_1@-5.3", "CommonRoot/StartPoint@-4");
+        Enemy18 enemy = LevelManager.Instance.enemies.Single().GetComponent<Enemy18>();
+        int hp = level.Player.Data.Hp;
+        Assert.True(EnemyKit.RunUntil(() => level.Player.Data.Hp < hp), EnemyKit.Errors());
+        Assert.True(enemy.m_ColliderLeft);
+        hp = level.Player.Data.Hp;
+        Assert.True(EnemyKit.RunUntil(() => level.Player.Data.Hp < hp, 5), enemy.enemyAI.ToString());
+    }
+
+    [Fact]
     public void DeathDropsByTheMapsChances()
     {
         Level level = EnemyKit.Start(1, "EnemyRoot/Enemy1_1_1@4", "EnemyRoot/Enemy1_1_1_b@6", "EnemyRoot/Enemy2_1_1@8");
