@@ -24,8 +24,9 @@ public class Enemy11 : EnemyGroundAI
         isBlockRotate = true;
 
         // Starts in the target state facing the player; the Idle call below may change the state
-        // again.
+        // again. The first attack's turn hands back to lastEnemyAI, so it starts as the chase too.
         enemyAI = Enemy_GROUND_AI.enemy_ground_target;
+        lastEnemyAI = Enemy_GROUND_AI.enemy_ground_target;
         heroX = PlayerController.curPlayer.transform.position.x;
         selfX = this.transform.position.x;
         if (heroX >= selfX)

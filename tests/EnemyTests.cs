@@ -445,6 +445,27 @@ public class EnemyTests
     }
 
     [Fact]
+    public void Enemy11PatrolsUntilItSpotsThePlayerThenFightsOn()
+    {
+        // Enemy11 (map 4) starts out for the player, but 12 away, beyond its warning range of 8, it patrols
+        Level level = EnemyKit.Start(4, "EnemyRoot/Enemy11_1_1@12");
+        Enemy11 enemy = LevelManager.Instance.enemies.Single().GetComponent<Enemy11>();
+        Host.RunFor(1f);
+        Assert.Equal(Enemy_GROUND_AI.enemy_ground_normal, enemy.enemyAI);
+        Assert.True(enemy.transform.position.x < 11.5f);
+        // the player walks up until it is spotted; beyond 3 the enemy throws its chain, again and again
+        var events = new Dictionary<string, string[]> { { "attack2", new[] { "Attack2StartCallBack", "Attack2EndCallBack" } } };
+        level.Stick(Vector2.right);
+        Assert.True(EnemyKit.RunUntil(() => enemy.enemyAI != Enemy_GROUND_AI.enemy_ground_normal, 10, events));
+        level.Stick(Vector2.zero);
+        for (int i = 0; i < 2; i++)
+        {
+            int hp = level.Player.Data.Hp;
+            Assert.True(EnemyKit.RunUntil(() => level.Player.Data.Hp < hp, 10, events), enemy.enemyAI + EnemyKit.Errors());
+        }
+    }
+
+    [Fact]
     public void DeathDropsByTheMapsChances()
     {
         Level level = EnemyKit.Start(1, "EnemyRoot/Enemy1_1_1@4", "EnemyRoot/Enemy1_1_1_b@6", "EnemyRoot/Enemy2_1_1@8");
