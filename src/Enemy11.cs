@@ -35,13 +35,13 @@ public class Enemy11 : EnemyGroundAI
             // Yaw 90 faces right and -90 faces left; the health bar is counter-rotated so it keeps
             // reading the right way.
             transform.localEulerAngles = Vector3.up * 90;
-            m_EnemyAIData.hpPos.transform.localEulerAngles = new Vector3(0, 180, 0);
+            m_EnemyAIData.hpPos.transform.localEulerAngles = new Vector3(0, 0, 0);
         }
         else
         {
             MDirection = Enemy_Direction.enemy_dir_left;
             transform.localEulerAngles = Vector3.up * -90;
-            m_EnemyAIData.hpPos.transform.localEulerAngles = new Vector3(0, 0, 0);
+            m_EnemyAIData.hpPos.transform.localEulerAngles = new Vector3(0, 180, 0);
         }
 
         Idle();

@@ -142,9 +142,9 @@ public class Enemy15 : EnemyGroundAI
     {
         m_Target = null;
 
-        // This compares the warning range with the original attack range; when the two differ,
+        // This compares the warning range with the original warning range; when the two differ,
         // both ranges are reset to their stored values.
-        if (m_EnemyAIData.Data.WarningDistanceX != originalAttackDistance)
+        if (m_EnemyAIData.Data.WarningDistanceX != originalWarningDistanceX)
         {
             m_EnemyAIData.Data.WarningDistanceX = originalWarningDistanceX;
             m_EnemyAIData.Data.AttackDistance = originalAttackDistance;
@@ -167,7 +167,7 @@ public class Enemy15 : EnemyGroundAI
     {
         base.SetTargetState();
 
-        if (m_EnemyAIData.Data.WarningDistanceX != originalAttackDistance)
+        if (m_EnemyAIData.Data.WarningDistanceX != originalWarningDistanceX)
         {
             m_EnemyAIData.Data.WarningDistanceX = originalWarningDistanceX;
             m_EnemyAIData.Data.AttackDistance = originalAttackDistance;

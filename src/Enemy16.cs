@@ -142,8 +142,8 @@ public class Enemy16 : EnemyGroundAI
         m_Target = null;
 
         // Same check as in the patrol reset: the warning range is compared with the original
-        // attack range.
-        if (m_EnemyAIData.Data.WarningDistanceX != originalAttackDistance)
+        // warning range.
+        if (m_EnemyAIData.Data.WarningDistanceX != originalWarningDistanceX)
         {
             m_EnemyAIData.Data.WarningDistanceX = originalWarningDistanceX;
             m_EnemyAIData.Data.AttackDistance = originalAttackDistance;
@@ -168,7 +168,7 @@ public class Enemy16 : EnemyGroundAI
     {
         base.SetTargetState();
 
-        if (m_EnemyAIData.Data.WarningDistanceX != originalAttackDistance)
+        if (m_EnemyAIData.Data.WarningDistanceX != originalWarningDistanceX)
         {
             m_EnemyAIData.Data.WarningDistanceX = originalWarningDistanceX;
             m_EnemyAIData.Data.AttackDistance = originalAttackDistance;

@@ -213,9 +213,9 @@ public class Enemy3 : EnemyGroundAI
     {
 
         m_Target = null;
-        // The check compares WarningDistanceX with the saved attack distance, and when they differ
+        // The check compares WarningDistanceX with the saved warning distance, and when they differ
         // both values are reset to the saved originals.
-        if (m_EnemyAIData.Data.WarningDistanceX != originalAttackDistance)
+        if (m_EnemyAIData.Data.WarningDistanceX != originalWarningDistanceX)
         {
             m_EnemyAIData.Data.WarningDistanceX = originalWarningDistanceX;
             m_EnemyAIData.Data.AttackDistance = originalAttackDistance;
@@ -236,7 +236,7 @@ public class Enemy3 : EnemyGroundAI
     protected override void SetTargetState()
     {
         base.SetTargetState();
-        if (m_EnemyAIData.Data.WarningDistanceX != originalAttackDistance)
+        if (m_EnemyAIData.Data.WarningDistanceX != originalWarningDistanceX)
         {
             m_EnemyAIData.Data.WarningDistanceX = originalWarningDistanceX;
             m_EnemyAIData.Data.AttackDistance = originalAttackDistance;

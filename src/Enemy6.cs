@@ -193,7 +193,7 @@ public class Enemy6 : EnemyGroundAI
     protected override void SetNormalState()
     {
         this.m_Target = null;
-        if (m_EnemyAIData.Data.WarningDistanceX != originalAttackDistance)
+        if (m_EnemyAIData.Data.WarningDistanceX != originalWarningDistanceX)
         {
             m_EnemyAIData.Data.WarningDistanceX = originalWarningDistanceX;
             m_EnemyAIData.Data.AttackDistance = originalAttackDistance;
@@ -213,7 +213,7 @@ public class Enemy6 : EnemyGroundAI
     protected override void SetTargetState()
     {
         base.SetTargetState();
-        if (m_EnemyAIData.Data.WarningDistanceX != originalAttackDistance)
+        if (m_EnemyAIData.Data.WarningDistanceX != originalWarningDistanceX)
         {
             m_EnemyAIData.Data.WarningDistanceX = originalWarningDistanceX;
             m_EnemyAIData.Data.AttackDistance = originalAttackDistance;

@@ -194,8 +194,8 @@ public class Enemy8 : EnemyGroundAI
         m_Target = null;
 
         // The values are restored only when the current warning distance differs from the cached
-        // attack distance.
-        if (m_EnemyAIData.Data.WarningDistanceX != originalAttackDistance)
+        // warning distance.
+        if (m_EnemyAIData.Data.WarningDistanceX != originalWarningDistanceX)
         {
             m_EnemyAIData.Data.WarningDistanceX = originalWarningDistanceX;
             m_EnemyAIData.Data.AttackDistance = originalAttackDistance;
@@ -218,7 +218,7 @@ public class Enemy8 : EnemyGroundAI
     {
         base.SetTargetState();
 
-        if (m_EnemyAIData.Data.WarningDistanceX != originalAttackDistance)
+        if (m_EnemyAIData.Data.WarningDistanceX != originalWarningDistanceX)
         {
             m_EnemyAIData.Data.WarningDistanceX = originalWarningDistanceX;
             m_EnemyAIData.Data.AttackDistance = originalAttackDistance;

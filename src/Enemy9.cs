@@ -172,7 +172,7 @@ public class Enemy9 : EnemyGroundAI
                 waitToJumpTime = 0.1f;
                 enemyAI = Enemy_GROUND_AI.enemy_ground_jump;             
             }
-            else if(m_ColliderAbove && tempTop.Contains("budingtou") && !lastTopTransform && lastTopTransform != tempTopTransform)
+            else if(m_ColliderAbove && tempTop.Contains("budingtou") && lastTopTransform != tempTopTransform)
             {
                 // Random.Range with int arguments excludes the upper bound, so this draws 1 to 10
                 // and 1 to 4 passes.

@@ -180,6 +180,7 @@ public class EnemyAIData : MonoBehaviour
         // which is clamped to 100.
         if (Data.Hp - damage >= Data.MaxHp)
         {
+            damage = Data.Hp - Data.MaxHp;
             Data.Hp = Data.MaxHp;
             hpBar.UpdateHp(1);
             return damage;

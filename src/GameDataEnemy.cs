@@ -83,8 +83,7 @@ public class GameDataEnemy
         if (AttackDamage == 0)
         {
             AttackDamage = stEnemy.attackdamage * LevelManager.Instance.stMap.enemyAttackRatio;
-            // The boss rate scales Hp only on the first fill; later refills leave it out, so hp
-            // 100, ratio 1.5 and bossRate 2 give 300 first and 150 after.
+            // The boss rate scales Hp on every fill, so hp 100, ratio 1.5 and bossRate 2 give 300.
             Hp = (int)(stEnemy.hp * LevelManager.Instance.stMap.enemyHpRatio * bossRate);
             MaxHp = Hp;
             Defense = stEnemy.defense * LevelManager.Instance.stMap.enemyDefenseRatio;
@@ -100,7 +99,7 @@ public class GameDataEnemy
         }
         else
         {
-            Hp = (int)((stEnemy.hp) * LevelManager.Instance.stMap.enemyHpRatio);
+            Hp = (int)((stEnemy.hp) * LevelManager.Instance.stMap.enemyHpRatio * bossRate);
             MaxHp = Hp;
         }
     }

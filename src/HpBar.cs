@@ -47,4 +47,10 @@ public class HpBar : MonoBehaviour {
         rate = _rate;
         hpBarMat.SetFloat("_HP", rate);
     }
+
+    void OnDestroy()
+    {
+        // The material copy made in InitHpBar is not destroyed with the renderer.
+        Destroy(hpBarMat);
+    }
 }
