@@ -24,8 +24,9 @@ public class Enemy11 : EnemyGroundAI
         isBlockRotate = true;
 
         // Starts in the target state facing the player; the Idle call below may change the state
-        // again.
+        // again. The first attack's turn hands back to lastEnemyAI, so it starts as the chase too.
         enemyAI = Enemy_GROUND_AI.enemy_ground_target;
+        lastEnemyAI = Enemy_GROUND_AI.enemy_ground_target;
         heroX = PlayerController.curPlayer.transform.position.x;
         selfX = this.transform.position.x;
         if (heroX >= selfX)
@@ -34,13 +35,13 @@ public class Enemy11 : EnemyGroundAI
             // Yaw 90 faces right and -90 faces left; the health bar is counter-rotated so it keeps
             // reading the right way.
             transform.localEulerAngles = Vector3.up * 90;
-            m_EnemyAIData.hpPos.transform.localEulerAngles = new Vector3(0, 180, 0);
+            m_EnemyAIData.hpPos.transform.localEulerAngles = new Vector3(0, 0, 0);
         }
         else
         {
             MDirection = Enemy_Direction.enemy_dir_left;
             transform.localEulerAngles = Vector3.up * -90;
-            m_EnemyAIData.hpPos.transform.localEulerAngles = new Vector3(0, 0, 0);
+            m_EnemyAIData.hpPos.transform.localEulerAngles = new Vector3(0, 180, 0);
         }
 
         Idle();
@@ -199,7 +200,7 @@ public class Enemy11 : EnemyGroundAI
 
             isBlockRotate = false;
 
-            GameAudioManager.PlayBGM(m_EnemyAIData.m_AttackAudio);
+            GameAudioManager.PlayAudio(m_EnemyAIData.m_AttackAudio);
 
             heroX = m_Target.transform.position.x;
             selfX = this.transform.position.x;

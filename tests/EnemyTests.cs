@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -386,6 +387,30 @@ public class EnemyTests
         Assert.Equal(hp, level.Player.Data.Hp);
     }
 
+    [Theory]
+    [InlineData(4f)] [InlineData(-4f)]
+    public void Enemy14ShotsFlyAtThePlayerFromEitherSide(float x)
+    {
+        // Enemy14 (map 2) fires at random bullet 1, aimed at the player, or bullet 2, straight ahead
+        Level level = EnemyKit.Start(2, "EnemyRoot/Enemy14_1_1@" + x);
+        var events = new Dictionary<string, string[]>
+        {
+            { "attack1", new[] { "AttackCallBack", "AttackFinishCallBack" } },
+            { "attack2", new[] { "AttackCallBack", "AttackFinishCallBack" } }
+        };
+        // each kind comes closer to the player as it flies
+        var gaps = new Dictionary<GameObject, float>();
+        var closing = new HashSet<string>();
+        Assert.True(EnemyKit.RunUntil(() =>
+        {
+            var now = EnemyKit.Live("Enemy14Bullet").Where(b => b.GetComponent<Enemy14Bullet>() != null)
+                .ToDictionary(b => b, b => Math.Abs(b.transform.position.x - level.Player.transform.position.x));
+            closing.UnionWith(now.Keys.Where(b => gaps.ContainsKey(b) && now[b] < gaps[b]).Select(b => b.name.Substring(0, 14)));
+            gaps = now;
+            return closing.Count == 2;
+        }, 20, events), string.Join(",", closing));
+    }
+
     [Fact]
     public void WarningRangeAndHitAndRun()
     {
@@ -405,6 +430,60 @@ public class EnemyTests
         Assert.Equal(5f * 1.2f, near.m_EnemyAIData.Data.AttackDistance, 3);
         Host.Send(near.gameObject, "AttackFinishCallBack");
         Assert.Equal(8f * 1.2f, near.m_EnemyAIData.Data.WarningDistanceX, 3);
+    }
+
+    [Fact]
+    public void Enemy18FightsOnAfterAnAttackAtAWall()
+    {
+        // Enemy18 (map 6) strikes within 1.5, then charges on for a second: with the air wall at its back the charge
+        // ends at once, and it chases and strikes again
+        Level level = EnemyKit.Start(6, "EnemyRoot/Enemy18_1_1@-5.3", "CommonRoot/StartPoint@-4");
+        Enemy18 enemy = LevelManager.Instance.enemies.Single().GetComponent<Enemy18>();
+        int hp = level.Player.Data.Hp;
+        Assert.True(EnemyKit.RunUntil(() => level.Player.Data.Hp < hp), EnemyKit.Errors());
+        Assert.True(enemy.m_ColliderLeft);
+        hp = level.Player.Data.Hp;
+        Assert.True(EnemyKit.RunUntil(() => level.Player.Data.Hp < hp, 5), enemy.enemyAI.ToString());
+    }
+
+    [Fact]
+    public void Enemy11PatrolsUntilItSpotsThePlayerThenFightsOn()
+    {
+        // Enemy11 (map 4) starts out for the player, but 12 away, beyond its warning range of 8, it patrols
+        Level level = EnemyKit.Start(4, "EnemyRoot/Enemy11_1_1@12");
+        Enemy11 enemy = LevelManager.Instance.enemies.Single().GetComponent<Enemy11>();
+        Host.RunFor(1f);
+        Assert.Equal(Enemy_GROUND_AI.enemy_ground_normal, enemy.enemyAI);
+        Assert.True(enemy.transform.position.x < 11.5f);
+        // the player walks up until it is spotted; beyond 3 the enemy throws its chain, again and again
+        var events = new Dictionary<string, string[]> { { "attack2", new[] { "Attack2StartCallBack", "Attack2EndCallBack" } } };
+        level.Stick(Vector2.right);
+        Assert.True(EnemyKit.RunUntil(() => enemy.enemyAI != Enemy_GROUND_AI.enemy_ground_normal, 10, events));
+        level.Stick(Vector2.zero);
+        for (int i = 0; i < 2; i++)
+        {
+            int hp = level.Player.Data.Hp;
+            Assert.True(EnemyKit.RunUntil(() => level.Player.Data.Hp < hp, 10, events), enemy.enemyAI + EnemyKit.Errors());
+        }
+    }
+
+    [Fact]
+    public void AttackSoundIsAnEffectThatEndsWithTheLevel()
+    {
+        // every enemy sounds its attack on the effect channel, not as music kept over a scene change: Enemy17 (map 5)
+        // attacks, the player goes back to the menu, and the attack sound ends with the level
+        Level level = EnemyKit.Start(5, "EnemyRoot/Enemy17_1_1@4");
+        AudioClip clip = new AudioClip { name = "attack_enemy17" };
+        TestHost.Set(clip, "seconds", 2f);
+        Host.RegisterResource("Audios/attack_enemy17", clip);
+        Host.RegisterScene("Loading", null);
+        var objects = (List<GameObject>)TestHost.FindType("UnityEngine.Engine").GetField("objects", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        Func<bool> sounding = () => objects.Select(o => o.GetComponent<AudioSource>()).Any(s => s != null && s.clip == clip);
+        Assert.True(EnemyKit.RunUntil(sounding), EnemyKit.Errors());
+        level.Hud.BackToMenu();
+        Host.Step();
+        Assert.Equal("Loading", Host.LastLoadedScene);
+        Assert.False(sounding());
     }
 
     [Fact]
