@@ -147,7 +147,7 @@ public class Enemy1 : EnemyGroundAI {
 			// attackStartTime of zero means no attack yet, so the first one fires at once; later
 			// ones wait AttackSpeed seconds.
 			if (attackStartTime == 0 || (Time.time-attackStartTime)>=m_EnemyAIData.Data.AttackSpeed) {  
-				GameAudioManager.PlayAudio(m_EnemyAIData.m_AttackAudio);
+				GameAudioManager.PlayBGM(m_EnemyAIData.m_AttackAudio);
 				MAnimator.SetTrigger (ani_Attack1);
 				attackStartTime = Time.time;
 				// Resets the volley index so AttackCallBack fires the first of three angles.

@@ -138,7 +138,7 @@ public class Enemy10 : EnemyGroundAI {
 			SetTargetState ();
 		} else {
 			if (!stateInfo.IsName ("attack1")) {
-				GameAudioManager.PlayAudio(m_EnemyAIData.m_AttackAudio);
+				GameAudioManager.PlayBGM(m_EnemyAIData.m_AttackAudio);
 				MAnimator.SetFloat (ani_MoveSpeed, 0);
 				MAnimator.SetTrigger (ani_Attack1);		
 			}

@@ -200,7 +200,7 @@ public class Enemy11 : EnemyGroundAI
 
             isBlockRotate = false;
 
-            GameAudioManager.PlayAudio(m_EnemyAIData.m_AttackAudio);
+            GameAudioManager.PlayBGM(m_EnemyAIData.m_AttackAudio);
 
             heroX = m_Target.transform.position.x;
             selfX = this.transform.position.x;

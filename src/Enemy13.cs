@@ -121,7 +121,7 @@ public class Enemy13 : EnemyGroundAI
 
         if (attackStartTime == 0 || Time.time - attackStartTime >= m_EnemyAIData.Data.AttackSpeed)
         {
-            GameAudioManager.PlayAudio(m_EnemyAIData.m_AttackAudio);
+            GameAudioManager.PlayBGM(m_EnemyAIData.m_AttackAudio);
             // Cleared by AttackFinishCallBack at the end of the animation.
             isAttacking = true;
 

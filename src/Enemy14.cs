@@ -225,7 +225,7 @@ public class Enemy14 : EnemyGroundAI
         //攻击速度
         if (attackStartTime == 0 || Time.time - attackStartTime >= m_EnemyAIData.Data.AttackSpeed)
         {
-            GameAudioManager.PlayAudio(m_EnemyAIData.m_AttackAudio);
+            GameAudioManager.PlayBGM(m_EnemyAIData.m_AttackAudio);
             isAttacking = true;
             // Random.Range on ints excludes the upper bound, so this yields 1 or 2.
             attackType = Random.Range(1, 3);

@@ -181,7 +181,7 @@ public class Enemy17 : EnemyGroundAI
         //攻击速度
         if (attackStartTime == 0 || Time.time - attackStartTime >= m_EnemyAIData.Data.AttackSpeed)
         {
-            GameAudioManager.PlayAudio(m_EnemyAIData.m_AttackAudio);
+            GameAudioManager.PlayBGM(m_EnemyAIData.m_AttackAudio);
             isAttacking = true;
             MAnimator.SetTrigger(firstAttack ? ani_Attack2 : ani_Attack1);
             attackStartTime = Time.time;

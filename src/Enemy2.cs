@@ -291,7 +291,7 @@ public class Enemy2 : EnemyGroundAI
     {
         // Attack animation events during spawn do nothing.
         if (isSpawn) return;
-        GameAudioManager.PlayAudio("attack_enemy2");
+        GameAudioManager.PlayBGM("attack_enemy2");
         Transform st = LevelManager.Instance.enemySpawnPool.Spawn(m_EnemyAIData.m_Bullet);
         st.transform.position = mousePos.position;
         // Bullet faces 0 degrees when this enemy faces right, otherwise turned 180 degrees about

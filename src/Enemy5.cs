@@ -155,7 +155,7 @@ public class Enemy5 : EnemyGroundAI
         }
         else if (this.attackStartTime == 0f || Time.time - this.attackStartTime >= this.m_EnemyAIData.Data.AttackSpeed)
         {
-            GameAudioManager.PlayAudio(this.m_EnemyAIData.m_AttackAudio);
+            GameAudioManager.PlayBGM(this.m_EnemyAIData.m_AttackAudio);
             this.isAttacking = true;
             this.MAnimator.SetTrigger(ani_Attack1);
             Transform t = LevelManager.Instance.enemySpawnPool.Spawn(this.m_EnemyAIData.m_Bullet);

@@ -110,7 +110,7 @@ public class Enemy7 : EnemyAirAI
             {
                 if (this.attackStartTime == 0f || Time.time - this.attackStartTime >= this.m_EnemyAIData.Data.AttackSpeed)
                 {
-                    GameAudioManager.PlayAudio(this.m_EnemyAIData.m_AttackAudio);
+                    GameAudioManager.PlayBGM(this.m_EnemyAIData.m_AttackAudio);
                     this.MAnimator.SetTrigger(ani_Attack1);
                     // attackCount counts finished strikes; the sequence ends after the third.
                     this.attackCount = 0;

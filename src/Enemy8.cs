@@ -145,7 +145,7 @@ public class Enemy8 : EnemyGroundAI
             // AttackSpeed is the cooldown in seconds.
             if (attackStartTime == 0 || Time.time - attackStartTime >= m_EnemyAIData.Data.AttackSpeed)
             {      
-                GameAudioManager.PlayAudio(m_EnemyAIData.m_AttackAudio);
+                GameAudioManager.PlayBGM(m_EnemyAIData.m_AttackAudio);
                 isAttacking = true;
                 // At a horizontal distance of 1.5 or less the melee animation plays, otherwise the
                 // throw; the flag stores the same choice for AttackCallBack.

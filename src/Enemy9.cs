@@ -194,7 +194,7 @@ public class Enemy9 : EnemyGroundAI
 
     protected override void Attack()
     {
-        GameAudioManager.PlayAudio(m_EnemyAIData.m_AttackAudio);
+        GameAudioManager.PlayBGM(m_EnemyAIData.m_AttackAudio);
         MAnimator.SetTrigger(ani_Attack1);
         Transform bullet = LevelManager.Instance.enemySpawnPool.Spawn(m_EnemyAIData.m_Bullet);
         bullet.transform.position = transform.position;

@@ -168,7 +168,7 @@ public class EnemyAirAI : EnemyControll, ITakeDamage
             // back by the AttackSpeed cooldown.
             if (attackStartTime == 0 || Time.time - attackStartTime >= m_EnemyAIData.Data.AttackSpeed)
             {
-                GameAudioManager.PlayAudio(m_EnemyAIData.m_AttackAudio);
+                GameAudioManager.PlayBGM(m_EnemyAIData.m_AttackAudio);
                 MAnimator.SetTrigger(ani_Attack1);
                 attackStartTime = Time.time;
                 isAttacking = true;

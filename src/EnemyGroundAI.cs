@@ -195,12 +195,12 @@ public class EnemyGroundAI : EnemyControll, ITakeDamage
             // per AttackSpeed seconds.
             if(attackStartTime == 0 || Time.time - attackStartTime >= m_EnemyAIData.Data.AttackSpeed)
             {
-                GameAudioManager.PlayAudio(m_EnemyAIData.m_AttackAudio);
+                GameAudioManager.PlayBGM(m_EnemyAIData.m_AttackAudio);
                 isAttacking = true;
                 MAnimator.SetTrigger(ani_Attack1);
                 attackStartTime = Time.time;
 
-                GameAudioManager.PlayAudio("attack_enemy" + (int)m_EnemyAIData.enemyIndex);
+                GameAudioManager.PlayBGM("attack_enemy" + (int)m_EnemyAIData.enemyIndex);
             }
         }
     }

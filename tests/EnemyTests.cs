@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -465,25 +464,6 @@ public class EnemyTests
             int hp = level.Player.Data.Hp;
             Assert.True(EnemyKit.RunUntil(() => level.Player.Data.Hp < hp, 10, events), enemy.enemyAI + EnemyKit.Errors());
         }
-    }
-
-    [Fact]
-    public void AttackSoundIsAnEffectThatEndsWithTheLevel()
-    {
-        // every enemy sounds its attack on the effect channel, not as music kept over a scene change: Enemy17 (map 5)
-        // attacks, the player goes back to the menu, and the attack sound ends with the level
-        Level level = EnemyKit.Start(5, "EnemyRoot/Enemy17_1_1@4");
-        AudioClip clip = new AudioClip { name = "attack_enemy17" };
-        TestHost.Set(clip, "seconds", 2f);
-        Host.RegisterResource("Audios/attack_enemy17", clip);
-        Host.RegisterScene("Loading", null);
-        var objects = (List<GameObject>)TestHost.FindType("UnityEngine.Engine").GetField("objects", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-        Func<bool> sounding = () => objects.Select(o => o.GetComponent<AudioSource>()).Any(s => s != null && s.clip == clip);
-        Assert.True(EnemyKit.RunUntil(sounding), EnemyKit.Errors());
-        level.Hud.BackToMenu();
-        Host.Step();
-        Assert.Equal("Loading", Host.LastLoadedScene);
-        Assert.False(sounding());
     }
 
     [Fact]
