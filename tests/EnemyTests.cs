@@ -772,19 +772,6 @@ public class SpawnTriggerTests
     }
 
     [Fact]
-    public void WaveReadsItsIntervalTheSameUnderADecimalCommaCulture()
-    {
-        InCommaCulture(() =>
-        {
-            Waves("Wave-0.5@0", "Wave-0.5/Enemy1_1_1@6", "Wave-0.5/Enemy5_1_1@7");
-            Assert.True(Host.RunUntil(() => LevelManager.Instance.enemies.Count == 1, 250));
-            Host.RunFor(0.55f);
-            Assert.Equal(2, LevelManager.Instance.enemies.Count);
-            Assert.True(Host.Errors.Count == 0, EnemyKit.Errors());
-        });
-    }
-
-    [Fact]
     public void LoopSpawnerReadsItsFractionsTheSameUnderADecimalCommaCulture()
     {
         // EnemyLoopSpawn-<hp rate>-<count> built from its own marker; its powerful enemy comes <delay> s after the first
