@@ -25,7 +25,6 @@ public class CoinPopup : GameCtrlBase
             DyBullet dy=LocalDataService.GetDyBulletById(i);
                 if (dy==null){
                 dy=new DyBullet();
-                dy.id=i;
                 dy.count=int.Parse(st.bulletcount.Split(',')[0])*20;
                     LocalDataService.InsertDyBullet(dy);
                 }else{

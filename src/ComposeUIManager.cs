@@ -876,7 +876,6 @@ public class ComposeUIManager : GameCtrlBase
                 if (dyBullet == null)
                 {
                     dyBullet = new DyBullet();
-                    dyBullet.id = sameQualityGunList[gunIndex].id;
                     dyBullet.count = 300;
                     LocalDataService.InsertDyBullet(dyBullet);
                 }

@@ -134,7 +134,6 @@ public class MainMenuUIManager : GameCtrlBase
             if (dyBullet == null)
             {
                 dyBullet = new DyBullet();
-                dyBullet.id = stGun.id;
                 dyBullet.count = dyGun.bulletcount * 99;
                 LocalDataService.InsertDyBullet(dyBullet);
             }

@@ -299,7 +299,6 @@ public class ShopUIManager : GameCtrlBase
         if (dy == null)
         {
             dy = new DyBullet();
-            dy.id = dyPurchases[tempIndex].gun_id;
             dy.count = dyGun.bulletcount * 5;
             LocalDataService.InsertDyBullet(dy);
         }

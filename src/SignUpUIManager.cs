@@ -129,7 +129,6 @@ public class SignUpUIManager : GameCtrlBase
                 if(dyBullet == null)
                 {
                     dyBullet = new DyBullet();
-                    dyBullet.id = 11;
                     // Bullet grant is five times the first comma-separated bulletcount value of
                     // gun 11; a first value of 30 gives 150 bullets.
                     dyBullet.count = int.Parse(gun.bulletcount.Split(',')[0]) * 5;

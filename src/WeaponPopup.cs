@@ -63,7 +63,6 @@ public class WeaponPopup : GameCtrlBase {
             DyBullet dyBullet = LocalDataService.GetDyBulletById(this.id);
             if(dyBullet == null){
                 dyBullet = new DyBullet();
-                dyBullet.id = this.id;
                 // The stock grows by whole crates: the per-crate bullet count times 99, so a gun
                 // with 30 bullets per crate adds 2970 bullets.
                 dyBullet.count = dyGunAR.bulletcount * 99;
