@@ -26,24 +26,23 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(string methodName)
         {
-            MethodInfo m = Engine.FindMethod(GetType(), methodName, 0);
-            if (m == null)
-            {
-                Debug.Log("Coroutine '" + methodName + "' couldn't be started!");
-                return null;
-            }
-            return Engine.StartCoroutine(this, m.Invoke(this, null) as IEnumerator, methodName);
+            return StartCoroutineByName(methodName, new object[0]);
         }
 
         public Coroutine StartCoroutine(string methodName, object value)
         {
-            MethodInfo m = Engine.FindMethod(GetType(), methodName, 1);
+            return StartCoroutineByName(methodName, new[] { value });
+        }
+
+        private Coroutine StartCoroutineByName(string methodName, object[] args)
+        {
+            MethodInfo m = Engine.FindMethod(GetType(), methodName, args.Length);
             if (m == null)
             {
                 Debug.Log("Coroutine '" + methodName + "' couldn't be started!");
                 return null;
             }
-            return Engine.StartCoroutine(this, m.Invoke(this, new[] { value }) as IEnumerator, methodName);
+            return Engine.StartCoroutine(this, m.Invoke(this, args) as IEnumerator, methodName);
         }
 
         public void StopCoroutine(IEnumerator routine)
