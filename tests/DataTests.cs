@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using Xunit;
@@ -115,18 +114,12 @@ public class DataTests
     public void DecimalsWrittenUnderADecimalCommaCultureReadBackTheSame()
     {
         TestHost.FreshSave();
-        CultureInfo culture = CultureInfo.CurrentCulture;
-        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
-        try
+        TestHost.InCommaCulture(() =>
         {
             DyGun gun = LocalDataService.GetDyGunById(1);
             gun.attackdamage = 18.72f;
             LocalDataService.UpdateDyGun(gun);
             Assert.Equal(18.72f, LocalDataService.GetDyGunById(1).attackdamage);
-        }
-        finally
-        {
-            CultureInfo.CurrentCulture = culture;
-        }
+        });
     }
 }

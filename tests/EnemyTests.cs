@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -756,26 +755,11 @@ public class SpawnTriggerTests
         Assert.True(Host.Errors.Count == 0, EnemyKit.Errors());
     }
 
-    /// <summary>Runs the test where the decimal separator is a comma.</summary>
-    static void InCommaCulture(Action test)
-    {
-        CultureInfo culture = CultureInfo.CurrentCulture;
-        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
-        try
-        {
-            test();
-        }
-        finally
-        {
-            CultureInfo.CurrentCulture = culture;
-        }
-    }
-
     [Fact]
     public void LoopSpawnerReadsItsFractionsTheSameUnderADecimalCommaCulture()
     {
         // EnemyLoopSpawn-<hp rate>-<count> built from its own marker; its powerful enemy comes <delay> s after the first
-        InCommaCulture(() =>
+        TestHost.InCommaCulture(() =>
         {
             Level level = LevelFixture.Start(1, new LevelSetup
             {

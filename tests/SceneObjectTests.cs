@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using PathologicalGames;
@@ -767,9 +766,7 @@ public class SceneObjectTests
     [Fact]
     public void LiftReadsItsFractionsTheSameUnderADecimalCommaCulture()
     {
-        CultureInfo culture = CultureInfo.CurrentCulture;
-        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
-        try
+        TestHost.InCommaCulture(() =>
         {
             Level level = LevelFixture.Start(1, new LevelSetup
             {
@@ -782,10 +779,6 @@ public class SceneObjectTests
             Host.RunFor(1.5f);
             Assert.True(Vector3.Distance(platform.position, new Vector3(16.25f, 1f, 0f)) < 0.05f, platform.position.ToString());
             Assert.Empty(Host.Errors);
-        }
-        finally
-        {
-            CultureInfo.CurrentCulture = culture;
-        }
+        });
     }
 }

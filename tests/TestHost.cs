@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -99,5 +100,20 @@ public static class TestHost
             t = t.BaseType;
         }
         return t.GetMethod(method, All).Invoke(target, args);
+    }
+
+    /// <summary>Runs the test where the decimal separator is a comma.</summary>
+    public static void InCommaCulture(Action test)
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            test();
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 }

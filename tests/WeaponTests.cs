@@ -1,4 +1,3 @@
-using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -149,9 +148,7 @@ public class WeaponTests
     [Fact]
     public void ALevelUpUnderADecimalCommaCultureRaisesTheGunByItsFewPercents()
     {
-        CultureInfo culture = CultureInfo.CurrentCulture;
-        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
-        try
+        TestHost.InCommaCulture(() =>
         {
             TestHost.FreshSave();
             OwnExpCard(4, 1);
@@ -164,11 +161,7 @@ public class WeaponTests
             DyGun gun = LocalDataService.GetDyGunById(1);
             Assert.Equal(3, gun.level);
             Assert.InRange(gun.attackdamage, 31, 34);
-        }
-        finally
-        {
-            CultureInfo.CurrentCulture = culture;
-        }
+        });
     }
 
     // ---- ammo ----
