@@ -20,8 +20,8 @@ public class Boss4Skill3 : MonoBehaviour
 			// The target x is picked within 5 units either side of the player, at the boss's
 			// height, and the air warning marks that x.
 			targetPos = new Vector3(PlayerController.curPlayer.transform.position.x + Random.Range(-5f, 5f), LevelManager.Instance.boss.transform.position.y, 0f);
-			Transform transform = LevelManager.Instance.enemySpawnPool.Spawn("BossSkillAirWarning");
-			transform.position = new Vector3(targetPos.x, base.transform.position.y, base.transform.position.z);
+			Transform warning = LevelManager.Instance.enemySpawnPool.Spawn("BossSkillAirWarning");
+			warning.position = new Vector3(targetPos.x, base.transform.position.y, base.transform.position.z);
 		}
 	}
 
@@ -39,9 +39,9 @@ public class Boss4Skill3 : MonoBehaviour
 	public void FireCallBack()
 	{
 		LevelManager.Instance.sceneCamera.StartShake(0.1f, 0.1f);
-		Transform transform = LevelManager.Instance.enemySpawnPool.Spawn("Effect_Explosion");
-		transform.GetComponent<ExplosionEffect>().Build(LevelManager.Instance.boss.Data.AttackDamage, 0.3f, false, 0f, false);
-		transform.transform.position = explosionPos.position + Vector3.up * 0.25f;
+		Transform explosion = LevelManager.Instance.enemySpawnPool.Spawn("Effect_Explosion");
+		explosion.GetComponent<ExplosionEffect>().Build(LevelManager.Instance.boss.Data.AttackDamage, 0.3f, false, 0f, false);
+		explosion.transform.position = explosionPos.position + Vector3.up * 0.25f;
 	}
 
 	private void OnDisable()

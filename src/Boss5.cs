@@ -93,14 +93,14 @@ public class Boss5 : BossAIBase
 
 	public void ShowUpCallBack1()
 	{
-		Transform transform = LevelManager.Instance.enemySpawnPool.Spawn("Boss5ShowUp1");
-		transform.position = base.transform.position;
+		Transform showUp = LevelManager.Instance.enemySpawnPool.Spawn("Boss5ShowUp1");
+		showUp.position = base.transform.position;
 	}
 
 	public void ShowUpCallBack2()
 	{
-		Transform transform = LevelManager.Instance.enemySpawnPool.Spawn("Boss5ShowUp2");
-		transform.position = base.transform.position;
+		Transform showUp = LevelManager.Instance.enemySpawnPool.Spawn("Boss5ShowUp2");
+		showUp.position = base.transform.position;
 	}
 
 	protected override IEnumerator Attack1Yield()
@@ -131,23 +131,23 @@ public class Boss5 : BossAIBase
 
 	public void Attack1CallBack()
 	{
-		Transform transform = LevelManager.Instance.enemySpawnPool.Spawn("Boss5Skill1");
-		transform.GetComponent<Boss5Skill1>().Build(this, 0);
-		Transform transform2 = LevelManager.Instance.enemySpawnPool.Spawn("Boss5Skill1");
-		transform2.GetComponent<Boss5Skill1>().Build(this, 1);
+		Transform laser1 = LevelManager.Instance.enemySpawnPool.Spawn("Boss5Skill1");
+		laser1.GetComponent<Boss5Skill1>().Build(this, 0);
+		Transform laser2 = LevelManager.Instance.enemySpawnPool.Spawn("Boss5Skill1");
+		laser2.GetComponent<Boss5Skill1>().Build(this, 1);
 		switch (laserPosition)
 		{
 		case Laser_Position_Enum.Laser_Position_Left:
-			transform.transform.localEulerAngles = Vector3.forward * 75f;
-			transform2.transform.localEulerAngles = Vector3.forward * 57f;
+			laser1.transform.localEulerAngles = Vector3.forward * 75f;
+			laser2.transform.localEulerAngles = Vector3.forward * 57f;
 			break;
 		case Laser_Position_Enum.Laser_Position_Middle:
-			transform.transform.localEulerAngles = Vector3.forward * 100f;
-			transform2.transform.localEulerAngles = Vector3.forward * 78f;
+			laser1.transform.localEulerAngles = Vector3.forward * 100f;
+			laser2.transform.localEulerAngles = Vector3.forward * 78f;
 			break;
 		case Laser_Position_Enum.Laser_Position_Right:
-			transform.transform.localEulerAngles = new Vector3(0f, 11f, 120f);
-			transform2.transform.localEulerAngles = new Vector3(0f, 52f, 105f);
+			laser1.transform.localEulerAngles = new Vector3(0f, 11f, 120f);
+			laser2.transform.localEulerAngles = new Vector3(0f, 52f, 105f);
 			break;
 		}
 		bossControll.MAnimator.SetBool(bossControll.ani_Attack1, false);
@@ -199,10 +199,10 @@ public class Boss5 : BossAIBase
 
 	public void Attack3CallBack()
 	{
-		Transform transform = LevelManager.Instance.enemySpawnPool.Spawn("Boss5Skill3");
-		transform.position = base.transform.position;
+		Transform skill3 = LevelManager.Instance.enemySpawnPool.Spawn("Boss5Skill3");
+		skill3.position = base.transform.position;
 		// Scale x is the side negated: a boss facing left gives 1, facing right gives -1.
-		transform.transform.localScale = new Vector3((int)(-(int)currentSide), 1f, 1f);
+		skill3.transform.localScale = new Vector3((int)(-(int)currentSide), 1f, 1f);
 	}
 
 	protected override IEnumerator Attack4Yield()
@@ -222,8 +222,8 @@ public class Boss5 : BossAIBase
 
 	public void Attack4CallBack()
 	{
-		Transform transform = LevelManager.Instance.enemySpawnPool.Spawn("Boss5Skill4");
-		transform.position = skill4pos[(currentSide != Boss_Side_Enum.Boss_Side_Left) ? 1 : 0].position;
+		Transform skill4 = LevelManager.Instance.enemySpawnPool.Spawn("Boss5Skill4");
+		skill4.position = skill4pos[(currentSide != Boss_Side_Enum.Boss_Side_Left) ? 1 : 0].position;
 	}
 
 	public void AttackCallBack()

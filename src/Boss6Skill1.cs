@@ -69,8 +69,8 @@ public class Boss6Skill1 : MonoBehaviour
 		{
 			PlayerController.curPlayer.TakeDamage(LevelManager.Instance.boss.Data.AttackDamage, DAMAGE_TYPE_ENUM.damage_type_normal);
 			LevelManager.Instance.sceneCamera.StartShake(0.25f, 0.1f);
-			Transform transform = LevelManager.Instance.enemySpawnPool.Spawn("Effect_Explosion", base.transform.position, Quaternion.identity);
-			transform.GetComponent<ExplosionEffect>().Build(LevelManager.Instance.boss.Data.AttackDamage, 0.3f, false, 0f, false);
+			Transform explosion = LevelManager.Instance.enemySpawnPool.Spawn("Effect_Explosion", base.transform.position, Quaternion.identity);
+			explosion.GetComponent<ExplosionEffect>().Build(LevelManager.Instance.boss.Data.AttackDamage, 0.3f, false, 0f, false);
 			LevelManager.Instance.enemySpawnPool.Despawn(base.transform);
 		}
 	}

@@ -44,8 +44,8 @@ public class Boss6Skill2 : MonoBehaviour
 		if (liveTime <= 0f)
 		{
 			LevelManager.Instance.sceneCamera.StartShake(0.25f, 0.1f);
-			Transform transform = LevelManager.Instance.enemySpawnPool.Spawn("Effect_Explosion", base.transform.position, Quaternion.identity);
-			transform.GetComponent<ExplosionEffect>().Build(LevelManager.Instance.boss.Data.AttackDamage, 0.3f, false, 0f, false);
+			Transform explosion = LevelManager.Instance.enemySpawnPool.Spawn("Effect_Explosion", base.transform.position, Quaternion.identity);
+			explosion.GetComponent<ExplosionEffect>().Build(LevelManager.Instance.boss.Data.AttackDamage, 0.3f, false, 0f, false);
 			LevelManager.Instance.enemySpawnPool.Despawn(base.transform);
 		}
 		dir = (PlayerController.curPlayer.center.position - base.transform.position).normalized;
@@ -66,8 +66,8 @@ public class Boss6Skill2 : MonoBehaviour
 		{
 			PlayerController.curPlayer.TakeDamage(LevelManager.Instance.boss.Data.AttackDamage, DAMAGE_TYPE_ENUM.damage_type_normal);
 			LevelManager.Instance.sceneCamera.StartShake(0.1f, 0.1f);
-			Transform transform = LevelManager.Instance.enemySpawnPool.Spawn("Effect_Explosion", base.transform.position, Quaternion.identity);
-			transform.GetComponent<ExplosionEffect>().Build(LevelManager.Instance.boss.Data.AttackDamage, 0.3f, false, 0f, false);
+			Transform explosion = LevelManager.Instance.enemySpawnPool.Spawn("Effect_Explosion", base.transform.position, Quaternion.identity);
+			explosion.GetComponent<ExplosionEffect>().Build(LevelManager.Instance.boss.Data.AttackDamage, 0.3f, false, 0f, false);
 			LevelManager.Instance.enemySpawnPool.Despawn(base.transform);
 		}
 	}
