@@ -14,7 +14,7 @@ public class Boss4Skill3 : MonoBehaviour
 	{
 		// Nothing happens unless both the level manager and its boss exist, so a pooled copy
 		// enabled without a boss keeps its old position and target.
-		if ((bool)LevelManager.Instance && (bool)LevelManager.Instance.boss)
+		if (LevelManager.Instance && LevelManager.Instance.boss)
 		{
 			base.transform.position = LevelManager.Instance.boss.transform.position;
 			// The target x is picked within 5 units either side of the player, at the boss's

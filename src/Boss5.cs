@@ -175,7 +175,7 @@ public class Boss5 : BossAIBase
 		skill2.position = base.transform.position - new Vector3(14f, -6.5f, -1f);
 		tp.from = skill2.position;
 		tp.to = base.transform.position - new Vector3(6.3f, -6.5f, -1f);
-		tp.AddOnFinished((EventDelegate.Callback)delegate
+		tp.AddOnFinished(delegate
 		{
 			skill2.parent = skill2pos;
 			// The tween was added at runtime, so it is removed to avoid piling up on the pooled
@@ -202,7 +202,7 @@ public class Boss5 : BossAIBase
 		Transform skill3 = LevelManager.Instance.enemySpawnPool.Spawn("Boss5Skill3");
 		skill3.position = base.transform.position;
 		// Scale x is the side negated: a boss facing left gives 1, facing right gives -1.
-		skill3.transform.localScale = new Vector3((int)(-(int)currentSide), 1f, 1f);
+		skill3.transform.localScale = new Vector3(-(int)currentSide, 1f, 1f);
 	}
 
 	protected override IEnumerator Attack4Yield()
