@@ -67,15 +67,15 @@ public class Enemy3 : EnemyGroundAI
                         // ShowUpBeginCallBack.
                         transform.eulerAngles = spawnPoint.position.x > transform.position.x ? Vector3.up * 90 : Vector3.up * -90;
                         st.transform.position = transform.position + ropePos[1].localPosition;
-                        // Rope types are chosen by number: 2 or 3 for AIType6, 4 or 5 for AIType7,
+                        // Rope types are 2 or 3 for AIType6 and 4 or 5 for AIType7, the
                         // right side first.
-                        st.GetComponent<Rope>().Build((Rope.RopeDownType)(spawnPoint.position.x > transform.position.x ? 2 : 3), this);
+                        st.GetComponent<Rope>().Build(spawnPoint.position.x > transform.position.x ? Rope.RopeDownType.RopeDownType2 : Rope.RopeDownType.RopeDownType3, this);
                         ropeDownDirectionIsRight = spawnPoint.position.x > transform.position.x;
                         break;
                     case Enemy_Speical_AI_Type.Enemy_SpeicalAI_AIType7:
                         transform.eulerAngles = spawnPoint.position.x > transform.position.x ? Vector3.up * 90 : Vector3.up * -90;
                         st.transform.position = transform.position + ropePos[1].localPosition;
-                        st.GetComponent<Rope>().Build((Rope.RopeDownType)(spawnPoint.position.x > transform.position.x ? 4 : 5), this);
+                        st.GetComponent<Rope>().Build(spawnPoint.position.x > transform.position.x ? Rope.RopeDownType.RopeDownType4 : Rope.RopeDownType.RopeDownType5, this);
                         ropeDownDirectionIsRight = spawnPoint.position.x > transform.position.x;
                         break;
                     case Enemy_Speical_AI_Type.Enemy_SpeicalAI_AIType8:
