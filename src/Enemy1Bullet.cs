@@ -44,10 +44,10 @@ public class Enemy1Bullet : EnemyBullet
 
     protected override void Explosion()
     {
-        Transform st = LevelManager.Instance.enemySpawnPool.Spawn(explosion);
+        Transform effect = LevelManager.Instance.enemySpawnPool.Spawn(explosion);
         // Small random jitter of up to 0.1 units in x and y keeps repeated explosions from
         // stacking exactly.
-        st.position = transform.position + new Vector3(Random.Range(-0.1f, 0.1f), Random.Range(-0.1f, 0.1f), 0);
+        effect.position = transform.position + new Vector3(Random.Range(-0.1f, 0.1f), Random.Range(-0.1f, 0.1f), 0);
         LevelManager.Instance.sceneCamera.StartShake(0.25f, 0.1f);
     }
 }

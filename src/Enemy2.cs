@@ -292,19 +292,19 @@ public class Enemy2 : EnemyGroundAI
         // Attack animation events during spawn do nothing.
         if (isSpawn) return;
         GameAudioManager.PlayBGM("attack_enemy2");
-        Transform st = LevelManager.Instance.enemySpawnPool.Spawn(m_EnemyAIData.m_Bullet);
-        st.transform.position = mousePos.position;
+        Transform bullet = LevelManager.Instance.enemySpawnPool.Spawn(m_EnemyAIData.m_Bullet);
+        bullet.transform.position = mousePos.position;
         // Bullet faces 0 degrees when this enemy faces right, otherwise turned 180 degrees about
         // y.
-        st.eulerAngles = m_Direction == Enemy_Direction.enemy_dir_right ? Vector3.zero : Vector3.up * 180;
+        bullet.eulerAngles = m_Direction == Enemy_Direction.enemy_dir_right ? Vector3.zero : Vector3.up * 180;
 
         // The hit lands only if the player is still in attack range when the animation event
         // fires, not when the attack started.
         if (m_Target != null && m_EnemyAIData.distance <= m_EnemyAIData.Data.AttackDistance && !PlayerController.curPlayer.invincible)
         {
             PlayerController.curPlayer.TakeDamage(m_EnemyAIData.Data.AttackDamage, DAMAGE_TYPE_ENUM.damage_type_normal);
-            Transform stT = LevelManager.Instance.enemySpawnPool.Spawn(m_EnemyAIData.m_Explosion);
-            stT.transform.position = PlayerController.curPlayer.center.position + new Vector3(Random.Range(-0.1f, 0.1f), Random.Range(-0.1f, 0.1f), 0);
+            Transform explosion = LevelManager.Instance.enemySpawnPool.Spawn(m_EnemyAIData.m_Explosion);
+            explosion.transform.position = PlayerController.curPlayer.center.position + new Vector3(Random.Range(-0.1f, 0.1f), Random.Range(-0.1f, 0.1f), 0);
         }
     }
 

@@ -52,36 +52,36 @@ public class Enemy3 : EnemyGroundAI
                 MDirection = Enemy_Direction.enemy_dir_left;
                 MRigidbody.useGravity = false;
                 MRigidbody.isKinematic = true;
-                var st = LevelManager.Instance.enemySpawnPool.Spawn("Rope");
+                var rope = LevelManager.Instance.enemySpawnPool.Spawn("Rope");
 
                 switch (enemySpeicalAIType)
                 {
                     case Enemy_Speical_AI_Type.Enemy_SpeicalAI_AIType5:
                         transform.eulerAngles = Vector3.up * -90;
-                        st.transform.position = transform.position + ropePos[0].localPosition;
-                        st.GetComponent<Rope>().Build(Rope.RopeDownType.RopeDownType1, this);
+                        rope.transform.position = transform.position + ropePos[0].localPosition;
+                        rope.GetComponent<Rope>().Build(Rope.RopeDownType.RopeDownType1, this);
                         break;
                     case Enemy_Speical_AI_Type.Enemy_SpeicalAI_AIType6:
                         // AIType6 and 7 face the spawn point and pick the rope variant from which
                         // side it lies on; the side is kept for the sideways step in
                         // ShowUpBeginCallBack.
                         transform.eulerAngles = spawnPoint.position.x > transform.position.x ? Vector3.up * 90 : Vector3.up * -90;
-                        st.transform.position = transform.position + ropePos[1].localPosition;
+                        rope.transform.position = transform.position + ropePos[1].localPosition;
                         // Rope types are 2 or 3 for AIType6 and 4 or 5 for AIType7, the
                         // right side first.
-                        st.GetComponent<Rope>().Build(spawnPoint.position.x > transform.position.x ? Rope.RopeDownType.RopeDownType2 : Rope.RopeDownType.RopeDownType3, this);
+                        rope.GetComponent<Rope>().Build(spawnPoint.position.x > transform.position.x ? Rope.RopeDownType.RopeDownType2 : Rope.RopeDownType.RopeDownType3, this);
                         ropeDownDirectionIsRight = spawnPoint.position.x > transform.position.x;
                         break;
                     case Enemy_Speical_AI_Type.Enemy_SpeicalAI_AIType7:
                         transform.eulerAngles = spawnPoint.position.x > transform.position.x ? Vector3.up * 90 : Vector3.up * -90;
-                        st.transform.position = transform.position + ropePos[1].localPosition;
-                        st.GetComponent<Rope>().Build(spawnPoint.position.x > transform.position.x ? Rope.RopeDownType.RopeDownType4 : Rope.RopeDownType.RopeDownType5, this);
+                        rope.transform.position = transform.position + ropePos[1].localPosition;
+                        rope.GetComponent<Rope>().Build(spawnPoint.position.x > transform.position.x ? Rope.RopeDownType.RopeDownType4 : Rope.RopeDownType.RopeDownType5, this);
                         ropeDownDirectionIsRight = spawnPoint.position.x > transform.position.x;
                         break;
                     case Enemy_Speical_AI_Type.Enemy_SpeicalAI_AIType8:
                         transform.eulerAngles = Vector3.up * 180;
-                        st.transform.position = transform.position + ropePos[2].localPosition;
-                        st.GetComponent<Rope>().Build(Rope.RopeDownType.RopeDownType6, this);
+                        rope.transform.position = transform.position + ropePos[2].localPosition;
+                        rope.GetComponent<Rope>().Build(Rope.RopeDownType.RopeDownType6, this);
                         break;
                 }
                 break;

@@ -107,8 +107,8 @@ public class Enemy4 : EnemyGroundAI
         Transform t = LevelManager.Instance.enemySpawnPool.Spawn(this.m_EnemyAIData.m_Bullet);
         t.GetComponent<ExplosionEffect>().Build(this.m_EnemyAIData.Data.AttackDamage, 1.15f, false, 0.4f, false);
         t.transform.position = this.transform.position + Vector3.up * 0.5f;
-        Transform t2 = LevelManager.Instance.enemySpawnPool.Spawn(this.m_EnemyAIData.m_DeadEffect);
-        t2.transform.position = this.transform.position;
+        Transform deadEffect = LevelManager.Instance.enemySpawnPool.Spawn(this.m_EnemyAIData.m_DeadEffect);
+        deadEffect.transform.position = this.transform.position;
         LevelManager.Instance.enemies.Remove(this.m_EnemyAIData);
         // The index can run past the trigger list once every forced battle is done, so it is
         // bounds-checked before use.

@@ -82,10 +82,10 @@ public class EnemyAirAI : EnemyControll, ITakeDamage
             // Each new leg lasts a random 3 to 5 seconds.
             patrolTime = UnityEngine.Random.Range(3f, 5f);
         }
-        int m_Flag = MDirection == Enemy_Direction.enemy_dir_left ? -1 : 1;
+        int directionSign = MDirection == Enemy_Direction.enemy_dir_left ? -1 : 1;
         MAnimator.SetFloat(ani_MoveSpeed, 1f);
         // Patrols at a third of chase speed.
-        HorizonalForce((m_EnemyAIData.Data.MovementSpeed / 3f) * m_Flag);
+        HorizonalForce((m_EnemyAIData.Data.MovementSpeed / 3f) * directionSign);
         RotateLookAtTarget();
     }
 

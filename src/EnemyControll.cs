@@ -181,8 +181,8 @@ public class EnemyControll : EnemyComponent
 
     public void ShowDeathEffect()
     {
-        GameObject obj = Singleton<ResourceManager>.ShareInstance.LoadSyncAndInstantiate(PathTool.GetPathByResType(Resource_Type_Enum.E_EnemyDestoryEffect, string.Empty)) as GameObject;
-        obj.transform.position = this.transform.position + new Vector3(0, 0.5f, 0);
+        GameObject deathEffect = Singleton<ResourceManager>.ShareInstance.LoadSyncAndInstantiate(PathTool.GetPathByResType(Resource_Type_Enum.E_EnemyDestoryEffect, string.Empty)) as GameObject;
+        deathEffect.transform.position = this.transform.position + new Vector3(0, 0.5f, 0);
     }
 
     /// <summary>
