@@ -282,46 +282,46 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 		if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name.Equals("Shooting2D"))
 		{
 			bulletSpawnPoolIsCreated = true;
-			PrefabPool prefabPool = new PrefabPool(Resources.Load<Transform>("New/Bullets/Bullet" + Data.PrimaryWeapon.ID));
-			prefabPool.preloadAmount = 15;
-			prefabPool.spawnPool = playerSpawnPool;
-			playerSpawnPool._perPrefabPoolOptions.Add(prefabPool);
+			PrefabPool bulletPool = new PrefabPool(Resources.Load<Transform>("New/Bullets/Bullet" + Data.PrimaryWeapon.ID));
+			bulletPool.preloadAmount = 15;
+			bulletPool.spawnPool = playerSpawnPool;
+			playerSpawnPool._perPrefabPoolOptions.Add(bulletPool);
 			playerSpawnPool.CreatePrefabPool(playerSpawnPool._perPrefabPoolOptions[playerSpawnPool._perPrefabPoolOptions.Count - 1]);
-			PrefabPool prefabPool2 = new PrefabPool(Resources.Load<Transform>("New/Bullets/BulletExplosion" + Data.PrimaryWeapon.ID));
-			prefabPool2.preloadAmount = 15;
-			prefabPool2.spawnPool = playerSpawnPool;
-			playerSpawnPool._perPrefabPoolOptions.Add(prefabPool2);
+			PrefabPool explosionPool = new PrefabPool(Resources.Load<Transform>("New/Bullets/BulletExplosion" + Data.PrimaryWeapon.ID));
+			explosionPool.preloadAmount = 15;
+			explosionPool.spawnPool = playerSpawnPool;
+			playerSpawnPool._perPrefabPoolOptions.Add(explosionPool);
 			playerSpawnPool.CreatePrefabPool(playerSpawnPool._perPrefabPoolOptions[playerSpawnPool._perPrefabPoolOptions.Count - 1]);
 			// Gun type 6 charges before it fires, so it also needs a charge-effect pool. Two are
 			// preloaded, because only one charge is alive at a time.
 			if (stGun_primary.gun == 6)
 			{
-				PrefabPool prefabPool3 = new PrefabPool(Resources.Load<Transform>("New/Bullets/BulletCharge" + Data.PrimaryWeapon.ID));
-				prefabPool3.preloadAmount = 2;
-				prefabPool3.spawnPool = playerSpawnPool;
-				playerSpawnPool._perPrefabPoolOptions.Add(prefabPool3);
+				PrefabPool chargePool = new PrefabPool(Resources.Load<Transform>("New/Bullets/BulletCharge" + Data.PrimaryWeapon.ID));
+				chargePool.preloadAmount = 2;
+				chargePool.spawnPool = playerSpawnPool;
+				playerSpawnPool._perPrefabPoolOptions.Add(chargePool);
 				playerSpawnPool.CreatePrefabPool(playerSpawnPool._perPrefabPoolOptions[playerSpawnPool._perPrefabPoolOptions.Count - 1]);
 			}
 			// The assistant weapon only gets its own pools when its ID differs, so that two pools
 			// are never registered for the same prefab.
 			if (Data.AssistantWeapon != null && Data.AssistantWeapon.ID != Data.PrimaryWeapon.ID)
 			{
-				prefabPool = new PrefabPool(Resources.Load<Transform>("New/Bullets/Bullet" + Data.AssistantWeapon.ID));
-				prefabPool.preloadAmount = 15;
-				prefabPool.spawnPool = playerSpawnPool;
-				playerSpawnPool._perPrefabPoolOptions.Add(prefabPool);
+				bulletPool = new PrefabPool(Resources.Load<Transform>("New/Bullets/Bullet" + Data.AssistantWeapon.ID));
+				bulletPool.preloadAmount = 15;
+				bulletPool.spawnPool = playerSpawnPool;
+				playerSpawnPool._perPrefabPoolOptions.Add(bulletPool);
 				playerSpawnPool.CreatePrefabPool(playerSpawnPool._perPrefabPoolOptions[playerSpawnPool._perPrefabPoolOptions.Count - 1]);
-				prefabPool2 = new PrefabPool(Resources.Load<Transform>("New/Bullets/BulletExplosion" + Data.AssistantWeapon.ID));
-				prefabPool2.preloadAmount = 15;
-				prefabPool2.spawnPool = playerSpawnPool;
-				playerSpawnPool._perPrefabPoolOptions.Add(prefabPool2);
+				explosionPool = new PrefabPool(Resources.Load<Transform>("New/Bullets/BulletExplosion" + Data.AssistantWeapon.ID));
+				explosionPool.preloadAmount = 15;
+				explosionPool.spawnPool = playerSpawnPool;
+				playerSpawnPool._perPrefabPoolOptions.Add(explosionPool);
 				playerSpawnPool.CreatePrefabPool(playerSpawnPool._perPrefabPoolOptions[playerSpawnPool._perPrefabPoolOptions.Count - 1]);
 				if (stGun_assistant.gun == 6)
 				{
-					PrefabPool prefabPool4 = new PrefabPool(Resources.Load<Transform>("New/Bullets/BulletCharge" + Data.AssistantWeapon.ID));
-					prefabPool4.preloadAmount = 2;
-					prefabPool4.spawnPool = playerSpawnPool;
-					playerSpawnPool._perPrefabPoolOptions.Add(prefabPool4);
+					PrefabPool chargePool = new PrefabPool(Resources.Load<Transform>("New/Bullets/BulletCharge" + Data.AssistantWeapon.ID));
+					chargePool.preloadAmount = 2;
+					chargePool.spawnPool = playerSpawnPool;
+					playerSpawnPool._perPrefabPoolOptions.Add(chargePool);
 					playerSpawnPool.CreatePrefabPool(playerSpawnPool._perPrefabPoolOptions[playerSpawnPool._perPrefabPoolOptions.Count - 1]);
 				}
 			}
@@ -376,15 +376,15 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 			base.transform.position = new Vector3(base.transform.position.x, base.transform.position.y, 0f);
 			return;
 		}
-		float y = MCollider.bounds.size.y;
+		float colliderHeight = MCollider.bounds.size.y;
 		Vector3 colliderCenter = GetColliderCenter();
 		Vector3 vector = colliderCenter;
 		// Two downward rays, one at each side of the collider, set 0.1 in from the edge and a
 		// quarter of the collider height long. Either ray hitting counts as standing, so the
 		// player stays grounded while hanging half off a ledge.
-		HitBox hitBox = GeneralFunction.DrawDebugRay(vector + new Vector3(MCollider.bounds.size.x / 2f - 0.1f, 0f, 0f), -Vector3.up, y * 0.25f, walkableLayer, true, Color.black);
-		HitBox hitBox2 = GeneralFunction.DrawDebugRay(vector - new Vector3(MCollider.bounds.size.x / 2f - 0.1f, 0f, 0f), -Vector3.up, y * 0.25f, walkableLayer, true, Color.white);
-		if ((hitBox != null || hitBox2 != null) ? true : false)
+		HitBox rightHit = GeneralFunction.DrawDebugRay(vector + new Vector3(MCollider.bounds.size.x / 2f - 0.1f, 0f, 0f), -Vector3.up, colliderHeight * 0.25f, walkableLayer, true, Color.black);
+		HitBox leftHit = GeneralFunction.DrawDebugRay(vector - new Vector3(MCollider.bounds.size.x / 2f - 0.1f, 0f, 0f), -Vector3.up, colliderHeight * 0.25f, walkableLayer, true, Color.white);
+		if ((rightHit != null || leftHit != null) ? true : false)
 		{
 			playerAnimator.SetBool(Jumping, false);
 			playerAnimator.SetBool(DoubleJumping, false);
@@ -413,19 +413,19 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 			terrainHeight = base.transform.position.y;
 			// The surface under the leading foot decides the road name. If only one ray hit, that
 			// ray's object is used.
-			if (curDirection == PlayerDirection.left && hitBox2 != null)
+			if (curDirection == PlayerDirection.left && leftHit != null)
 			{
 				// The road name is taken from the grandparent of the hit object, so level prefabs
 				// have to keep that two-level hierarchy.
-				tempRoad = hitBox2.value.parent.parent.name;
+				tempRoad = leftHit.value.parent.parent.name;
 			}
-			else if (curDirection == PlayerDirection.right && hitBox != null)
+			else if (curDirection == PlayerDirection.right && rightHit != null)
 			{
-				tempRoad = hitBox.value.parent.parent.name;
+				tempRoad = rightHit.value.parent.parent.name;
 			}
 			else
 			{
-				tempRoad = ((hitBox == null && hitBox2 == null) ? string.Empty : ((hitBox == null) ? hitBox2.value.parent.parent.name : hitBox.value.parent.parent.name));
+				tempRoad = ((rightHit == null && leftHit == null) ? string.Empty : ((rightHit == null) ? leftHit.value.parent.parent.name : rightHit.value.parent.parent.name));
 			}
 			if (tempRoad.Contains("ConveyerBelt"))
 			{
@@ -485,21 +485,21 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 	/// </summary>
 	public void CheckIsTouchTheWall()
 	{
-		float x = MCollider.bounds.size.x;
-		Vector3 vector = base.transform.position + Vector3.left * 0.1f + Vector3.up * 0.1f;
-		Vector3 vector2 = base.transform.position + Vector3.left * 0.1f + Vector3.up * (MCollider.bounds.size.y - 0.1f);
-		Vector3 vector3 = base.transform.position + Vector3.left * 0.1f + Vector3.up * (MCollider.bounds.size.y / 2f);
-		Vector3 vector4 = base.transform.position + Vector3.right * 0.1f + Vector3.up * 0.1f;
-		Vector3 vector5 = base.transform.position + Vector3.right * 0.1f + Vector3.up * (MCollider.bounds.size.y - 0.1f);
-		Vector3 vector6 = base.transform.position + Vector3.right * 0.1f + Vector3.up * (MCollider.bounds.size.y / 2f);
-		HitBox hitBox = GeneralFunction.DrawDebugRay(vector, new Vector3(-1f, 0.5f, 0f), x * 0.5f, walkableLayer, true, Color.red);
-		HitBox hitBox2 = GeneralFunction.DrawDebugRay(vector2, Vector3.left, x * 0.5f, walkableLayer, true, Color.yellow);
-		HitBox hitBox3 = GeneralFunction.DrawDebugRay(vector3, Vector3.left, x * 0.5f, walkableLayer, true, Color.blue);
-		m_ColliderLeft = (hitBox != null && ((hitBox.layer.Equals("Terrain") && hitBox.tag.Equals("Wall")) || hitBox.layer.Equals("Wall") || hitBox.layer.Equals("AirWall"))) || (hitBox2 != null && ((hitBox2.layer.Equals("Terrain") && hitBox2.tag.Equals("Wall")) || hitBox2.layer.Equals("Wall") || hitBox2.layer.Equals("AirWall"))) || (hitBox3 != null && ((hitBox3.layer.Equals("Terrain") && hitBox3.tag.Equals("Wall")) || hitBox3.layer.Equals("Wall") || hitBox3.layer.Equals("AirWall")));
-		HitBox hitBox4 = GeneralFunction.DrawDebugRay(vector4, new Vector3(1f, 0.5f, 0f), x * 0.5f, walkableLayer, true, Color.red);
-		HitBox hitBox5 = GeneralFunction.DrawDebugRay(vector5, Vector3.right, x * 0.5f, walkableLayer, true, Color.yellow);
-		HitBox hitBox6 = GeneralFunction.DrawDebugRay(vector6, Vector3.right, x * 0.5f, walkableLayer, true, Color.blue);
-		m_ColliderRight = (hitBox4 != null && ((hitBox4.layer.Equals("Terrain") && hitBox4.tag.Equals("Wall")) || hitBox4.layer.Equals("Wall") || hitBox4.layer.Equals("AirWall"))) || (hitBox5 != null && ((hitBox5.layer.Equals("Terrain") && hitBox5.tag.Equals("Wall")) || hitBox5.layer.Equals("Wall") || hitBox5.layer.Equals("AirWall"))) || (hitBox6 != null && ((hitBox6.layer.Equals("Terrain") && hitBox6.tag.Equals("Wall")) || hitBox6.layer.Equals("Wall") || hitBox6.layer.Equals("AirWall")));
+		float colliderWidth = MCollider.bounds.size.x;
+		Vector3 leftFootPos = base.transform.position + Vector3.left * 0.1f + Vector3.up * 0.1f;
+		Vector3 leftHeadPos = base.transform.position + Vector3.left * 0.1f + Vector3.up * (MCollider.bounds.size.y - 0.1f);
+		Vector3 leftMidPos = base.transform.position + Vector3.left * 0.1f + Vector3.up * (MCollider.bounds.size.y / 2f);
+		Vector3 rightFootPos = base.transform.position + Vector3.right * 0.1f + Vector3.up * 0.1f;
+		Vector3 rightHeadPos = base.transform.position + Vector3.right * 0.1f + Vector3.up * (MCollider.bounds.size.y - 0.1f);
+		Vector3 rightMidPos = base.transform.position + Vector3.right * 0.1f + Vector3.up * (MCollider.bounds.size.y / 2f);
+		HitBox leftFootHit = GeneralFunction.DrawDebugRay(leftFootPos, new Vector3(-1f, 0.5f, 0f), colliderWidth * 0.5f, walkableLayer, true, Color.red);
+		HitBox leftHeadHit = GeneralFunction.DrawDebugRay(leftHeadPos, Vector3.left, colliderWidth * 0.5f, walkableLayer, true, Color.yellow);
+		HitBox leftMidHit = GeneralFunction.DrawDebugRay(leftMidPos, Vector3.left, colliderWidth * 0.5f, walkableLayer, true, Color.blue);
+		m_ColliderLeft = (leftFootHit != null && ((leftFootHit.layer.Equals("Terrain") && leftFootHit.tag.Equals("Wall")) || leftFootHit.layer.Equals("Wall") || leftFootHit.layer.Equals("AirWall"))) || (leftHeadHit != null && ((leftHeadHit.layer.Equals("Terrain") && leftHeadHit.tag.Equals("Wall")) || leftHeadHit.layer.Equals("Wall") || leftHeadHit.layer.Equals("AirWall"))) || (leftMidHit != null && ((leftMidHit.layer.Equals("Terrain") && leftMidHit.tag.Equals("Wall")) || leftMidHit.layer.Equals("Wall") || leftMidHit.layer.Equals("AirWall")));
+		HitBox rightFootHit = GeneralFunction.DrawDebugRay(rightFootPos, new Vector3(1f, 0.5f, 0f), colliderWidth * 0.5f, walkableLayer, true, Color.red);
+		HitBox rightHeadHit = GeneralFunction.DrawDebugRay(rightHeadPos, Vector3.right, colliderWidth * 0.5f, walkableLayer, true, Color.yellow);
+		HitBox rightMidHit = GeneralFunction.DrawDebugRay(rightMidPos, Vector3.right, colliderWidth * 0.5f, walkableLayer, true, Color.blue);
+		m_ColliderRight = (rightFootHit != null && ((rightFootHit.layer.Equals("Terrain") && rightFootHit.tag.Equals("Wall")) || rightFootHit.layer.Equals("Wall") || rightFootHit.layer.Equals("AirWall"))) || (rightHeadHit != null && ((rightHeadHit.layer.Equals("Terrain") && rightHeadHit.tag.Equals("Wall")) || rightHeadHit.layer.Equals("Wall") || rightHeadHit.layer.Equals("AirWall"))) || (rightMidHit != null && ((rightMidHit.layer.Equals("Terrain") && rightMidHit.tag.Equals("Wall")) || rightMidHit.layer.Equals("Wall") || rightMidHit.layer.Equals("AirWall")));
 	}
 
 	/// <summary>
@@ -673,19 +673,19 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 			}
 			bullet6Charging = false;
 			bullet6Charge = null;
-			Transform transform = playerSpawnPool.Spawn("Bullet" + bulletId);
-			BulletCtrl component = transform.GetComponent<BulletCtrl>();
+			Transform bullet = playerSpawnPool.Spawn("Bullet" + bulletId);
+			BulletCtrl bulletCtrl = bullet.GetComponent<BulletCtrl>();
 			if (stateInfo.IsName(JumpStartState) || stateInfo.IsName(JumpLoopState) || stateInfo.IsName(JumpFallState) || stateInfo.IsName(DoubleJumpState))
 			{
-				transform.transform.position = jumpingShootPos[stGun_primary.gun - 1].position;
+				bullet.transform.position = jumpingShootPos[stGun_primary.gun - 1].position;
 			}
 			else
 			{
-				transform.transform.position = normalShootPos[stGun_primary.gun - 1].position;
+				bullet.transform.position = normalShootPos[stGun_primary.gun - 1].position;
 			}
 			// The third argument is how long the charge lasted, which Build receives as the charge
 			// duration.
-			component.Build(attackAngle, "BulletExplosion" + bulletId, Time.time - bullet6ChargeStartTime);
+			bulletCtrl.Build(attackAngle, "BulletExplosion" + bulletId, Time.time - bullet6ChargeStartTime);
 			if ((bool)bullet6ChargeAudio)
 			{
 				UnityEngine.Object.Destroy(bullet6ChargeAudio.gameObject);
@@ -1143,17 +1143,17 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 			}
 			bullet6Charging = false;
 			bullet6Charge = null;
-			Transform transform = playerSpawnPool.Spawn("Bullet" + bulletId);
-			BulletCtrl component = transform.GetComponent<BulletCtrl>();
+			Transform bullet = playerSpawnPool.Spawn("Bullet" + bulletId);
+			BulletCtrl bulletCtrl = bullet.GetComponent<BulletCtrl>();
 			if (stateInfo.IsName(JumpStartState) || stateInfo.IsName(JumpLoopState) || stateInfo.IsName(JumpFallState) || stateInfo.IsName(DoubleJumpState))
 			{
-				transform.transform.position = jumpingShootPos[stGun_primary.gun - 1].position;
+				bullet.transform.position = jumpingShootPos[stGun_primary.gun - 1].position;
 			}
 			else
 			{
-				transform.transform.position = normalShootPos[stGun_primary.gun - 1].position;
+				bullet.transform.position = normalShootPos[stGun_primary.gun - 1].position;
 			}
-			component.Build(attackAngle, "BulletExplosion" + bulletId, Time.time - bullet6ChargeStartTime);
+			bulletCtrl.Build(attackAngle, "BulletExplosion" + bulletId, Time.time - bullet6ChargeStartTime);
 			if ((bool)bullet6ChargeAudio)
 			{
 				UnityEngine.Object.Destroy(bullet6ChargeAudio.gameObject);
@@ -1272,18 +1272,18 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 			{
 				if (!bullet4)
 				{
-					Transform transform2 = playerSpawnPool.Spawn("Bullet" + bulletId);
-					bullet4 = transform2;
-					BulletCtrl component2 = transform2.GetComponent<BulletCtrl>();
+					Transform bullet = playerSpawnPool.Spawn("Bullet" + bulletId);
+					bullet4 = bullet;
+					BulletCtrl bulletCtrl = bullet.GetComponent<BulletCtrl>();
 					if (jumpAttack)
 					{
-						transform2.transform.position = jumpingShootPos[stGun_primary.gun - 1].position;
+						bullet.transform.position = jumpingShootPos[stGun_primary.gun - 1].position;
 					}
 					else
 					{
-						transform2.transform.position = normalShootPos[stGun_primary.gun - 1].position;
+						bullet.transform.position = normalShootPos[stGun_primary.gun - 1].position;
 					}
-					component2.Build(attackAngle, "BulletExplosion" + bulletId);
+					bulletCtrl.Build(attackAngle, "BulletExplosion" + bulletId);
 				}
 			}
 			else if (stGun_primary.gun == 6)
@@ -1352,31 +1352,31 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 					}
 				}
 			}
-			Transform transform3 = playerSpawnPool.Spawn("Bullet" + bulletId);
-			BulletCtrl component3 = transform3.GetComponent<BulletCtrl>();
+			Transform bullet = playerSpawnPool.Spawn("Bullet" + bulletId);
+			BulletCtrl bulletCtrl = bullet.GetComponent<BulletCtrl>();
 			if (jumpAttack)
 			{
-				transform3.transform.position = jumpingShootPos[stGun_primary.gun - 1].position;
+				bullet.transform.position = jumpingShootPos[stGun_primary.gun - 1].position;
 			}
 			else
 			{
 				// A muzzle flash is only spawned for ground shots. It is mirrored with z scale -1
 				// when facing left, so it matches the flipped model.
-				Transform transform4 = playerSpawnPool.Spawn("Effect_PlayerFire");
-				transform3.transform.position = normalShootPos[stGun_primary.gun - 1].position;
-				transform4.transform.localPosition = normalShootPos[stGun_primary.gun - 1].position;
+				Transform fireEffect = playerSpawnPool.Spawn("Effect_PlayerFire");
+				bullet.transform.position = normalShootPos[stGun_primary.gun - 1].position;
+				fireEffect.transform.localPosition = normalShootPos[stGun_primary.gun - 1].position;
 				if (curDirection == PlayerDirection.right)
 				{
-					transform4.localEulerAngles = new Vector3(0f - attackAngle, (float)curDirection * 90f, 0f);
-					transform4.localScale = Vector3.one;
+					fireEffect.localEulerAngles = new Vector3(0f - attackAngle, (float)curDirection * 90f, 0f);
+					fireEffect.localScale = Vector3.one;
 				}
 				else
 				{
-					transform4.localEulerAngles = new Vector3(attackAngle, (float)curDirection * 90f, 0f);
-					transform4.localScale = new Vector3(1f, 1f, -1f);
+					fireEffect.localEulerAngles = new Vector3(attackAngle, (float)curDirection * 90f, 0f);
+					fireEffect.localScale = new Vector3(1f, 1f, -1f);
 				}
 			}
-			component3.Build(attackAngle, "BulletExplosion" + bulletId);
+			bulletCtrl.Build(attackAngle, "BulletExplosion" + bulletId);
 		}
 	}
 
@@ -1396,19 +1396,19 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 		{
 			if (target.parent.tag.Equals("Enemy"))
 			{
-				EnemyAIData component = target.parent.GetComponent<EnemyAIData>();
-				if (component.isDead || !component.gameObject.activeSelf || component.isIngoreTarget || component.distanceX > 5f || component.distanceY > 4f)
+				EnemyAIData enemyData = target.parent.GetComponent<EnemyAIData>();
+				if (enemyData.isDead || !enemyData.gameObject.activeSelf || enemyData.isIngoreTarget || enemyData.distanceX > 5f || enemyData.distanceY > 4f)
 				{
-					component.OnTargetLost();
+					enemyData.OnTargetLost();
 					target = LevelManager.Instance.GetNearestTarget(base.transform.position);
 				}
 			}
 			else if (target.parent.tag.Equals("Wall"))
 			{
-				SceneObjectBase component2 = target.parent.GetComponent<SceneObjectBase>();
-				if (component2.isDestroyed || component2.distanceX > 5f || component2.distanceY > 4f)
+				SceneObjectBase sceneObject = target.parent.GetComponent<SceneObjectBase>();
+				if (sceneObject.isDestroyed || sceneObject.distanceX > 5f || sceneObject.distanceY > 4f)
 				{
-					component2.OnTargetLost();
+					sceneObject.OnTargetLost();
 					target = LevelManager.Instance.GetNearestTarget(base.transform.position);
 				}
 			}
@@ -1422,32 +1422,32 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 		{
 			if (target != lastTarget)
 			{
-				EnemyAIData component3 = target.parent.GetComponent<EnemyAIData>();
-				if ((bool)component3)
+				EnemyAIData newEnemy = target.parent.GetComponent<EnemyAIData>();
+				if ((bool)newEnemy)
 				{
-					component3.OnTarget();
+					newEnemy.OnTarget();
 				}
 				else
 				{
-					SceneObjectBase component4 = target.parent.GetComponent<SceneObjectBase>();
-					if ((bool)component4)
+					SceneObjectBase newSceneObject = target.parent.GetComponent<SceneObjectBase>();
+					if ((bool)newSceneObject)
 					{
-						component4.OnTarget();
+						newSceneObject.OnTarget();
 					}
 				}
 				if ((bool)lastTarget)
 				{
-					EnemyAIData component5 = lastTarget.parent.GetComponent<EnemyAIData>();
-					if ((bool)component5)
+					EnemyAIData lastEnemy = lastTarget.parent.GetComponent<EnemyAIData>();
+					if ((bool)lastEnemy)
 					{
-						component5.OnTargetLost();
+						lastEnemy.OnTargetLost();
 					}
 					else
 					{
-						SceneObjectBase component6 = lastTarget.parent.GetComponent<SceneObjectBase>();
-						if ((bool)component6)
+						SceneObjectBase lastSceneObject = lastTarget.parent.GetComponent<SceneObjectBase>();
+						if ((bool)lastSceneObject)
 						{
-							component6.OnTargetLost();
+							lastSceneObject.OnTargetLost();
 						}
 					}
 				}
@@ -1707,9 +1707,9 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 
 	public void GrenadeEvent()
 	{
-		Transform transform = playerSpawnPool.Spawn("Grenade");
-		transform.position = ((!stateInfo.IsName(JumpStartState) && !stateInfo.IsName(JumpLoopState) && !stateInfo.IsName(JumpFallState) && !stateInfo.IsName(DoubleJumpState)) ? normalGrenadePos.position : jumpingGrenadePos.position);
-		transform.GetComponent<Grenade>().Build();
+		Transform grenade = playerSpawnPool.Spawn("Grenade");
+		grenade.position = ((!stateInfo.IsName(JumpStartState) && !stateInfo.IsName(JumpLoopState) && !stateInfo.IsName(JumpFallState) && !stateInfo.IsName(DoubleJumpState)) ? normalGrenadePos.position : jumpingGrenadePos.position);
+		grenade.GetComponent<Grenade>().Build();
 	}
 
 	public void GrenadeCancelEvent()
@@ -1755,50 +1755,50 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 	{
 		if (UnityEngine.Random.Range(0f, 100f) <= 100f - (10f + enemyDodge) / (10f * CurWeaponData.HitRating))
 		{
-			float num = 0f;
+			float damage = 0f;
 			// Any damage type other than normal does ten times the weapon damage.
-			float num2 = ((damageType == DAMAGE_TYPE_ENUM.damage_type_normal) ? CurWeaponData.AttackDamage : (10f * CurWeaponData.AttackDamage));
-			float num3 = 1f;
-			float num4 = 0f;
+			float weaponDamage = ((damageType == DAMAGE_TYPE_ENUM.damage_type_normal) ? CurWeaponData.AttackDamage : (10f * CurWeaponData.AttackDamage));
+			float attackModeBonus = 1f;
+			float critBonus = 0f;
 			if (runAttack)
 			{
-				num3 = CurWeaponData.AttackDamageBonus_Forward;
-				num4 = CurWeaponData.CrticalStrikeBonus_Forward;
+				attackModeBonus = CurWeaponData.AttackDamageBonus_Forward;
+				critBonus = CurWeaponData.CrticalStrikeBonus_Forward;
 			}
 			else if (backAttack)
 			{
-				num3 = CurWeaponData.AttackDamageBonus_Backward;
-				num4 = CurWeaponData.CrticalStrikeBonus_Backward;
+				attackModeBonus = CurWeaponData.AttackDamageBonus_Backward;
+				critBonus = CurWeaponData.CrticalStrikeBonus_Backward;
 			}
 			else if (jumpAttack)
 			{
-				num3 = CurWeaponData.AttackDamageBonus_Jump;
-				num4 = CurWeaponData.CrticalStrikeBonus_Jump;
+				attackModeBonus = CurWeaponData.AttackDamageBonus_Jump;
+				critBonus = CurWeaponData.CrticalStrikeBonus_Jump;
 			}
 			else if (lyingAttack)
 			{
-				num3 = CurWeaponData.AttackDamageBonus_Squat;
-				num4 = CurWeaponData.CrticalStrikeBonus_Squat;
+				attackModeBonus = CurWeaponData.AttackDamageBonus_Squat;
+				critBonus = CurWeaponData.CrticalStrikeBonus_Squat;
 			}
 			else
 			{
-				num3 = CurWeaponData.AttackDamageBonus_Normal;
-				num4 = CurWeaponData.CrticalStrikeBonus_Normal;
+				attackModeBonus = CurWeaponData.AttackDamageBonus_Normal;
+				critBonus = CurWeaponData.CrticalStrikeBonus_Normal;
 			}
 			// Base damage is (100 × damage / (100 + defense) + (Lethality - defense) / 4), times a
 			// random spread of ±5 / Stability, times the critical factor (1.2 +
 			// CrticalStrikeDamage%). The result is then scaled by the bonus for the current attack
 			// mode. For example, damage 100, defense 0, Lethality 20, no spread and no critical
 			// hit gives 105.
-			float num5 = (CurWeaponData.Lethality - enemyDefense) / 4f;
-			float num6 = 1f + UnityEngine.Random.Range(-5f / CurWeaponData.Stability, 5f / CurWeaponData.Stability);
-			isCrticalStrike = UnityEngine.Random.Range(0f, 100f) <= CurWeaponData.CrticalStrike * 0.15f * (1f + num4);
-			float num7 = (isCrticalStrike ? (1.2f + CurWeaponData.CrticalStrikeDamage * 0.01f) : 1f);
-			num = (100f * num2 / (100f + enemyDefense) + num5) * num6 * num7;
-			num *= num3;
+			float lethalityBonus = (CurWeaponData.Lethality - enemyDefense) / 4f;
+			float spread = 1f + UnityEngine.Random.Range(-5f / CurWeaponData.Stability, 5f / CurWeaponData.Stability);
+			isCrticalStrike = UnityEngine.Random.Range(0f, 100f) <= CurWeaponData.CrticalStrike * 0.15f * (1f + critBonus);
+			float critFactor = (isCrticalStrike ? (1.2f + CurWeaponData.CrticalStrikeDamage * 0.01f) : 1f);
+			damage = (100f * weaponDamage / (100f + enemyDefense) + lethalityBonus) * spread * critFactor;
+			damage *= attackModeBonus;
 			// Every hit does at least 1 damage.
-			num = ((!(num <= 1f)) ? num : 1f);
-			return num;
+			damage = ((!(damage <= 1f)) ? damage : 1f);
+			return damage;
 		}
 		isCrticalStrike = false;
 		return 0f;
@@ -1826,13 +1826,13 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 				// Defense reduces damage by defense / (defense + 100), then the result is
 				// truncated. For example, 40 damage with defense 100 gives 20. The minimum is 1,
 				// so a hit that lands always does damage.
-				int num = (int)(damage * (1f - (float)Data.Defense / ((float)Data.Defense + 100f)));
-				if (num <= 0)
+				int finalDamage = (int)(damage * (1f - (float)Data.Defense / ((float)Data.Defense + 100f)));
+				if (finalDamage <= 0)
 				{
-					num = 1;
+					finalDamage = 1;
 				}
-				FontCreate.Instance.ShowNumber(num, FONT_TYPE_ENUM.font_type_playerTakeDamageNumber, base.gameObject);
-				Data.Hp -= num;
+				FontCreate.Instance.ShowNumber(finalDamage, FONT_TYPE_ENUM.font_type_playerTakeDamageNumber, base.gameObject);
+				Data.Hp -= finalDamage;
 				if (Data.Hp < 0)
 				{
 					Data.Hp = 0;
@@ -1905,8 +1905,8 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 			base.transform.position = tempPosBeforeJump;
 		}
 		LevelManager.Instance.sceneManager.leftAirWall.RePosition();
-		Transform transform = playerSpawnPool.Spawn("Effect_ReBorn");
-		transform.position = base.transform.position;
+		Transform rebornEffect = playerSpawnPool.Spawn("Effect_ReBorn");
+		rebornEffect.position = base.transform.position;
 		LevelManager.Instance.GameState = Game_State_Enum.S_Playing;
 		GameAudioManager.bgm.mute = false;
 	}
@@ -1920,8 +1920,8 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 		{
 			Data.Hp = Data.MaxHp;
 		}
-		Transform obj = LevelManager.Instance.enemySpawnPool.Spawn("Effect_AddHp");
-		obj.position = base.transform.position;
+		Transform addHpEffect = LevelManager.Instance.enemySpawnPool.Spawn("Effect_AddHp");
+		addHpEffect.position = base.transform.position;
 		hpBar.UpdateHp((float)Data.Hp / (float)Data.MaxHp);
 		MainGameUIManager.Instance.UpdateTatget3((float)Data.Hp / (float)Data.MaxHp);
 	}
