@@ -378,13 +378,12 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 		}
 		float colliderHeight = MCollider.bounds.size.y;
 		Vector3 colliderCenter = GetColliderCenter();
-		Vector3 vector = colliderCenter;
 		// Two downward rays, one at each side of the collider, set 0.1 in from the edge and a
 		// quarter of the collider height long. Either ray hitting counts as standing, so the
 		// player stays grounded while hanging half off a ledge.
-		HitBox rightHit = GeneralFunction.DrawDebugRay(vector + new Vector3(MCollider.bounds.size.x / 2f - 0.1f, 0f, 0f), -Vector3.up, colliderHeight * 0.25f, walkableLayer, true, Color.black);
-		HitBox leftHit = GeneralFunction.DrawDebugRay(vector - new Vector3(MCollider.bounds.size.x / 2f - 0.1f, 0f, 0f), -Vector3.up, colliderHeight * 0.25f, walkableLayer, true, Color.white);
-		if ((rightHit != null || leftHit != null) ? true : false)
+		HitBox rightHit = GeneralFunction.DrawDebugRay(colliderCenter + new Vector3(MCollider.bounds.size.x / 2f - 0.1f, 0f, 0f), -Vector3.up, colliderHeight * 0.25f, walkableLayer, true, Color.black);
+		HitBox leftHit = GeneralFunction.DrawDebugRay(colliderCenter - new Vector3(MCollider.bounds.size.x / 2f - 0.1f, 0f, 0f), -Vector3.up, colliderHeight * 0.25f, walkableLayer, true, Color.white);
+		if (rightHit != null || leftHit != null)
 		{
 			playerAnimator.SetBool(Jumping, false);
 			playerAnimator.SetBool(DoubleJumping, false);
@@ -511,7 +510,7 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 	private IEnumerator GameBeginAnim()
 	{
 		LevelManager.Instance.InitCamera();
-		if ((bool)LevelManager.Instance.sceneManager.movePoint)
+		if (LevelManager.Instance.sceneManager.movePoint)
 		{
 			LevelManager.Instance.sceneManager.leftAirWall.curCollider.enabled = false;
 			playerAnimator.SetBool(Running, true);
@@ -650,7 +649,7 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 		playerAnimator.SetBool(Lying, false);
 		// A gun type 4 bullet is only released 0.5 s after it spawned. Until then the same beam
 		// keeps being reused on further presses.
-		if ((bool)bullet4 && Time.time - bullet4StartTime >= 0.5f)
+		if (bullet4 && Time.time - bullet4StartTime >= 0.5f)
 		{
 			bullet4 = null;
 		}
@@ -677,16 +676,16 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 			BulletCtrl bulletCtrl = bullet.GetComponent<BulletCtrl>();
 			if (stateInfo.IsName(JumpStartState) || stateInfo.IsName(JumpLoopState) || stateInfo.IsName(JumpFallState) || stateInfo.IsName(DoubleJumpState))
 			{
-				bullet.transform.position = jumpingShootPos[stGun_primary.gun - 1].position;
+				bullet.position = jumpingShootPos[stGun_primary.gun - 1].position;
 			}
 			else
 			{
-				bullet.transform.position = normalShootPos[stGun_primary.gun - 1].position;
+				bullet.position = normalShootPos[stGun_primary.gun - 1].position;
 			}
 			// The third argument is how long the charge lasted, which Build receives as the charge
 			// duration.
 			bulletCtrl.Build(attackAngle, "BulletExplosion" + bulletId, Time.time - bullet6ChargeStartTime);
-			if ((bool)bullet6ChargeAudio)
+			if (bullet6ChargeAudio)
 			{
 				UnityEngine.Object.Destroy(bullet6ChargeAudio.gameObject);
 			}
@@ -1021,7 +1020,7 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 		if (stateInfo.IsName(ReloadState) || roleState == RoleState.reloading)
 		{
 			isAttacking = false;
-			if ((bool)bullet4)
+			if (bullet4)
 			{
 				bullet4 = null;
 			}
@@ -1031,7 +1030,7 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 			if (dyBullet_primary.count == 0)
 			{
 				isAttacking = false;
-				if ((bool)bullet4)
+				if (bullet4)
 				{
 					bullet4 = null;
 				}
@@ -1120,7 +1119,7 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 		playerAnimator.SetBool(AttackingBack, false);
 		playerAnimator.SetBool(AttackingLying, false);
 		playerAnimator.SetBool(AttackingRunning, false);
-		if ((bool)bullet4 && Time.time - bullet4StartTime >= 0.5f)
+		if (bullet4 && Time.time - bullet4StartTime >= 0.5f)
 		{
 			bullet4 = null;
 		}
@@ -1147,14 +1146,14 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 			BulletCtrl bulletCtrl = bullet.GetComponent<BulletCtrl>();
 			if (stateInfo.IsName(JumpStartState) || stateInfo.IsName(JumpLoopState) || stateInfo.IsName(JumpFallState) || stateInfo.IsName(DoubleJumpState))
 			{
-				bullet.transform.position = jumpingShootPos[stGun_primary.gun - 1].position;
+				bullet.position = jumpingShootPos[stGun_primary.gun - 1].position;
 			}
 			else
 			{
-				bullet.transform.position = normalShootPos[stGun_primary.gun - 1].position;
+				bullet.position = normalShootPos[stGun_primary.gun - 1].position;
 			}
 			bulletCtrl.Build(attackAngle, "BulletExplosion" + bulletId, Time.time - bullet6ChargeStartTime);
-			if ((bool)bullet6ChargeAudio)
+			if (bullet6ChargeAudio)
 			{
 				UnityEngine.Object.Destroy(bullet6ChargeAudio.gameObject);
 			}
@@ -1168,7 +1167,7 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 	/// </summary>
 	private void Attack()
 	{
-		if (stGun_primary.gun == 6 && (bool)bullet6Charge)
+		if (stGun_primary.gun == 6 && bullet6Charge)
 		{
 			return;
 		}
@@ -1277,11 +1276,11 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 					BulletCtrl bulletCtrl = bullet.GetComponent<BulletCtrl>();
 					if (jumpAttack)
 					{
-						bullet.transform.position = jumpingShootPos[stGun_primary.gun - 1].position;
+						bullet.position = jumpingShootPos[stGun_primary.gun - 1].position;
 					}
 					else
 					{
-						bullet.transform.position = normalShootPos[stGun_primary.gun - 1].position;
+						bullet.position = normalShootPos[stGun_primary.gun - 1].position;
 					}
 					bulletCtrl.Build(attackAngle, "BulletExplosion" + bulletId);
 				}
@@ -1356,15 +1355,15 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 			BulletCtrl bulletCtrl = bullet.GetComponent<BulletCtrl>();
 			if (jumpAttack)
 			{
-				bullet.transform.position = jumpingShootPos[stGun_primary.gun - 1].position;
+				bullet.position = jumpingShootPos[stGun_primary.gun - 1].position;
 			}
 			else
 			{
 				// A muzzle flash is only spawned for ground shots. It is mirrored with z scale -1
 				// when facing left, so it matches the flipped model.
 				Transform fireEffect = playerSpawnPool.Spawn("Effect_PlayerFire");
-				bullet.transform.position = normalShootPos[stGun_primary.gun - 1].position;
-				fireEffect.transform.localPosition = normalShootPos[stGun_primary.gun - 1].position;
+				bullet.position = normalShootPos[stGun_primary.gun - 1].position;
+				fireEffect.localPosition = normalShootPos[stGun_primary.gun - 1].position;
 				if (curDirection == PlayerDirection.right)
 				{
 					fireEffect.localEulerAngles = new Vector3(0f - attackAngle, (float)curDirection * 90f, 0f);
@@ -1392,7 +1391,7 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 		{
 			return;
 		}
-		if ((bool)target)
+		if (target)
 		{
 			if (target.parent.tag.Equals("Enemy"))
 			{
@@ -1423,29 +1422,29 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 			if (target != lastTarget)
 			{
 				EnemyAIData newEnemy = target.parent.GetComponent<EnemyAIData>();
-				if ((bool)newEnemy)
+				if (newEnemy)
 				{
 					newEnemy.OnTarget();
 				}
 				else
 				{
 					SceneObjectBase newSceneObject = target.parent.GetComponent<SceneObjectBase>();
-					if ((bool)newSceneObject)
+					if (newSceneObject)
 					{
 						newSceneObject.OnTarget();
 					}
 				}
-				if ((bool)lastTarget)
+				if (lastTarget)
 				{
 					EnemyAIData lastEnemy = lastTarget.parent.GetComponent<EnemyAIData>();
-					if ((bool)lastEnemy)
+					if (lastEnemy)
 					{
 						lastEnemy.OnTargetLost();
 					}
 					else
 					{
 						SceneObjectBase lastSceneObject = lastTarget.parent.GetComponent<SceneObjectBase>();
-						if ((bool)lastSceneObject)
+						if (lastSceneObject)
 						{
 							lastSceneObject.OnTargetLost();
 						}
@@ -1826,7 +1825,7 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 				// Defense reduces damage by defense / (defense + 100), then the result is
 				// truncated. For example, 40 damage with defense 100 gives 20. The minimum is 1,
 				// so a hit that lands always does damage.
-				int finalDamage = (int)(damage * (1f - (float)Data.Defense / ((float)Data.Defense + 100f)));
+				int finalDamage = (int)(damage * (1f - Data.Defense / (Data.Defense + 100f)));
 				if (finalDamage <= 0)
 				{
 					finalDamage = 1;
