@@ -41,16 +41,16 @@ public class Bullet2 : BulletBase
 		// collider needs a BossHurtPart component.
 		if (this.type == 1) {
 			if (collider.tag.Equals ("Enemy")) {
-				EnemyAIData demo = collider.GetComponent<EnemyAIData> ();
+				EnemyAIData enemyData = collider.GetComponent<EnemyAIData> ();
 				bool isCrit = false;
-				float realDamage = PlayerController.curPlayer.GetRealAttackDamage (DAMAGE_TYPE_ENUM.damage_type_normal, demo.Data.Defense, demo.Data.Dodge, out isCrit);
+				float realDamage = PlayerController.curPlayer.GetRealAttackDamage (DAMAGE_TYPE_ENUM.damage_type_normal, enemyData.Data.Defense, enemyData.Data.Dodge, out isCrit);
 				collider.GetComponent<ITakeDamage> ().TakeDamage (realDamage, isCrit == true ? DAMAGE_TYPE_ENUM.damage_type_critical : DAMAGE_TYPE_ENUM.damage_type_normal);
 				ShowExplosion (collider);
 			} else if (collider.tag.Equals ("Target")) {
-				BossHurtPart bossAI = collider.GetComponent<BossHurtPart> ();
+				BossHurtPart bossHurtPart = collider.GetComponent<BossHurtPart> ();
 				bool isCrit = false;
-				float realDamage = PlayerController.curPlayer.GetRealAttackDamage (DAMAGE_TYPE_ENUM.damage_type_normal, bossAI.bossAIData.Data.Defense, bossAI.bossAIData.Data.Dodge, out isCrit);
-				bossAI.takeDamage.TakeDamage (realDamage, isCrit == true ? DAMAGE_TYPE_ENUM.damage_type_critical : DAMAGE_TYPE_ENUM.damage_type_normal);
+				float realDamage = PlayerController.curPlayer.GetRealAttackDamage (DAMAGE_TYPE_ENUM.damage_type_normal, bossHurtPart.bossAIData.Data.Defense, bossHurtPart.bossAIData.Data.Dodge, out isCrit);
+				bossHurtPart.takeDamage.TakeDamage (realDamage, isCrit == true ? DAMAGE_TYPE_ENUM.damage_type_critical : DAMAGE_TYPE_ENUM.damage_type_normal);
 				ShowExplosion (null);
 			}
 		} else {

@@ -8,8 +8,8 @@ public class FuguBombQueue : SceneObjectScriptableBase
 {
     public override void Build(params string[] properties)
     {
-        int num = int.Parse(properties[0]);
-        for (int i = 0; i < num; i++)
+        int count = int.Parse(properties[0]);
+        for (int i = 0; i < count; i++)
         {
             GameObject fuguBomb = NGUITools.AddChild(this.gameObject, Resources.Load<GameObject>("New/SceneObject/FuguBomb"));
             // Properties: count, radius, speed, delay step; e.g. step 0.5 starts bombs at 0, 0.5,

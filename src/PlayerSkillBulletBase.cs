@@ -50,9 +50,9 @@ public class PlayerSkillBulletBase : MonoBehaviour
         else if (collider.tag.Equals("Target"))
         {
             bool isCrit = false;
-            BossHurtPart bossAIData = collider.GetComponent<BossHurtPart>();
-            float damage = PlayerController.curPlayer.GetRealAttackDamage(DAMAGE_TYPE_ENUM.damage_type_normal, bossAIData.bossAIData.Data.Defense, bossAIData.bossAIData.Data.Dodge, out isCrit);
-            bossAIData.takeDamage.TakeDamage(damage, isCrit ? DAMAGE_TYPE_ENUM.damage_type_critical : DAMAGE_TYPE_ENUM.damage_type_normal);
+            BossHurtPart bossHurtPart = collider.GetComponent<BossHurtPart>();
+            float damage = PlayerController.curPlayer.GetRealAttackDamage(DAMAGE_TYPE_ENUM.damage_type_normal, bossHurtPart.bossAIData.Data.Defense, bossHurtPart.bossAIData.Data.Dodge, out isCrit);
+            bossHurtPart.takeDamage.TakeDamage(damage, isCrit ? DAMAGE_TYPE_ENUM.damage_type_critical : DAMAGE_TYPE_ENUM.damage_type_normal);
             ShowExplosionAndDestory();
         }
     }

@@ -54,10 +54,10 @@ public class RadarTurret : SceneObjectBase
                             GameAudioManager.PlayBGM("turret_radar");    
                             // The bullet is placed at the player's x and tempPosY, not their
                             // current y, with z fixed at 0.
-                            GameObject temp = GameObject.Instantiate(Resources.Load<GameObject>("New/SceneObject/RadarBullet"), new Vector3(PlayerController.curPlayer.transform.position.x, PlayerController.curPlayer.tempPosY, 0), Quaternion.identity);
+                            GameObject bullet = GameObject.Instantiate(Resources.Load<GameObject>("New/SceneObject/RadarBullet"), new Vector3(PlayerController.curPlayer.transform.position.x, PlayerController.curPlayer.tempPosY, 0), Quaternion.identity);
                             // The bullet keeps this turret so it can read data.damage when the hit
                             // lands.
-                            temp.GetComponent<RadarBullet>().Fire(GetComponent<RadarTurret>());
+                            bullet.GetComponent<RadarBullet>().Fire(GetComponent<RadarTurret>());
                             currentActionState = ActionState.CoolDown;
                             cdStartTime = Time.time;
                         }

@@ -35,32 +35,32 @@ public class Rock : SceneHarmfulObject
     {
         // Nothing or an unknown direction leaves a zero impulse, so the rock only falls under
         // gravity.
-        Vector3 firePos = Vector3.zero;
+        Vector3 impulse = Vector3.zero;
         switch (direction)
         {
             case Direction.Up:
-                firePos = Vector3.up * force;
+                impulse = Vector3.up * force;
                 break;
             case Direction.Down:
-                firePos = Vector3.down * force;
+                impulse = Vector3.down * force;
                 break;
             case Direction.Left:
-                firePos = Vector3.left * force;
+                impulse = Vector3.left * force;
                 break;
             case Direction.Right:
-                firePos = Vector3.right * force;
+                impulse = Vector3.right * force;
                 break;
             case Direction.Forward:
-                firePos = Vector3.forward * force;
+                impulse = Vector3.forward * force;
                 break;
             case Direction.Back:
-                firePos = Vector3.back * force;
+                impulse = Vector3.back * force;
                 break;
         }
         // Gravity and non-kinematic must be set before AddForce, because kinematic bodies ignore
         // forces.
         curRigidbody.useGravity = true;
         curRigidbody.isKinematic = false;
-        curRigidbody.AddForce(firePos, ForceMode.Impulse);
+        curRigidbody.AddForce(impulse, ForceMode.Impulse);
     }
 }

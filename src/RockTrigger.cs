@@ -79,8 +79,8 @@ public class RockTrigger : SceneObjectScriptableBase
 	{
         if (style == Rock_Style.Once)
         {
-            GameObject obj = NGUITools.AddChild(rockPos.gameObject, Resources.Load<GameObject>("New/SceneObject/Rock"));
-            rock = obj.GetComponent<Rock>();
+            GameObject rockObject = NGUITools.AddChild(rockPos.gameObject, Resources.Load<GameObject>("New/SceneObject/Rock"));
+            rock = rockObject.GetComponent<Rock>();
             rock.Build(direction, force);
             rock.Fire();
         }
@@ -91,11 +91,11 @@ public class RockTrigger : SceneObjectScriptableBase
             while (true)
             {
 
-                GameObject obj = NGUITools.AddChild(rockPos.gameObject, Resources.Load<GameObject>("New/SceneObject/Rock"));
-                rock = obj.GetComponent<Rock>();
+                GameObject rockObject = NGUITools.AddChild(rockPos.gameObject, Resources.Load<GameObject>("New/SceneObject/Rock"));
+                rock = rockObject.GetComponent<Rock>();
                 rock.Build(direction, force);
                 rock.Fire();
-                StartCoroutine(DestroyRock(obj));
+                StartCoroutine(DestroyRock(rockObject));
                 yield return new WaitForSeconds(cdTime);
             }
         }

@@ -14,11 +14,11 @@ public class RotateFireCorss : SceneObjectScriptableBase
     /// </summary>
     public override void Build(params string[] properties)
     {
-        int temp = int.Parse(properties[0]);
+        int fireCount = int.Parse(properties[0]);
 
-        for(int i = 0; i<temp;i++)
+        for(int i = 0; i<fireCount;i++)
         {
-            if(i < temp)
+            if(i < fireCount)
             {
                 fires[i].gameObject.SetActive(true);
             }

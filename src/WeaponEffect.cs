@@ -20,15 +20,15 @@ public class WeaponEffect : MonoBehaviour
 		Mesh mesh = weapon.GetComponent<MeshFilter>().mesh;
 		if (weaponLevel >= 0)
 		{
-			MeshRenderer component = weapon.GetComponent<MeshRenderer>();
-			float num = 0f;
-			float num2 = 0f;
-			float num3 = 0f;
-			Color.RGBToHSV(component.material.GetColor("_EmissionColor"), out num, out num2, out num3);
+			MeshRenderer meshRenderer = weapon.GetComponent<MeshRenderer>();
+			float hue = 0f;
+			float saturation = 0f;
+			float brightness = 0f;
+			Color.RGBToHSV(meshRenderer.material.GetColor("_EmissionColor"), out hue, out saturation, out brightness);
 			// Only the HSV value is replaced, keeping hue and saturation. Levels 0 and 1 share the
 			// first entry, 2 takes the next, and 3 or above take the last. A negative level skips
 			// this step.
-			component.material.SetColor("_EmissionColor", Color.HSVToRGB(num, num2, this.colorValueList[(weaponLevel < 3) ? weaponLevel : 3]));
+			meshRenderer.material.SetColor("_EmissionColor", Color.HSVToRGB(hue, saturation, this.colorValueList[(weaponLevel < 3) ? weaponLevel : 3]));
 		}
 		if (weaponLevel >= 4)
 		{
@@ -69,13 +69,13 @@ public class WeaponEffect : MonoBehaviour
 		Mesh sharedMesh = weapon.sharedMesh;
 		if (weaponLevel >= 0)
 		{
-			float num = 0f;
-			float num2 = 0f;
-			float num3 = 0f;
+			float hue = 0f;
+			float saturation = 0f;
+			float brightness = 0f;
 			// Renderer.material gives this renderer its own material instance, so other weapons
 			// sharing it stay unchanged.
-			Color.RGBToHSV(weapon.material.GetColor("_EmissionColor"), out num, out num2, out num3);
-			weapon.material.SetColor("_EmissionColor", Color.HSVToRGB(num, num2, this.colorValueList[(weaponLevel < 3) ? weaponLevel : 3]));
+			Color.RGBToHSV(weapon.material.GetColor("_EmissionColor"), out hue, out saturation, out brightness);
+			weapon.material.SetColor("_EmissionColor", Color.HSVToRGB(hue, saturation, this.colorValueList[(weaponLevel < 3) ? weaponLevel : 3]));
 		}
 		if (weaponLevel >= 4)
 		{
