@@ -52,7 +52,7 @@ public class CannonTurret : SceneObjectBase, ITakeDamage
 
     public override void Build(params string[] properties)
     {
-        curDirection = (SceneObject_Direction)(properties[0].Equals("L") ? -1 : 1);
+        curDirection = properties[0].Equals("L") ? SceneObject_Direction.Left : SceneObject_Direction.Right;
         bulletSpeed = float.Parse(properties[1], CultureInfo.InvariantCulture);
         fireTime = float.Parse(properties[2], CultureInfo.InvariantCulture);
         currentActionState = ActionState.Fire;
