@@ -51,11 +51,11 @@ public class ForceBattleTrigger : MonoBehaviour
             {
                 // Name format "EnemyLoopSpawn-<HP rate>-<count>", split on '-'.
                 string[] temp = transform.parent.GetChild(i).name.Split('-');
-                GameObject powerfulEnemySpawnTrigger = 
+                GameObject enemyLoopSpawnTrigger = 
                     NGUITools.AddChild(transform.parent.GetChild(i).gameObject, 
                         Resources.Load<GameObject>("New/SceneObject/EnemyLoopSpawn"));
-                powerfulEnemySpawnTrigger.GetComponent<EnemyLoopSpawnTrigger>().Build(LevelManager.Instance.forceBattleTriggers.Count - 1, float.Parse(temp[1], CultureInfo.InvariantCulture), int.Parse(temp[2]));
-                powerfulEnemySpawnTrigger.name = "EnemyLoopSpawn(Clone)";
+                enemyLoopSpawnTrigger.GetComponent<EnemyLoopSpawnTrigger>().Build(LevelManager.Instance.forceBattleTriggers.Count - 1, float.Parse(temp[1], CultureInfo.InvariantCulture), int.Parse(temp[2]));
+                enemyLoopSpawnTrigger.name = "EnemyLoopSpawn(Clone)";
             }
         }
     }

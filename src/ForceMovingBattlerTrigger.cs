@@ -49,17 +49,17 @@ public class ForceMovingBattlerTrigger : MonoBehaviour
         for (int i = 0; i < waves.Count; i++)
         {
             enemies.Add(new List<Transform>());
-            int num = 0;
+            int needKilledCount = 0;
             for (int j = 0; j < waves[i].childCount; j++)
             {
                 enemies[i].Add(waves[i].GetChild(j));
                 // Enemies with AI value "5" do not count toward clearing a wave.
                 if (!waves[i].GetChild(j).name.Split('_')[1].Equals("5"))
                 {
-                    num++;
+                    needKilledCount++;
                 }
             }
-            enemyCounts.Add(num);
+            enemyCounts.Add(needKilledCount);
         }
 
         isForceBattle = false;
