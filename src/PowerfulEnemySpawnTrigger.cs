@@ -38,7 +38,7 @@ public class PowerfulEnemySpawnTrigger : SceneObjectScriptableBase
 
         enemy.position = this.transform.parent.GetChild(0).position;
         EnemyControll ec = enemy.GetComponent<EnemyControll>();
-        if (int.Parse(temp[1]) == 2)
+        if (int.Parse(temp[1]) == (int)Enemy_Speical_AI.Fly)
         {
             ec.SetSpawnPoint(this.transform.parent.GetChild(0).GetChild(0));
         }
@@ -92,7 +92,7 @@ public class PowerfulEnemySpawnTrigger : SceneObjectScriptableBase
             enemy.position = enemies[i].position;
             
             EnemyControll ec = enemy.GetComponent<EnemyControll>();
-            if (int.Parse(temp[1]) == 2)
+            if (int.Parse(temp[1]) == (int)Enemy_Speical_AI.Fly)
             {
                 ec.SetSpawnPoint(enemies[i].GetChild(0));
             }
