@@ -79,7 +79,7 @@ public class AutoLight : MonoBehaviour
 			// and IntensityMAX once every speed seconds. For example, MIN 0, MAX 8, speed 0.1
 			// gives one full cycle each 0.1 s during the 0.5 s window. A speed of zero divides by
 			// zero.
-			this.autoLight.intensity = this.IntensityMIN + (1f + Mathf.Sin(Time.time / this.speed * 3.1415927f * 2f)) * 0.5f * (this.IntensityMAX - this.IntensityMIN);
+			this.autoLight.intensity = this.IntensityMIN + (1f + Mathf.Sin(Time.time / this.speed * Mathf.PI * 2f)) * 0.5f * (this.IntensityMAX - this.IntensityMIN);
 			return;
 		}
 		this.autoLight.intensity = 0f;

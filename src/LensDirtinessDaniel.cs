@@ -66,7 +66,7 @@ public class LensDirtinessDaniel : MonoBehaviour
 	{
 		if (shader == null || material == null)
 		{
-			shader = Shader.Find("Hidden/LensDirtinessDaniel");
+			shader = Shader.Find(kShaderName);
 			if (shader == null)
 			{
 				Debug.Log("#ERROR# LensDirtinessDaniel Shader not found");
