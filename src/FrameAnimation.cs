@@ -60,8 +60,7 @@ public class FrameAnimation : MonoBehaviour
 			this.count = 0;
 			while (this.count < this.tileY * this.tileX)
 			{
-				Vector2 value = this.offsetArray[this.count];
-				base.GetComponent<Renderer>().material.SetTextureOffset("_MainTex", value);
+				base.GetComponent<Renderer>().material.SetTextureOffset("_MainTex", this.offsetArray[this.count]);
 				// The last frame breaks out after its wait instead of incrementing, so count never
 				// reaches the frame total.
 				if (this.count == this.tileY * this.tileX - 1)
