@@ -34,7 +34,7 @@ public class ComposeResultPopup : GameCtrlBase
         {
             // Quality starts at 1, so it is shifted to index the zero-based colour list; the 3D
             // model prefab is chosen by stgun_id.
-            this["content"].Set("合成成功!获得" + composeSuccessedDyGun.name + "(" + "[" + UIManager.UIBBCodeColorList[(int)composeSuccessedStgun.quality - 1] + "]" + composeSuccessedStgun.qualityType + "[-])!");
+            this["content"].Set("合成成功!获得" + composeSuccessedDyGun.name + "(" + "[" + UIManager.UIBBCodeColorList[composeSuccessedStgun.quality - 1] + "]" + composeSuccessedStgun.qualityType + "[-])!");
             NGUITools.AddChild(this["3dgun"].target.gameObject, Resources.Load<GameObject>("UIPrefabs/Weapon/Weapon" + composeSuccessedDyGun.stgun_id));
         }
         else if (isWeaponPiece) {

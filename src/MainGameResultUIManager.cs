@@ -204,12 +204,12 @@ public class MainGameResultUIManager : GameCtrlBase
             SaveProgress();
 
             // The 200 coins and 10 diamonds are added only when the box button is pressed.
-            MessageBoxCtrl.ShowUp("点击领取200金币,10火币!", "领取", (Action)(() =>
+            MessageBoxCtrl.ShowUp("点击领取200金币,10火币!", "领取", () =>
              {
                  LevelManager.Instance.playerInfo.coin += 200;
                  LevelManager.Instance.playerInfo.diamond += 10;
                  LocalDataService.UpdatePlayerInfo(LevelManager.Instance.playerInfo);
-             }));
+             });
         }
         else
         {

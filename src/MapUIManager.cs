@@ -15,9 +15,9 @@ public class MapUIManager : GameCtrlBase
 
     public static GameCtrlBase OpenMapPanel()
     {
-        GameObject obj = (GameObject)NGUITools.AddChild(UIManager.uiRoot, Resources.Load<GameObject>("UIPrefabs/MainMenu/MapPanel"));
+        GameObject obj = NGUITools.AddChild(UIManager.uiRoot, Resources.Load<GameObject>("UIPrefabs/MainMenu/MapPanel"));
         obj.name = "MapPanel";
-        MapUIManager ctrl = (MapUIManager)obj.GetComponent<MapUIManager>();
+        MapUIManager ctrl = obj.GetComponent<MapUIManager>();
         ctrl.Init();
         return ctrl;
     }

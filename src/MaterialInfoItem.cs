@@ -16,9 +16,9 @@ public class MaterialInfoItem : GameCtrlBase
 
     public static MaterialInfoItem ShowMaterial(GameObject parent, int _index, StMaterial _stMaterial, System.Action<string> _onClick, System.Action<int> _onRemove, bool _needCancelBtn = true)
     {
-        GameObject obj = (GameObject)NGUITools.AddChild(parent, Resources.Load<GameObject>("UIPrefabs/MainMenu/MaterialInfoItem"));
+        GameObject obj = NGUITools.AddChild(parent, Resources.Load<GameObject>("UIPrefabs/MainMenu/MaterialInfoItem"));
         obj.name = "MaterialInfoItem";
-        MaterialInfoItem ctrl = (MaterialInfoItem)obj.GetComponent<MaterialInfoItem>();
+        MaterialInfoItem ctrl = obj.GetComponent<MaterialInfoItem>();
         ctrl.index = _index;
         ctrl.stMaterial = _stMaterial;
         ctrl.onClick = _onClick;

@@ -11,9 +11,9 @@ public class MaterialListItem : GameCtrlBase
 
     public static MaterialListItem ShowMaterial(GameObject parent, ComposeUIManager _composeUI, StMaterial _stMaterial, DyMaterial _dyMaterial, System.Action<StMaterial, DyMaterial> _onSelect)
     {
-        GameObject obj = (GameObject)NGUITools.AddChild(parent, Resources.Load<GameObject>("UIPrefabs/MainMenu/MaterialListItem"));
+        GameObject obj = NGUITools.AddChild(parent, Resources.Load<GameObject>("UIPrefabs/MainMenu/MaterialListItem"));
         obj.name = Tools.FormatMaterialName(_stMaterial.id);
-        MaterialListItem ctrl = (MaterialListItem)obj.GetComponent<MaterialListItem>();
+        MaterialListItem ctrl = obj.GetComponent<MaterialListItem>();
         ctrl.composeUI = _composeUI;
         ctrl.stMaterial = _stMaterial;
         ctrl.dyMaterial = _dyMaterial;

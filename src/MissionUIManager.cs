@@ -16,9 +16,9 @@ public class MissionUIManager : GameCtrlBase
     /// </summary>
     public static void OpenMissionPanel(StMap _stMap)
     {
-        GameObject obj = (GameObject)NGUITools.AddChild(UIManager.uiRoot, Resources.Load<GameObject>("UIPrefabs/MainMenu/MissionPanel"));
+        GameObject obj = NGUITools.AddChild(UIManager.uiRoot, Resources.Load<GameObject>("UIPrefabs/MainMenu/MissionPanel"));
         obj.name = "MissionPanel";
-        MissionUIManager ctrl = (MissionUIManager)obj.GetComponent<MissionUIManager>();
+        MissionUIManager ctrl = obj.GetComponent<MissionUIManager>();
         ctrl.stMap = _stMap;
         ctrl.Init();
     }

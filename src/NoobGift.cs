@@ -4,9 +4,9 @@ public class NoobGift : GameCtrlBase
 {
     public static GameCtrlBase OpenNoobGift()
     {
-        GameObject obj = (GameObject)NGUITools.AddChild(UIManager.uiRoot, Resources.Load<GameObject>("UIPrefabs/MainMenu/NoobGift"));
+        GameObject obj = NGUITools.AddChild(UIManager.uiRoot, Resources.Load<GameObject>("UIPrefabs/MainMenu/NoobGift"));
         obj.name = "NoobGift";
-        NoobGift ctrl = (NoobGift)obj.GetComponent<NoobGift>();
+        NoobGift ctrl = obj.GetComponent<NoobGift>();
         return ctrl;
     }
 

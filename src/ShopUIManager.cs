@@ -33,9 +33,9 @@ public class ShopUIManager : GameCtrlBase
 
     public static GameCtrlBase OpenShopPanel()
     {
-        GameObject obj = (GameObject)NGUITools.AddChild(UIManager.uiRoot, Resources.Load<GameObject>("UIPrefabs/MainMenu/ShopPanel"));
+        GameObject obj = NGUITools.AddChild(UIManager.uiRoot, Resources.Load<GameObject>("UIPrefabs/MainMenu/ShopPanel"));
         obj.name = "ShopPanel";
-        ShopUIManager ctrl = (ShopUIManager)obj.GetComponent<ShopUIManager>();
+        ShopUIManager ctrl = obj.GetComponent<ShopUIManager>();
         ctrl.Init();
         return ctrl;
     }
