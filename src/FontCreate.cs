@@ -75,9 +75,9 @@ public class FontCreate : MonoBehaviour
 
 	public void ShowMiss(GameObject target)
 	{
-		GameObject gameObject = NGUITools.AddChild(base.gameObject, this.m_PrefabMiss);
-		gameObject.transform.position = target.transform.position;
-		gameObject.GetComponent<FontShow>().BuildMiss();
+		GameObject miss = NGUITools.AddChild(base.gameObject, this.m_PrefabMiss);
+		miss.transform.position = target.transform.position;
+		miss.GetComponent<FontShow>().BuildMiss();
 	}
 
 	private FontShowContainer GetContainer(GameObject target)
@@ -91,11 +91,11 @@ public class FontCreate : MonoBehaviour
 				return this.containers[i];
 			}
 		}
-		GameObject gameObject = NGUITools.AddChild(base.gameObject, this.m_PrefabContainer);
-		gameObject.transform.position = target.transform.position;
-		FontShowContainer component = gameObject.GetComponent<FontShowContainer>();
-		this.containers.Add(component);
-		return component;
+		GameObject containerObj = NGUITools.AddChild(base.gameObject, this.m_PrefabContainer);
+		containerObj.transform.position = target.transform.position;
+		FontShowContainer container = containerObj.GetComponent<FontShowContainer>();
+		this.containers.Add(container);
+		return container;
 	}
 
 	/// <summary>
@@ -119,9 +119,9 @@ public class FontCreate : MonoBehaviour
 		if (this.combo > 1)
 		{
 			GameObject prefabText = this.m_PrefabContainer.GetComponent<FontShowContainer>().m_PrefabText;
-			FontShow component = NGUITools.AddChild(base.gameObject, prefabText).GetComponent<FontShow>();
-			component.Show(this.combo, FONT_COLOR_ENUM.font_color_Y);
-			component.BuildCombo();
+			FontShow comboText = NGUITools.AddChild(base.gameObject, prefabText).GetComponent<FontShow>();
+			comboText.Show(this.combo, FONT_COLOR_ENUM.font_color_Y);
+			comboText.BuildCombo();
 		}
 	}
 }

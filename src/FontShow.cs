@@ -17,28 +17,27 @@ public class FontShow : MonoBehaviour
 	{
 		base.transform.localScale = Vector3.one;
 		this.firstP = Vector3.zero;
-		char[] array = number.ToString().ToCharArray();
-		for (int i = 0; i < array.Length; i++)
+		char[] digits = number.ToString().ToCharArray();
+		for (int i = 0; i < digits.Length; i++)
 		{
-			GameObject gameObject = LevelManager.Instance.uiFontPool.Spawn("HurtSprite").gameObject;
-			this.labels.Add(gameObject);
-			gameObject.transform.parent = base.transform;
-			gameObject.transform.localPosition = Vector3.zero;
-			gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
-			UISprite component = gameObject.GetComponent<UISprite>();
-			component.spriteName = this.GetTextName(int.Parse(array[i].ToString()), fontColor);
-			component.alpha = 1f;
-			TweenAlpha tweenAlpha = UITweener.Begin<TweenAlpha>(gameObject, 1.2f, 0f);
+			GameObject label = LevelManager.Instance.uiFontPool.Spawn("HurtSprite").gameObject;
+			this.labels.Add(label);
+			label.transform.parent = base.transform;
+			label.transform.localPosition = Vector3.zero;
+			label.transform.localScale = new Vector3(1f, 1f, 1f);
+			UISprite sprite = label.GetComponent<UISprite>();
+			sprite.spriteName = this.GetTextName(int.Parse(digits[i].ToString()), fontColor);
+			sprite.alpha = 1f;
+			TweenAlpha tweenAlpha = UITweener.Begin<TweenAlpha>(label, 1.2f, 0f);
 			tweenAlpha.from = 1f;
 			tweenAlpha.to = 0f;
 			if (i == 0)
 			{
-				this.firstP = component.transform.localPosition;
+				this.firstP = sprite.transform.localPosition;
 			}
 			else
 			{
-				Vector3 vector = this.firstP + new Vector3((float)i * this.width, 0f, 0f);
-				component.transform.localPosition = vector;
+				sprite.transform.localPosition = this.firstP + new Vector3(i * this.width, 0f, 0f);
 			}
 		}
 	}
@@ -73,8 +72,8 @@ public class FontShow : MonoBehaviour
 
 	public void DestorySelf()
 	{
-		Transform[] componentsInChildren = base.GetComponentsInChildren<Transform>();
-		foreach (Transform item in componentsInChildren)
+		Transform[] children = base.GetComponentsInChildren<Transform>();
+		foreach (Transform item in children)
 		{
 			if (LevelManager.Instance.uiFontPool.IsSpawned(item))
 			{
@@ -82,23 +81,22 @@ public class FontShow : MonoBehaviour
 			}
 			item.parent = LevelManager.Instance.uiFontPool.transform;
 		}
-		UITweener[] components = base.transform.GetComponents<UITweener>();
-		for (int j = components.Length - 1; j >= 0; j--)
+		UITweener[] tweeners = base.transform.GetComponents<UITweener>();
+		for (int j = tweeners.Length - 1; j >= 0; j--)
 		{
-			UnityEngine.Object.Destroy(components[j]);
+			UnityEngine.Object.Destroy(tweeners[j]);
 		}
 		base.transform.parent = LevelManager.Instance.uiFontPool.transform;
 	}
 
 	public void BuildCombo()
 	{
-		GameObject gameObject = LevelManager.Instance.uiFontPool.Spawn("SpriteCombo").gameObject;
-		gameObject.transform.parent = base.transform;
-		gameObject.transform.localPosition = Vector3.zero;
-		gameObject.transform.localPosition += this.firstP + new Vector3(-210f, 8f, 0f);
-		gameObject.transform.localScale = Vector3.one;
-		Vector3 vector = base.transform.localPosition + new Vector3(-30f, 100f, 0f);
-		base.transform.localPosition = vector;
+		GameObject comboSign = LevelManager.Instance.uiFontPool.Spawn("SpriteCombo").gameObject;
+		comboSign.transform.parent = base.transform;
+		comboSign.transform.localPosition = Vector3.zero;
+		comboSign.transform.localPosition += this.firstP + new Vector3(-210f, 8f, 0f);
+		comboSign.transform.localScale = Vector3.one;
+		base.transform.localPosition += new Vector3(-30f, 100f, 0f);
 		TweenPosition tweenPosition = base.gameObject.AddComponent<TweenPosition>();
 		tweenPosition.from = base.transform.localPosition;
 		tweenPosition.to = base.transform.localPosition + new Vector3(50f, 0f, 0f);
@@ -165,11 +163,11 @@ public class FontShow : MonoBehaviour
 
 	public void BuildCritical()
 	{
-		GameObject gameObject = LevelManager.Instance.uiFontPool.Spawn("CriticalFont").gameObject;
-		gameObject.transform.parent = base.transform;
-		gameObject.transform.localPosition = Vector3.zero;
-		gameObject.transform.localScale = new Vector3(0.8f, 0.8f, 0.8f);
-		gameObject.transform.localPosition = this.firstP + new Vector3(-100f, 0f, 0f);
+		GameObject criticalSign = LevelManager.Instance.uiFontPool.Spawn("CriticalFont").gameObject;
+		criticalSign.transform.parent = base.transform;
+		criticalSign.transform.localPosition = Vector3.zero;
+		criticalSign.transform.localScale = new Vector3(0.8f, 0.8f, 0.8f);
+		criticalSign.transform.localPosition = this.firstP + new Vector3(-100f, 0f, 0f);
 		base.transform.localScale = new Vector3(0.2f, 0.2f, 0.2f);
 		TweenScale tweenScale = base.gameObject.AddComponent<TweenScale>();
 		tweenScale.from = new Vector3(0.2f, 0.2f, 0.2f);

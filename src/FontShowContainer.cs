@@ -42,11 +42,10 @@ public class FontShowContainer : MonoBehaviour
 	public void build(int number, GameObject target, FONT_COLOR_ENUM color)
 	{
 		this.m_Target = target;
-		GameObject gameObject = NGUITools.AddChild(base.transform.gameObject, this.m_PrefabText);
-		FontShow component = gameObject.GetComponent<FontShow>();
-		component.Show(number, color);
-		Vector3 vector = gameObject.transform.localPosition + new Vector3(0f, this.height * (float)this.fontObjs.Count, 0f);
-		gameObject.transform.localPosition = vector;
-		this.fontObjs.Add(component);
+		GameObject textObj = NGUITools.AddChild(base.transform.gameObject, this.m_PrefabText);
+		FontShow fontShow = textObj.GetComponent<FontShow>();
+		fontShow.Show(number, color);
+		textObj.transform.localPosition += new Vector3(0f, this.height * this.fontObjs.Count, 0f);
+		this.fontObjs.Add(fontShow);
 	}
 }

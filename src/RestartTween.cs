@@ -15,26 +15,26 @@ public class RestartTween : MonoBehaviour
 	{
 		for (int i = 0; i < this.obj.Length; i++)
 		{
-			UITweener[] components = this.obj[i].GetComponents<UITweener>();
-			for (int j = 0; j < components.Length; j++)
+			UITweener[] tweens = this.obj[i].GetComponents<UITweener>();
+			for (int j = 0; j < tweens.Length; j++)
 			{
-				this.Tween.Add(components[j]);
+				this.Tween.Add(tweens[j]);
 			}
 		}
 		for (int k = 0; k < this.obj.Length; k++)
 		{
-			AutoActive_enabled[] components2 = this.obj[k].GetComponents<AutoActive_enabled>();
-			for (int l = 0; l < components2.Length; l++)
+			AutoActive_enabled[] actives = this.obj[k].GetComponents<AutoActive_enabled>();
+			for (int l = 0; l < actives.Length; l++)
 			{
-				this.Active.Add(components2[l]);
+				this.Active.Add(actives[l]);
 			}
 		}
 		for (int m = 0; m < this.obj.Length; m++)
 		{
-			AutoDeactive_enabled[] components3 = this.obj[m].GetComponents<AutoDeactive_enabled>();
-			for (int n = 0; n < components3.Length; n++)
+			AutoDeactive_enabled[] deactives = this.obj[m].GetComponents<AutoDeactive_enabled>();
+			for (int n = 0; n < deactives.Length; n++)
 			{
-				this.Deactive.Add(components3[n]);
+				this.Deactive.Add(deactives[n]);
 			}
 		}
 	}
