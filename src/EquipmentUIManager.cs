@@ -155,7 +155,7 @@ public class EquipmentUIManager : GameCtrlBase
                 stars[i].GetChild(j).gameObject.SetActive(j < (equipInfos[i] == 0 ? 0 : (equipInfos[i] - 1) % 5 + 1));
             }
             this["equip" + (i + 1) + "stars"].Set(true);
-            bool checkFlag = false;
+            bool showReminder = false;
             //If the CharacterEquipment is not the highest level
             if (equipInfos[i] < 10)
             {
@@ -184,7 +184,7 @@ public class EquipmentUIManager : GameCtrlBase
                         if (dyMaterial == null || dyMaterial.num < materials[j])
                         {
                             //If no material found in user's DB or there is just not enough, the CharacterEquipment will not show the reminder
-                            checkFlag = false;
+                            showReminder = false;
                             break;
                         }
                     }
@@ -192,13 +192,13 @@ public class EquipmentUIManager : GameCtrlBase
                     if (j == 9)
                     {
                         if (UIManager.playerInfo.coin >= stUpgrade.price)
-                            checkFlag = true;
+                            showReminder = true;
                     }
                 }
                 #endregion
 
             }
-            this["equip" + (i + 1) + "reminder"].target.gameObject.SetActive(checkFlag);
+            this["equip" + (i + 1) + "reminder"].target.gameObject.SetActive(showReminder);
         }
     }
 

@@ -91,9 +91,9 @@ public class MainGameResultUIManager : GameCtrlBase
             mapReward = new List<string>() { stMap.drop1, stMap.drop2, stMap.drop3, stMap.drop4};
             if(LevelManager.Instance.enemyDropDic.Count > 0)
             {
-                foreach (KeyValuePair<int,int> var in LevelManager.Instance.enemyDropDic)
+                foreach (KeyValuePair<int,int> drop in LevelManager.Instance.enemyDropDic)
                 {
-                    mapReward.Add(var.Key + "," + var.Value);
+                    mapReward.Add(drop.Key + "," + drop.Value);
                 }
             }
             // Example: 4 rewards give 4 * 0.05 + 0.45 = 0.65; capped at 10 rewards, 0.95.
@@ -172,25 +172,25 @@ public class MainGameResultUIManager : GameCtrlBase
                 }
                 else
                 {
-                    StExpCard materialModel = LocalDataService.GetStExpCardById(int.Parse(rewardItem[0])-100);
-                    this["rewardicon" + (i + 1)].Set("EXP" + materialModel.id);
-                    this["rewardname" + (i + 1)].Set(materialModel.name);
-                    this["rewardquality" + (i + 1)].Set(UIManager.UIQualityLabelList[materialModel.quality - 1]);
-                    this["rewardqualitycolor" + (i + 1)].Set(UIManager.LabelQualityColorList[materialModel.quality - 1]);
+                    StExpCard expCardModel = LocalDataService.GetStExpCardById(int.Parse(rewardItem[0])-100);
+                    this["rewardicon" + (i + 1)].Set("EXP" + expCardModel.id);
+                    this["rewardname" + (i + 1)].Set(expCardModel.name);
+                    this["rewardquality" + (i + 1)].Set(UIManager.UIQualityLabelList[expCardModel.quality - 1]);
+                    this["rewardqualitycolor" + (i + 1)].Set(UIManager.LabelQualityColorList[expCardModel.quality - 1]);
                     this["rewardqualitypos" + (i + 1)].Set(new Vector3(this["rewardname" + (i + 1)].target.GetComponent<UILabel>().width / 2 + 5, -113, 0));
                     this["rewardtype" + (i + 1)].Set("经验卡");
-                    DyExpCard dyMaterial = LocalDataService.GetDyExpCardByStId(materialModel.id);
-                    if (dyMaterial == null)
+                    DyExpCard dyExpCard = LocalDataService.GetDyExpCardByStId(expCardModel.id);
+                    if (dyExpCard == null)
                     {
-                        dyMaterial = new DyExpCard();
-                        dyMaterial.count = int.Parse(rewardItem[1]);
-                        dyMaterial.st_id = materialModel.id;
-                        LocalDataService.InsertDyExpCar(dyMaterial);
+                        dyExpCard = new DyExpCard();
+                        dyExpCard.count = int.Parse(rewardItem[1]);
+                        dyExpCard.st_id = expCardModel.id;
+                        LocalDataService.InsertDyExpCar(dyExpCard);
                     }
                     else
                     {
-                        dyMaterial.count += int.Parse(rewardItem[1]);
-                        LocalDataService.UpdateDyExpCard(dyMaterial);
+                        dyExpCard.count += int.Parse(rewardItem[1]);
+                        LocalDataService.UpdateDyExpCard(dyExpCard);
                     }
                 }
             }
@@ -266,13 +266,13 @@ public class MainGameResultUIManager : GameCtrlBase
         // elsewhere.
         if(stMap.id < 20)
         {
-            DyMap dyMap2 = LocalDataService.GetDyMapById(stMap.id + 1);
-            if (dyMap2 == null)
+            DyMap nextDyMap = LocalDataService.GetDyMapById(stMap.id + 1);
+            if (nextDyMap == null)
             {
-                dyMap2 = new DyMap();
-                dyMap2.id = stMap.id + 1;
-                dyMap2.star_normal = 0;
-                LocalDataService.InsertDyMap(dyMap2);
+                nextDyMap = new DyMap();
+                nextDyMap.id = stMap.id + 1;
+                nextDyMap.star_normal = 0;
+                LocalDataService.InsertDyMap(nextDyMap);
             }
         }
     }

@@ -191,11 +191,11 @@ public class UIJoyStick : MonoBehaviour
         {
             // The size reaches from the anchor origin to the center plus the full effective size,
             // and the center is half of it, so the box starts at the origin.
-            float centerX = centerPoint.x + effectiveSize.getWidth();
-            float centerY = centerPoint.y + effectiveSize.getHeight();
+            float width = centerPoint.x + effectiveSize.getWidth();
+            float height = centerPoint.y + effectiveSize.getHeight();
 
-            boxCollider.size = new Vector3(centerX, centerY, 0);
-            boxCollider.center = new Vector3(centerX / 2, centerY / 2, 0);
+            boxCollider.size = new Vector3(width, height, 0);
+            boxCollider.center = new Vector3(width / 2, height / 2, 0);
         }
         else if (type == JOYSTICK_TYPE_ENUM.joystick_type_follow)
         {
