@@ -26,7 +26,7 @@ public class ShopUIManager : GameCtrlBase
     public static event UpdateStoreUIWeaponListDelegate UpdateStoreUIWeaponListEvent;
 
     /// <summary>
-    /// ic and ie are never touched in the shown code.
+    /// ic and ie are never used.
     /// </summary>
     private static Dictionary<string, int> ic;
     private static Dictionary<string, int> ie;
