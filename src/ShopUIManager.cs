@@ -26,16 +26,16 @@ public class ShopUIManager : GameCtrlBase
     public static event UpdateStoreUIWeaponListDelegate UpdateStoreUIWeaponListEvent;
 
     /// <summary>
-    /// ic and ie are never touched in the shown code.
+    /// ic and ie are never used.
     /// </summary>
     private static Dictionary<string, int> ic;
     private static Dictionary<string, int> ie;
 
     public static GameCtrlBase OpenShopPanel()
     {
-        GameObject obj = (GameObject)NGUITools.AddChild(UIManager.uiRoot, Resources.Load<GameObject>("UIPrefabs/MainMenu/ShopPanel"));
+        GameObject obj = NGUITools.AddChild(UIManager.uiRoot, Resources.Load<GameObject>("UIPrefabs/MainMenu/ShopPanel"));
         obj.name = "ShopPanel";
-        ShopUIManager ctrl = (ShopUIManager)obj.GetComponent<ShopUIManager>();
+        ShopUIManager ctrl = obj.GetComponent<ShopUIManager>();
         ctrl.Init();
         return ctrl;
     }
