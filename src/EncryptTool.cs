@@ -26,12 +26,12 @@ public static class EncryptTool
 
 	public static string Encrypt(string PlainText)
 	{
-		DESCryptoServiceProvider dESCryptoServiceProvider = new DESCryptoServiceProvider();
+		DESCryptoServiceProvider des = new DESCryptoServiceProvider();
 		try
 		{
 			using (MemoryStream memoryStream = new MemoryStream())
 			{
-				using (CryptoStream cryptoStream = new CryptoStream(memoryStream, dESCryptoServiceProvider.CreateEncryptor(EncryptTool.EncryptKey, EncryptTool.EncryptIV), CryptoStreamMode.Write))
+				using (CryptoStream cryptoStream = new CryptoStream(memoryStream, des.CreateEncryptor(EncryptTool.EncryptKey, EncryptTool.EncryptIV), CryptoStreamMode.Write))
 				{
 					using (StreamWriter streamWriter = new StreamWriter(cryptoStream, Encoding.UTF8))
 					{
@@ -40,11 +40,10 @@ public static class EncryptTool
 					}
 					cryptoStream.Close();
 				}
-				byte[] array = memoryStream.ToArray();
+				byte[] cipherBytes = memoryStream.ToArray();
 				memoryStream.Close();
 				StringBuilder stringBuilder = new StringBuilder();
-				byte[] array2 = array;
-				foreach (byte b in array2)
+				foreach (byte b in cipherBytes)
 				{
 					stringBuilder.AppendFormat("{0:X2}", b);
 				}
@@ -59,19 +58,18 @@ public static class EncryptTool
 
 	public static string Decrypt(string CypherText)
 	{
-		byte[] array = new byte[CypherText.Length / 2];
+		byte[] cipherBytes = new byte[CypherText.Length / 2];
 		for (int i = 0; i < CypherText.Length / 2; i++)
 		{
-			int num = Convert.ToInt32(CypherText.Substring(i * 2, 2), 16);
-			array[i] = (byte)num;
+			cipherBytes[i] = (byte)Convert.ToInt32(CypherText.Substring(i * 2, 2), 16);
 		}
-		DESCryptoServiceProvider dESCryptoServiceProvider = new DESCryptoServiceProvider();
+		DESCryptoServiceProvider des = new DESCryptoServiceProvider();
 		try
 		{
-			using (MemoryStream memoryStream = new MemoryStream(array))
+			using (MemoryStream memoryStream = new MemoryStream(cipherBytes))
 			{
 				string result;
-				using (CryptoStream cryptoStream = new CryptoStream(memoryStream, dESCryptoServiceProvider.CreateDecryptor(EncryptTool.EncryptKey, EncryptTool.EncryptIV), CryptoStreamMode.Read))
+				using (CryptoStream cryptoStream = new CryptoStream(memoryStream, des.CreateDecryptor(EncryptTool.EncryptKey, EncryptTool.EncryptIV), CryptoStreamMode.Read))
 				{
 					using (StreamReader streamReader = new StreamReader(cryptoStream, Encoding.UTF8))
 					{
@@ -92,13 +90,13 @@ public static class EncryptTool
 
 	public static string Md5Encrypt(string input)
 	{
-		using (MD5 mD = MD5.Create())
+		using (MD5 md5 = MD5.Create())
 		{
-			byte[] array = mD.ComputeHash(Encoding.UTF8.GetBytes(input));
+			byte[] hash = md5.ComputeHash(Encoding.UTF8.GetBytes(input));
 			StringBuilder stringBuilder = new StringBuilder();
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < hash.Length; i++)
 			{
-				stringBuilder.Append(array[i].ToString("x2"));
+				stringBuilder.Append(hash[i].ToString("x2"));
 			}
 			return stringBuilder.ToString().ToLower();
 		}
