@@ -33,9 +33,9 @@ public class GameAudioManager : MonoBehaviour
 		StartBGM(!LocalDataService.GetPlayerInfo().sound);
 	}
 
-	public void StartBGM(bool flag)
+	public void StartBGM(bool soundLock)
 	{
-		SoundLock = flag;
+		SoundLock = soundLock;
 	}
 
 	public static void PlayAudio(string audioName)
@@ -118,9 +118,9 @@ public class GameAudioManager : MonoBehaviour
 	private System.Collections.IEnumerator PlayAudioAndDestroy(AudioClip ac)
 	{
 		DisabelAudios();
-		GameObject gameObject = new GameObject();
-		gameObject.name = gameObject.GetInstanceID().ToString();
-		AudioSource audioSource = gameObject.AddComponent<AudioSource>();
+		GameObject audioObject = new GameObject();
+		audioObject.name = audioObject.GetInstanceID().ToString();
+		AudioSource audioSource = audioObject.AddComponent<AudioSource>();
 		audioSource.volume = 1f;
 		audioSource.loop = false;
 		audioSource.clip = ac;
@@ -129,29 +129,29 @@ public class GameAudioManager : MonoBehaviour
 		audios.Add(audioSource);
 		yield return new WaitForSeconds(ac.length);
 		audios.Remove(audioSource);
-		UnityEngine.Object.Destroy(gameObject);
+		UnityEngine.Object.Destroy(audioObject);
 	}
 
 	private System.Collections.IEnumerator PlayBGMAndDestroy(AudioClip ac)
 	{
-		GameObject gameObject = new GameObject();
-		gameObject.name = gameObject.GetInstanceID().ToString();
-		AudioSource audioSource = gameObject.AddComponent<AudioSource>();
+		GameObject audioObject = new GameObject();
+		audioObject.name = audioObject.GetInstanceID().ToString();
+		AudioSource audioSource = audioObject.AddComponent<AudioSource>();
 		audioSource.volume = 1f;
 		audioSource.loop = false;
 		audioSource.clip = ac;
 		audioSource.playOnAwake = false;
 		audioSource.Play();
-		DontDestroyOnLoad(gameObject);
+		DontDestroyOnLoad(audioObject);
 		yield return new WaitForSeconds(ac.length);
-		UnityEngine.Object.Destroy(gameObject);
+		UnityEngine.Object.Destroy(audioObject);
 	}
 
 	private AudioSource PlayLoopBGMAndDestroy(AudioClip ac)
 	{
-		GameObject gameObject = new GameObject();
-		gameObject.name = gameObject.GetInstanceID().ToString();
-		AudioSource audioSource = gameObject.AddComponent<AudioSource>();
+		GameObject audioObject = new GameObject();
+		audioObject.name = audioObject.GetInstanceID().ToString();
+		AudioSource audioSource = audioObject.AddComponent<AudioSource>();
 		audioSource.volume = 0.5f;
 		audioSource.loop = true;
 		audioSource.clip = ac;
@@ -163,8 +163,7 @@ public class GameAudioManager : MonoBehaviour
 
 	public static void UpdateBGMVolume()
 	{
-		AudioSource component = bgm.GetComponent<AudioSource>();
-		component.mute = !LocalDataService.GetPlayerInfo().music;
+		bgm.GetComponent<AudioSource>().mute = !LocalDataService.GetPlayerInfo().music;
 	}
 
 	private void OnDestroy()
