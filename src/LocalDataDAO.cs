@@ -533,7 +533,7 @@ public static class LocalDataDAO
 	{
 		// This overload resolves attchDb through GetDatabaseName; the one-column overload passes
 		// the enum name itself.
-		DataTable dt = LocalDataBase.GetDatabase(dbName).ExecuteQuery(sql, LocalDataBase.GetDatabaseName(attchDb).ToString(), DbNickName);
+		DataTable dt = LocalDataBase.GetDatabase(dbName).ExecuteQuery(sql, LocalDataBase.GetDatabaseName(attchDb), DbNickName);
 
 		return (from DataRow row in dt.Rows select row).ToArray();
 	}

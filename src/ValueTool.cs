@@ -25,14 +25,14 @@ public static class ValueTool
         if (type.IsArray)
         {
             IList rows = (IList)data;
-            Array objs = Array.CreateInstance(type.GetElementType(), rows.Count);
+            Array instances = Array.CreateInstance(type.GetElementType(), rows.Count);
             for (int i = 0; i < rows.Count; i++)
-                objs.SetValue(PraseLocalToClass(type.GetElementType(), rows[i]), i);
-            return objs;
+                instances.SetValue(PraseLocalToClass(type.GetElementType(), rows[i]), i);
+            return instances;
         }
 
         IDictionary<string, object> row = (IDictionary<string, object>)data;
-        object obj = Activator.CreateInstance(type);
+        object instance = Activator.CreateInstance(type);
         foreach (PropertyInfo prop in type.GetProperties())
         {
             ColumnAttribute columnAttr = (ColumnAttribute)Attribute.GetCustomAttribute(prop, typeof(ColumnAttribute), false);
@@ -40,9 +40,9 @@ public static class ValueTool
             // A column the row lacks, or a NULL, leaves the property at its default.
             if (columnAttr == null || !row.TryGetValue(columnAttr.columnName, out value) || value == null)
                 continue;
-            prop.SetValue(obj, ToPropertyType(value, prop.PropertyType), null);
+            prop.SetValue(instance, ToPropertyType(value, prop.PropertyType), null);
         }
-        return obj;
+        return instance;
     }
 
     /// <summary>
@@ -70,9 +70,9 @@ public static class ValueTool
 
         if (type == typeof(bool) && text != null)
         {
-            bool flag;
-            if (bool.TryParse(text.Trim(), out flag))
-                return flag;
+            bool parsed;
+            if (bool.TryParse(text.Trim(), out parsed))
+                return parsed;
             return double.Parse(text, CultureInfo.InvariantCulture) != 0;
         }
 
