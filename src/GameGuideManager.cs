@@ -21,9 +21,9 @@ public class GameGuideManager : GameCtrlBase
         GameObject go =
            NGUITools.AddChild(LevelManager.uiroot, Resources.Load<GameObject>("UIPrefabs/Guide/GameGuideManager"));
         go.name = "GuidePanel";
-        GameGuideManager mainBtn = go.GetComponent<GameGuideManager>();
-        mainBtn.index = _index;
-        mainBtn.Init();
+        GameGuideManager ctrl = go.GetComponent<GameGuideManager>();
+        ctrl.index = _index;
+        ctrl.Init();
         return go;
     }
 

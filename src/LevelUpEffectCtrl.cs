@@ -7,8 +7,8 @@ public class LevelUpEffectCtrl : GameCtrlBase
         GameObject go =
            NGUITools.AddChild(parent, Resources.Load<GameObject>("UIPrefabs/MainGame/LevelUpEffect"));
         go.name = "LevelUpEffect";
-        LevelUpEffectCtrl mainBtn = go.GetComponent<LevelUpEffectCtrl>();
-        mainBtn.Init();
+        LevelUpEffectCtrl ctrl = go.GetComponent<LevelUpEffectCtrl>();
+        ctrl.Init();
         return go;
     }
 

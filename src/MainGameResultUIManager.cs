@@ -41,8 +41,8 @@ public class MainGameResultUIManager : GameCtrlBase
         GameObject go =
            NGUITools.AddChild(parent, Resources.Load<GameObject>("UIPrefabs/MainGame/MainGameResultPanel"));
         go.name = "MainGameResultPanel";
-        MainGameResultUIManager mainBtn = go.GetComponent<MainGameResultUIManager>();
-        mainBtn.Init();
+        MainGameResultUIManager ctrl = go.GetComponent<MainGameResultUIManager>();
+        ctrl.Init();
         return go;
     }
 

@@ -20,11 +20,11 @@ public class UIGuideManager : GameCtrlBase
         GameObject go =
            NGUITools.AddChild(parent, Resources.Load<GameObject>("UIPrefabs/Guide/UIGuideManager"));
         go.name = "GuidePanel";
-        UIGuideManager mainBtn = go.GetComponent<UIGuideManager>();
-        mainBtn.index = _index;
-        mainBtn.onClick = _onClick;
-        mainBtn.onClose = _onClose;
-        mainBtn.Init();
+        UIGuideManager ctrl = go.GetComponent<UIGuideManager>();
+        ctrl.index = _index;
+        ctrl.onClick = _onClick;
+        ctrl.onClose = _onClose;
+        ctrl.Init();
         return go;
     }
 
