@@ -54,7 +54,7 @@ public class Boss6Skill2 : MonoBehaviour
 		base.transform.Translate(dir * Time.deltaTime * 2.5f, Space.World);
 		// Angle in degrees (57.29578 per radian) from the horizontal to the player, from absolute
 		// offsets, so 0 to 90.
-		attackAngle = Mathf.Atan2(Mathf.Abs(PlayerController.curPlayer.center.position.y - base.transform.position.y), Mathf.Abs(PlayerController.curPlayer.center.position.x - base.transform.position.x)) * 57.29578f;
+		attackAngle = Mathf.Atan2(Mathf.Abs(PlayerController.curPlayer.center.position.y - base.transform.position.y), Mathf.Abs(PlayerController.curPlayer.center.position.x - base.transform.position.x)) * Mathf.Rad2Deg;
 		// The signs of dir give the quadrant; for example dir going right and up with a 30 degree
 		// angle gives x rotation 210.
 		base.transform.localEulerAngles = ((!(dir.x >= 0f)) ? new Vector3(-(180f - attackAngle) * ((!(dir.y >= 0f)) ? 1 : (-1)) + 180f, -90f) : new Vector3(attackAngle * ((dir.y >= 0f) ? 1 : (-1)) + 180f, -90f));

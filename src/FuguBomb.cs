@@ -36,7 +36,7 @@ public class FuguBomb : SceneHarmfulObject
         
         // Speed is in degrees per second; 57.29578 is degrees per radian, so 90 gives a quarter
         // turn each second.
-        tempAngle += (speed / 57.29578f) * Time.deltaTime;
+        tempAngle += (speed / Mathf.Rad2Deg) * Time.deltaTime;
         posNew.x = center.x + Mathf.Cos(tempAngle) * radius;
         posNew.y = center.y + Mathf.Sin(tempAngle) * radius;
         posNew.z = transform.localPosition.z;

@@ -1212,7 +1212,7 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 					// Angle to the target in degrees, measured from horizontal (57.29578 degrees
 					// per radian). For example, dx = 2 and dy = 2 gives 45, which means Above or
 					// Below. Facing left turns this into 135, and a target below gives -135.
-					attackAngle = Mathf.Atan2(Mathf.Abs(target.position.y - center.position.y), Mathf.Abs(target.position.x - center.position.x)) * 57.29578f;
+					attackAngle = Mathf.Atan2(Mathf.Abs(target.position.y - center.position.y), Mathf.Abs(target.position.x - center.position.x)) * Mathf.Rad2Deg;
 					if (attackAngle >= 0f && attackAngle < 30f)
 					{
 						attackDirection = AttackDirection.AttackDirection_Normal;

@@ -445,7 +445,7 @@ namespace UnityEngine
     public static class Mathf
     {
         public const float PI = (float)Math.PI;
-        public const float Rad2Deg = 360f / (PI * 2f);
+        public const float Rad2Deg = 1f / (PI * 2f / 360f);
 
         public static float Abs(float f) { return Math.Abs(f); }
         public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
