@@ -93,9 +93,9 @@ public class BossSpawnTrigger : SceneObjectScriptableBase
                 // "Soldier", AI 2, type 1; a name with fewer parts throws.
                 Transform enemy = LevelManager.Instance.enemySpawnPool.Spawn(enemyRoot.GetChild(i).name.Split('_')[0]);
                 enemy.position = enemyRoot.GetChild(i).position;
-                // AI value 2 needs a spawn point from the marker's first child, so that child must
+                // The Fly AI needs a spawn point from the marker's first child, so that child must
                 // exist.
-                if (int.Parse(enemyRoot.GetChild(i).name.Split('_')[1]) == 2)    //是否拖拽
+                if (int.Parse(enemyRoot.GetChild(i).name.Split('_')[1]) == (int)Enemy_Speical_AI.Fly)    //是否拖拽
                 {
                     enemy.GetComponent<EnemyControll>().SetSpawnPoint(enemyRoot.GetChild(i).GetChild(0));
                 }
