@@ -113,7 +113,7 @@ public class Boss5 : BossAIBase
 		// otherwise the side the player stands on.
 		if (Mathf.Abs(PlayerController.curPlayer.transform.position.x - base.transform.position.x) > 2f)
 		{
-			laserPosition = ((!(PlayerController.curPlayer.transform.position.x < base.transform.position.x)) ? Laser_Position_Enum.Laser_Position_Right : Laser_Position_Enum.Laser_Position_Left);
+			laserPosition = ((PlayerController.curPlayer.transform.position.x < base.transform.position.x) ? Laser_Position_Enum.Laser_Position_Left : Laser_Position_Enum.Laser_Position_Right);
 			bossControll.MAnimator.SetTrigger(bossControll.ani_Attack1 + ((PlayerController.curPlayer.transform.position.x < base.transform.position.x) ? "_1" : "_3"));
 			// The warning list is ordered left, middle, right: index 0 for left, 2 for right.
 			warning.position = skillWarning1pos[(laserPosition != Laser_Position_Enum.Laser_Position_Left) ? 2 : 0].position;
@@ -242,7 +242,7 @@ public class Boss5 : BossAIBase
 	{
 		// Attacks are picked only when idle and after idleTime has passed since the last one
 		// ended.
-		if (currentAction != Boss_Action_Enum.Idle || !(Time.time - idleStartTime >= idleTime))
+		if (currentAction != Boss_Action_Enum.Idle || Time.time - idleStartTime < idleTime)
 		{
 			return;
 		}
@@ -265,7 +265,7 @@ public class Boss5 : BossAIBase
 
 	private void MirrorBoss()
 	{
-		currentSide = ((!(PlayerController.curPlayer.transform.position.x < base.transform.position.x)) ? Boss_Side_Enum.Boss_Side_Right : Boss_Side_Enum.Boss_Side_Left);
+		currentSide = ((PlayerController.curPlayer.transform.position.x < base.transform.position.x) ? Boss_Side_Enum.Boss_Side_Left : Boss_Side_Enum.Boss_Side_Right);
 	}
 
 	protected override void OnDie()

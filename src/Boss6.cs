@@ -127,7 +127,7 @@ public class Boss6 : BossAIBase
 
 	private void RandomAttackType()
 	{
-		if (currentAction != Boss_Action_Enum.Wait || !(Time.time - idleStartTime >= idleTime))
+		if (currentAction != Boss_Action_Enum.Wait || Time.time - idleStartTime < idleTime)
 		{
 			return;
 		}

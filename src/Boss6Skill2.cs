@@ -57,7 +57,7 @@ public class Boss6Skill2 : MonoBehaviour
 		attackAngle = Mathf.Atan2(Mathf.Abs(PlayerController.curPlayer.center.position.y - base.transform.position.y), Mathf.Abs(PlayerController.curPlayer.center.position.x - base.transform.position.x)) * Mathf.Rad2Deg;
 		// The signs of dir give the quadrant; for example dir going right and up with a 30 degree
 		// angle gives x rotation 210.
-		base.transform.localEulerAngles = ((!(dir.x >= 0f)) ? new Vector3(-(180f - attackAngle) * ((!(dir.y >= 0f)) ? 1 : (-1)) + 180f, -90f) : new Vector3(attackAngle * ((dir.y >= 0f) ? 1 : (-1)) + 180f, -90f));
+		base.transform.localEulerAngles = ((dir.x >= 0f) ? new Vector3(attackAngle * ((dir.y >= 0f) ? 1 : (-1)) + 180f, -90f) : new Vector3(-(180f - attackAngle) * ((dir.y >= 0f) ? (-1) : 1) + 180f, -90f));
 	}
 
 	private void OnTriggerEnter(Collider collider)

@@ -30,7 +30,7 @@ public class GuideTrigger : SceneObjectScriptableBase
         guideSign = transform.parent.Find("GuideSign");
         
         // Step 1 shows no arrow.
-        arrow.SetActive(!(index == 1));
+        arrow.SetActive(index != 1);
     }
     
     private void OnTriggerStay(Collider collider)

@@ -743,7 +743,7 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 			MCollider.height = height;
 			// The conveyor still drags an idle or crouching player, unless a wall blocks the side
 			// the belt is pushing toward.
-			if ((!m_ColliderLeft || !(tempConveyerBeltSpeed < 0f)) && (!m_ColliderRight || !(tempConveyerBeltSpeed > 0f)))
+			if ((!m_ColliderLeft || tempConveyerBeltSpeed >= 0f) && (!m_ColliderRight || tempConveyerBeltSpeed <= 0f))
 			{
 				movementDrag = tempConveyerBeltSpeed;
 				base.transform.localPosition += new Vector3(movementDrag, 0f, 0f);
@@ -855,7 +855,7 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 			MCollider.center = new Vector3(0f, originalCenterY, 0.1f);
 			MCollider.radius = originalRadius;
 			MCollider.height = originalHeight;
-			if ((!m_ColliderLeft || !(tempConveyerBeltSpeed < 0f)) && (!m_ColliderRight || !(tempConveyerBeltSpeed > 0f)))
+			if ((!m_ColliderLeft || tempConveyerBeltSpeed >= 0f) && (!m_ColliderRight || tempConveyerBeltSpeed <= 0f))
 			{
 				movementDrag = tempConveyerBeltSpeed;
 				base.transform.localPosition += new Vector3(movementDrag, 0f, 0f);
@@ -1219,11 +1219,11 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 					}
 					else if (attackAngle >= 30f && attackAngle < 60f)
 					{
-						attackDirection = ((!(target.position.y > center.position.y)) ? AttackDirection.AttackDirection_Below : AttackDirection.AttackDirection_Above);
+						attackDirection = ((target.position.y > center.position.y) ? AttackDirection.AttackDirection_Above : AttackDirection.AttackDirection_Below);
 					}
 					else
 					{
-						attackDirection = ((!(target.position.y > center.position.y)) ? AttackDirection.AttackDirection_Below : AttackDirection.AttackDirection_Up);
+						attackDirection = ((target.position.y > center.position.y) ? AttackDirection.AttackDirection_Up : AttackDirection.AttackDirection_Below);
 					}
 					if (curDirection == PlayerDirection.left)
 					{
@@ -1537,12 +1537,12 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 		}
 		// The assistant weapon reloads in the background with the same rules, so it is ready after
 		// a swap.
-		if (!(dyBullet_assistant.count > 0))
+		if (dyBullet_assistant.count <= 0)
 		{
 			MainGameUIManager.Instance["assistantAttackReload"].Set(0f);
 			return;
 		}
-		if (!(Data.AssistantWeapon != null))
+		if (Data.AssistantWeapon == null)
 		{
 			return;
 		}
@@ -1552,7 +1552,7 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 			{
 				assistantWeaponPreReloadStartTime = Time.time;
 			}
-			if (!(Time.time - assistantWeaponPreReloadStartTime >= preReloadTime))
+			if (Time.time - assistantWeaponPreReloadStartTime < preReloadTime)
 			{
 				return;
 			}
@@ -1561,7 +1561,7 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 				assistantWeaponReloadStartTime = Time.time;
 			}
 			MainGameUIManager.Instance["assistantAttackReload"].Set((Time.time - assistantWeaponReloadStartTime) / Data.AssistantWeapon.ReloadTime);
-			if (!(Time.time - assistantWeaponReloadStartTime >= Data.AssistantWeapon.ReloadTime))
+			if (Time.time - assistantWeaponReloadStartTime < Data.AssistantWeapon.ReloadTime)
 			{
 				return;
 			}
@@ -1796,7 +1796,7 @@ public class PlayerController : PlayerControllerBase, ITakeDamage
 			damage = (100f * weaponDamage / (100f + enemyDefense) + lethalityBonus) * spread * critFactor;
 			damage *= attackModeBonus;
 			// Every hit does at least 1 damage.
-			damage = ((!(damage <= 1f)) ? damage : 1f);
+			damage = ((damage <= 1f) ? 1f : damage);
 			return damage;
 		}
 		isCrticalStrike = false;
